@@ -1,0 +1,7 @@
+namespace fenvania
+{
+    /// <summary>
+    /// i is not range-checked here, so handlers must validate it.
+    /// </summary>
+    public delegate void ScrollBarChanged(int i);
+}

@@ -1,0 +1,8 @@
+namespace fenvania
+{
+    public class TypeUri
+    {
+        public string MIMEType = "";
+        public string Value = "";
+    }
+}
