@@ -810,8 +810,8 @@ namespace fenvania
                     // While minimized, the player is hidden through the native window handle so
                     // the video surface does not stay visible. This is found by window title,
                     // which assumes that title is unique.
-                    int hWnd = OneInstance.FindWindow(null, "BriveriaMediaPlayer");
-                    OneInstance.ShowWindow(hWnd, 0);
+                    int hWnd = OneInstance.OneInstance.FindWindow(null, "BriveriaMediaPlayer");
+                    OneInstance.OneInstance.ShowWindow(hWnd, 0);
                 }
 
             }
@@ -1019,19 +1019,19 @@ namespace fenvania
 
         public void Copy_from_Screen()
         {
-            IntPtr winHandle = (IntPtr)OneInstance.FindWindow(null, "BriveriaMediaPlayer");
-            IntPtr srcDC = OneInstance.GetWindowDC(winHandle);
-            IntPtr bmpHandle = OneInstance.CreateCompatibleBitmap(srcDC, (int)Width, (int)Height);
-            IntPtr destDC = OneInstance.CreateCompatibleDC(srcDC);
-            OneInstance.SelectObject(destDC, bmpHandle);
+            IntPtr winHandle = (IntPtr)OneInstance.OneInstance.FindWindow(null, "BriveriaMediaPlayer");
+            IntPtr srcDC = OneInstance.OneInstance.GetWindowDC(winHandle);
+            IntPtr bmpHandle = OneInstance.OneInstance.CreateCompatibleBitmap(srcDC, (int)Width, (int)Height);
+            IntPtr destDC = OneInstance.OneInstance.CreateCompatibleDC(srcDC);
+            OneInstance.OneInstance.SelectObject(destDC, bmpHandle);
             // Flag 0 asks PrintWindow for the whole window, including the non-client frame, not
             // only the client area.
-            OneInstance.PrintWindow(winHandle, destDC, 0x00000000);
+            OneInstance.OneInstance.PrintWindow(winHandle, destDC, 0x00000000);
 
             Bitmap snap = Bitmap.FromHbitmap(bmpHandle);
 
-            OneInstance.DeleteDC(srcDC);
-            OneInstance.DeleteDC(destDC);
+            OneInstance.OneInstance.DeleteDC(srcDC);
+            OneInstance.OneInstance.DeleteDC(destDC);
 
             MemoryStream stream = new MemoryStream();
             snap.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Net.NetworkInformation;
 using System.Web;
 using System.Windows.Media;
-using fenvania.BLL;
 using System.Windows.Media.Animation;
 using System.CodeDom.Compiler;
 using System.Windows.Markup;

@@ -689,7 +689,7 @@ namespace fenvania
                 skinfolder = @"skin\default\";
             }
             //皮肤文件
-            string tempname = CommonString.commonpath + skinfolder + "Dictionary.xaml";
+            string tempname = CommonStringPath.commonpath + skinfolder + "Dictionary.xaml";
             System.Uri myuri = new System.Uri(tempname, System.UriKind.Absolute);
             resource = new ResourceDictionary();
             resource.Source = myuri;

@@ -169,7 +169,7 @@ namespace fenvania
         /// </summary>
         private ArrayList GetClientFav()
         {
-            string path = CommonString.commonpath + m_UserId + "\\";
+            string path = CommonStringPath.commonpath + m_UserId + "\\";
 
             ArrayList clinetL = new ArrayList();
             try

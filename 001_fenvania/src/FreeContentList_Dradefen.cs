@@ -16,7 +16,7 @@ namespace fenvania
     /// </summary>
     public class FreeContentList_Dradefen
     {
-        public Window1 m_MainWindow;
+        public MainWindow m_MainWindow;
         public ArrayList m_CategoryItemDataList = new ArrayList();
         /// <summary>
         /// The token and server URL are static so that Get_Free_BigPic can read them. Construct an
@@ -29,7 +29,7 @@ namespace fenvania
         private MyMessageBox   msgbox;
         public int error_cnt;
 
-        public FreeContentList_Dradefen(string token, string url, string Locale_info, string Region_info, Window1 mainwindow)
+        public FreeContentList_Dradefen(string token, string url, string Locale_info, string Region_info, MainWindow mainwindow)
         {
             m_token = token;
             m_gsrsurl = url;

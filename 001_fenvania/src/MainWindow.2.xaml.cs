@@ -7,36 +7,18 @@ using System.Windows.Threading;
 using System.Windows.Controls;
 using System.Net.NetworkInformation;
 using System.Web;
-using fenvania.BLL;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
 using System.Windows.Shell;
 using System.Windows.Forms.Integration;
 using System.CodeDom.Compiler;
 using System.Windows.Markup;
-using fenvania.Config;
-using GetBriveriaInfo;
-using fenvania.BLL.ServicePlaylist.Contents;
 
 namespace fenvania
 {
-    /// <summary>
-    /// bVisible tells the first page whether the given content should be shown.
-    /// </summary>
-    public delegate void Refresh_Firstpage_Delegate(string maincatename, string contentid, bool bVisible); 
-    public delegate void Refresh_Contentlist_Delegate(); 
-    public delegate void Refresh_Listview_Delegate(); 
-    public delegate void FavRefresh_Firstpage_Delegate(); 
-    public delegate void FavRefresh_Contentlist_Delegate(); 
-    public delegate void FavRefresh_Listview_Delegate();  
-    public delegate void PlyRefresh_Firstpage_Delegate(); 
-    public delegate void PlyRefresh_Contentlist_Delegate(); 
-    public delegate void PlyRefresh_Listview_Delegate(); 
     
-    public delegate void HisRefreshDelegate();  
     public delegate void PromotionDelegate(string type);
 
-    public delegate void ComboDelegate(int index, string name);
 
     public delegate void MouseEnterDelegate(MainWindow test);
     public delegate void MouseLeaveDelegate(MainWindow test);
@@ -53,7 +35,6 @@ namespace fenvania
 
     public delegate void PlaylistDelegate(AddtoPlaylist playlist, int i);
 
-    public delegate void RegisterDelegate(String userid);
 
     public delegate void NewPlyDelegate();
     public delegate void NewPlyDelegate2();
@@ -66,11 +47,8 @@ namespace fenvania
     public delegate void WarningclickDelegate(int i);
 
     public delegate void Download_Success(String spcontentid);
-    public delegate void CloseDelegate();
     public delegate void SettingClose();
-    public delegate void OrderedDelegate();
 
-    public delegate void PlaylistItemDelegate(PlaylistInfo playlistinfo);
     public struct PlaylistInfo
     {
         public String name;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Microsoft.Win32;
 using System.Windows.Threading;
-using GetBriveriaInfomation;
 using System.Management;
  
 namespace fenvania{

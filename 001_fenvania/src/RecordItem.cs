@@ -1,10 +1,7 @@
 using System;
 using System.Web;
 using System.Xml.XPath;
-using fenvania.Config;
 using System.Timers;
-using fenvania.Utils;
-using GetBriveriaInfo;
 
 namespace fenvania
 {

@@ -8,9 +8,7 @@ using System.Diagnostics;
 using Microsoft.Win32;
 using fenvania.MainPage;
 using System.Windows.Threading;
-using GetSkin;
 using System.Runtime.InteropServices;
-using OneInstance;
 
 namespace fenvania
 {
@@ -306,7 +304,7 @@ namespace fenvania
         }
         private void MWindowIsBriveria()
         {
-            if (!GetBriveriaMTB.GetBriveriaInfo.IsBriveria())
+            if (!GetBriveriaInfo.IsBriveria())
             {
                 CloseWaitWindow();//关闭当前的等待窗口
 
@@ -418,7 +416,7 @@ namespace fenvania
         private void MWindowInitSkin()
         {
             //使用get皮肤
-            m_main_window.DefaultSkinData = GetSkin.GetSkin.GetDefaultSkin();
+            m_main_window.DefaultSkinData = GetSkin.GetDefaultSkin();
             if ((m_main_window.DefaultSkinData != null) && (m_main_window.DefaultSkinData.Columns.Count != 0))
             {
                 m_main_window.DataContext = m_main_window.DefaultSkinData;

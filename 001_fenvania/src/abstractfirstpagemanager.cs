@@ -1,5 +1,4 @@
 using System;
-using GetMulStr;
 using System.Windows;
 using System.Windows.Controls;
 

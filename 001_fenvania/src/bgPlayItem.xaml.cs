@@ -52,10 +52,10 @@ namespace fenvania
         {
             DataTable dttemp = new DataTable();
             if (foldername == "skin\\default\\")
-                dttemp = GetSkinInfo.GetSkin.GetDefaultSkin();
+                dttemp = GetSkin.GetDefaultSkin();
             else
             {
-                dttemp = GetSkinInfo.GetSkin.GetSpecialSkin(foldername);
+                dttemp = GetSkin.GetSpecialSkin(foldername);
                 this.DataContext = null;
             }
 

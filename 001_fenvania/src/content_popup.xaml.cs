@@ -1279,7 +1279,7 @@ namespace fenvania
                 }
                 else if (processes.Length > 0)
                 {
-                    int wndHandle = OneInstance.FindWindow("ShockwaveFlash", "Adobe Digital Editions");
+                    int wndHandle = OneInstance.OneInstance.FindWindow("ShockwaveFlash", "Adobe Digital Editions");
 
                     if (wndHandle > 0)
                     {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using fenvanialibrary;
 
 namespace fenvania
 {

@@ -658,7 +658,7 @@ namespace fenvania
                 }
                 else if(Plist.Length>0)
                 {
-                    int AdobeDEFlag = OneInstance.FindWindow("ShockwaveFlash","Adobe Digital Editions");
+                    int AdobeDEFlag = OneInstance.OneInstance.FindWindow("ShockwaveFlash","Adobe Digital Editions");
                     if (AdobeDEFlag > 0)
                     {
                         Ckeck_Process_Timer.Stop();

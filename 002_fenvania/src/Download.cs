@@ -112,9 +112,9 @@ namespace fenvania
             if (this._Started == true && this._Suspended == false)
             {
                 this._Suspended = true;
-                // Suspend takes the mutex on the caller's thread. The download loop never waits on
-                // it, and a Mutex is owned by the thread that took it, so Resume must be called
-                // from that same thread or ReleaseMutex throws.
+                // Suspend takes the mutex on the caller's thread and the download loop waits on it
+                // between blocks. A Mutex is owned by the thread that took it, so Resume must be
+                // called from that same thread or ReleaseMutex throws.
                 mUnique.WaitOne();
             }
         }
@@ -372,11 +372,16 @@ namespace fenvania
                     if (bIsResumebd == true)
                     {
                         // The range asks the server for the bytes after those already on disk. The
-                        // cast limits the resume offset to int range. A second response is then
-                        // requested with the range applied.
+                        // cast limits the resume offset to int range. A sent request can't take a
+                        // range, so a new one is sent with the range applied.
                         if (tmplength > 0)
+                        {
+                            wrsp.Close();
+                            ReWeb = (HttpWebRequest)WebRequest.Create(url_Path);
+                            ReWeb.Timeout = 8000;
                             ReWeb.AddRange((int)tmplength);
-                        wrsp = ReWeb.GetResponse();
+                            wrsp = ReWeb.GetResponse();
+                        }
                     }
                 }
                 //読み取りブロックデータ
@@ -401,7 +406,7 @@ namespace fenvania
             {
                 System.Console.WriteLine(e.ToString());
                 error_message = (e.ToString());
-                File.Delete(fileDownTmp);
+                File.Delete(save_Path + fileDownTmp);
                 //接続に失敗しました
                 processDownLoad = -1;
                 _downloadChangeEvent((int)processDownLoad);
@@ -487,6 +492,9 @@ namespace fenvania
                     DownLoadLength += nReadSize;//ダウンロードしたデータバイト数
                     while (nReadSize > 0)
                     {
+                        // Waits here while Suspend holds the mutex.
+                        mUnique.WaitOne();
+                        mUnique.ReleaseMutex();
                         fs.Write(nbytes, 0, nReadSize);
                         nReadSize = ns.Read(nbytes, 0, 512);
                         DownLoadLength += nReadSize;//ダウンロードしたデータバイト数

@@ -11,7 +11,7 @@ using System.Net;
 using Microsoft.Win32;
 using System.Globalization;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace AutomaticUpdate
 {

@@ -7,11 +7,7 @@ using System.Windows.Threading;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 using System.Windows.Controls.Primitives;
-using ComponentSwitcher;
 
-using work_page_String;
-using fenvania_HttpService;
-using SubCategoryPanel;
 
 namespace fenvania.MainPage
 {

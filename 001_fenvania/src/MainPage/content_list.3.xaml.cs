@@ -8,9 +8,6 @@ using System.Windows.Threading;
 using System.Collections.Generic;
 using System.Management;
 
-using GetSkin;
-using GetMulStr;
-using GetBriveriaInfomation;
 
 namespace fenvania.MainPage
 {

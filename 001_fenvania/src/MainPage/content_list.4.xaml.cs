@@ -3,14 +3,11 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using WinForms = System.Windows.Forms;
-using GetInfo;
 using System.Collections;
 using System.Collections.Generic;
-using GetSkinInfo;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
-using LinkInfo;
 using System.Windows.Resources;
 using System.Security.Cryptography;
 using System.Web;
@@ -18,8 +15,6 @@ using System.Management;
 using System.Xml.Serialization;
 using AxShockwaveFlashObjects;
 using System.Windows.Threading;
-using GetBriveriaInfomation;
-using GetMulStr;
 using Microsoft.Win32;
 
 namespace fenvania.MainPage

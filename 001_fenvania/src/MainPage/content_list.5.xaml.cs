@@ -6,10 +6,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Markup;
 using System.Windows.Threading;
 using System.Collections;
-using briveria.vibex;
 
-using GetBriveriaInfomation;
-using GetMulStr;
 
 namespace fenvania.MainPage
 {
