@@ -40,6 +40,12 @@ namespace fenvania.Tests
                 {
                     Interlocked.Increment(ref Requests);
                     string range = ctx.Request.Headers["Range"];
+                    if (ctx.Request.HttpMethod == "HEAD")
+                    {
+                        ctx.Response.ContentLength64 = body.Length;
+                        ctx.Response.Close();
+                        continue;
+                    }
                     LastRange = range;
                     int from = 0;
                     if (range != null && range.StartsWith("bytes="))

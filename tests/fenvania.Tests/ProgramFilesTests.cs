@@ -1,0 +1,52 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Threading;
+using Xunit;
+
+namespace fenvania.Tests
+{
+    /// <summary>The program's own local files and its download thread.</summary>
+    public class ProgramFilesTests
+    {
+        private static string TempDir()
+        {
+            string d = Path.Combine(Path.GetTempPath(), "pf" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(d);
+            return d;
+        }
+
+        [Fact]
+        public void DownloadThreadResumesWithRangeAfterTheHeadProbe()
+        {
+            var data = new byte[100000];
+            new Random(1).NextBytes(data);
+            using (var server = new LoopbackFileServer(data))
+            {
+                string dir = TempDir();
+                var part = new byte[30000];
+                Array.Copy(data, part, part.Length);
+                File.WriteAllBytes(dir + "m.bin.vibe", part);
+                var t = new DownLoadFileThread(server.Url, dir, "m.bin", "1");
+                var done = new ManualResetEventSlim();
+                int last = 0;
+                t.DownloadChangeEvent += i => { last = i; if (i == 100 || i == -1) done.Set(); };
+                t.Start(true);
+                Assert.True(done.Wait(20000));
+                Assert.Equal(100, last);
+                Assert.Equal("bytes=30000-", server.LastRange);
+                Assert.Equal(data, File.ReadAllBytes(dir + "m.bin"));
+            }
+        }
+
+        [Fact]
+        public void ChapterMarksFileKeepsItsPaths()
+        {
+            string file = TempDir() + "ChapterMarks.xml";
+            var marks = new LocalChapterMarksXml(file);
+            Assert.Empty(marks.ReadChapterMarksXml());
+            Assert.True(marks.CreateChapterMarksXml(new ArrayList { @"C:\\a\\b.mkv", "d.avi" }));
+            Assert.Equal(new ArrayList { @"C:\a\b.mkv", "d.avi" }, new LocalChapterMarksXml(file).ReadChapterMarksXml());
+        }
+    }
+}
