@@ -1,0 +1,139 @@
+// Part of the server stand-in: a small working replacement for the content server, for tests and tries.
+// The program's own requests: sign-in (requestticket -> validateticket.php with a ticket), sign-out, the
+// user info it posts after sign-in, the ticket check of the stores, and buy-now info. The billing side
+// answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes content paid.
+using System;
+using System.Collections.Generic;
+using System.Web;
+using System.Xml;
+
+namespace VibeServer
+{
+    public partial class Server
+    {
+        private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> userInfos = new Dictionary<string, string>();
+        private readonly HashSet<string> paid = new HashSet<string>();
+
+        private void AddClientRoutes()
+        {
+            AddRoute("/access/requestticket/", RequestTicket);
+            AddRoute("/access/logout/", Logout);
+            AddRoute("/access/appvalidateticket/", ValidateTicket);
+            AddRoute("/client/webmethod/userinfo/validateticket.php/", r => Page(r, r.Query["t"] != null ? "Signed in." : "Signed out."));
+            AddRoute("/client/webmethod/userinfo/", PostUserInfo);
+            AddRoute("/client/webmethod/PromotionEnd.php", r => Page(r, "Done."));
+            AddRoute("/client/buynowinfo/", BuyNowInfo);
+            AddRoute("/payment/", PaymentPage);
+        }
+
+        /// <summary>Marks a content paid for a user. Only tests call it: nothing on the wire pays.</summary>
+        public void MarkPaid(string loginId, string spId, string spContentId)
+        {
+            lock (sync)
+            {
+                paid.Add(loginId + "\n" + spId + "\n" + spContentId);
+            }
+        }
+
+        public bool IsPaid(string loginId, string spId, string spContentId)
+        {
+            lock (sync)
+            {
+                return paid.Contains(loginId + "\n" + spId + "\n" + spContentId);
+            }
+        }
+
+        /// <summary>The user id a sign-in ticket was given to, or null.</summary>
+        protected internal string TicketUser(string ticket)
+        {
+            string loginId;
+            return tickets.TryGetValue(ticket ?? "", out loginId) ? loginId : null;
+        }
+
+        private static string Page(Request request, string text)
+        {
+            request.ContentType = "text/html";
+            return "<html><body><p>" + Escape(text) + "</p></body></html>";
+        }
+
+        private static string WithQuery(string url, string name, string value)
+        {
+            return url + (url.Contains("?") ? "&" : "?") + name + "=" + HttpUtility.UrlEncode(value);
+        }
+
+        /// <summary>The sign-in form: a known user with the right password goes on to the address l with a ticket t.</summary>
+        private string RequestTicket(Request request)
+        {
+            User user = FindUser(request.Form["userid"]);
+            string back = request.Form["l"] ?? request.Query["l"];
+            if (user == null || user.Password == "" || user.Password != request.Form["password"] || string.IsNullOrEmpty(back))
+            {
+                return Page(request, "Wrong account or password.");
+            }
+            string ticket = Guid.NewGuid().ToString("N");
+            tickets[ticket] = user.LoginId;
+            request.Location = WithQuery(back, "t", ticket);
+            return "";
+        }
+
+        /// <summary>Sign-out goes back to l without a ticket, which the program reads as signed out.</summary>
+        private string Logout(Request request)
+        {
+            string back = request.Query["l"];
+            if (string.IsNullOrEmpty(back))
+            {
+                return Page(request, "Signed out.");
+            }
+            request.Location = back;
+            return "";
+        }
+
+        /// <summary>A store's ticket check: a valid ticket goes on to l.</summary>
+        private string ValidateTicket(Request request)
+        {
+            if (TicketUser(request.Query["a"]) == null || string.IsNullOrEmpty(request.Query["l"]))
+            {
+                request.StatusCode = 403;
+                return Page(request, "Ticket not valid.");
+            }
+            request.Location = request.Query["l"];
+            return "";
+        }
+
+        /// <summary>What the program posts after sign-in (device, model, OS, region); kept per user.</summary>
+        private string PostUserInfo(Request request)
+        {
+            string loginId = request.Value("userid");
+            bool known = FindUser(loginId) != null;
+            if (known)
+            {
+                userInfos[loginId] = request.Text;
+            }
+            return "<userinforesponse><status>" + (known ? "0" : "1") + "</status></userinforesponse>";
+        }
+
+        /// <summary>Buy-now info: the address of the stand-in's payment page for this package, which takes no payment.</summary>
+        private string BuyNowInfo(Request request)
+        {
+            if (FindUser(request.Value("username")) == null || request.Value("packageid") == "")
+            {
+                return "<buynowinforesponse><status>1</status><paymenturl></paymenturl></buynowinforesponse>";
+            }
+            string url = request.BaseUrl + "/payment/";
+            foreach (string name in new[] { "spid", "spcontentid", "packageid", "username", "redirecturl" })
+            {
+                url = WithQuery(url, name, request.Value(name));
+            }
+            return "<buynowinforesponse><status>0</status>" + Element("paymenturl", url) + "</buynowinforesponse>";
+        }
+
+        private string PaymentPage(Request request)
+        {
+            request.ContentType = "text/html";
+            string back = request.Query["redirecturl"] ?? "";
+            return "<html><body><p>Package " + Escape(request.Query["packageid"]) + ": the stand-in takes no payment; the content stays unpaid.</p>"
+                + "<p><a href=\"" + Escape(back) + "\">Back</a></p></body></html>";
+        }
+    }
+}
