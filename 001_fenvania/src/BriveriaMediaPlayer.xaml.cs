@@ -847,6 +847,16 @@ namespace fenvania
             MainWin.b_mute = bMute;
         }
 
+        /// <summary>
+        /// Keeps the open state for the control bar (ControlWindow.PlayerWindow_StatusChange) and
+        /// tells it.
+        /// </summary>
+        void wpfMediaPlayer_StatusChange(object sender, EventArgs e)
+        {
+            this.PlayerStatus = m_MediaPlayer.openState;
+            this.StatusChange();
+        }
+
         void wpfMediaPlayer_PlayStateChange(object sender, _WMPOCXEvents_PlayStateChangeEvent e)
         {
 

@@ -1,3 +1,5 @@
+using fenvania.MainPage;
+
 namespace fenvania
 {
     /// <summary>

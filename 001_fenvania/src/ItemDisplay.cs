@@ -100,6 +100,16 @@ namespace fenvania
             Timer_SetProcess.Tick += new EventHandler(MainWin.SetProcessBar);
         }
 
+        /// <summary>
+        /// For lists built from ContentData: contentlist runs parallel to list, so a chosen item
+        /// can be added to the history.
+        /// </summary>
+        public ItemDisplay(BgPlayWindow win, double width, double height, ArrayList list, ArrayList contentlist, MainWindow vibewin)
+            : this(win, width, height, list, vibewin)
+        {
+            this.PlayList_ContentData = contentlist;
+        }
+
         private void InitControl()
         {
             //wmp区域背景
@@ -182,6 +192,40 @@ namespace fenvania
             MainWin.bInitEnd = true;
         }
 
+        /// <summary>
+        /// The buffering mark that BgPlayWindow.SetMedia shows goes once the media is open.
+        /// </summary>
+        private void MediaPlayer_StatusChange(object sender, EventArgs e)
+        {
+            if (m_MediaPlayer.openState == WMPOpenState.wmposMediaOpen)
+            {
+                MainWin.DisplayBuffering(false);
+            }
+        }
+
+        /// <summary>
+        /// Playing starts the progress timer and shows the pause look on the play button (not for
+        /// radio); at the end of an item the next one plays, once this event has returned, since
+        /// PlayNext disposes the player that raised it.
+        /// </summary>
+        private void MediaPlayer_PlayStateChange(object sender, AxWMPLib._WMPOCXEvents_PlayStateChangeEvent e)
+        {
+            if (m_MediaPlayer.playState == WMPPlayState.wmppsPlaying)
+            {
+                MainWin.CurrentPlayMode = BgPlayWindow.PlayMode.Play;
+                if (MainWin.bRadio == false)
+                {
+                    MainWin.SetPlayButtonPic("Rows[25][20]");
+                }
+                Timer_SetProcess.Start();
+            }
+            else if (m_MediaPlayer.playState == WMPPlayState.wmppsMediaEnded)
+            {
+                Timer_SetProcess.Stop();
+                this.Dispatcher.BeginInvoke(new Action(PlayNext));
+            }
+        }
+
         private void bgItem_ItemSelectChange()
         {
             MainWin.SetPlayButtonPic("Rows[5][20]");    //设置播放状态按钮 为 播放
@@ -229,8 +273,7 @@ namespace fenvania
                         {
                             // PlayList_ContentData is indexed by position with CurrentIndex. It
                             // must stay parallel to PlayList, or this cast picks the wrong entry
-                            // or throws. Nothing in this class fills it, so it has to be filled
-                            // elsewhere before this point.
+                            // or throws. The 6-argument constructor hands it in.
                             VibeWin.localhistory.AddItem((ContentData)PlayList_ContentData[CurrentIndex]);
                             // The history view is rebuilt only while history is showing and
                             // neither search canvas covers it.

@@ -330,6 +330,13 @@ namespace fenvania
             return curList;
         }
 
+        public void ClearAll()
+        {
+            // Every category of this user's region is dropped and the file rewritten empty.
+            curList = new ArrayList();
+            CreateFavoriteListXml(curList);
+        }
+
         public ArrayList DeleteItem(ContentData Item)
         {
             // Like adding, deleting works on a fresh copy read from disk.

@@ -35,6 +35,10 @@ namespace fenvania{
         public string region_info = "";
         public MainPage.MoreclickDelegate clickEvent;
         /// <summary>
+        /// The loader that fetched this item, for its later tab and thumbnail loads.
+        /// </summary>
+        public FreeContentList_Dradefen GetData;
+        /// <summary>
         /// This goes up by one on each failed download of this item and is reset to 0 on success.
         /// It is compared against MAX_ERROR_CNT.
         /// </summary>

@@ -377,7 +377,7 @@ namespace fenvania
         /// Comparison ignores case. "READING" and "BOOK" share one icon, and unknown categories use
         /// a general fallback. A null category would throw at ToUpper.
         /// </summary>
-        private void load_default_icon(string maincatename, Image image_name)
+        internal static void load_default_icon(string maincatename, Image image_name)
         {
             maincatename = maincatename.ToUpper();
 

@@ -206,6 +206,7 @@ namespace fenvania
             this.Width = 330;
             this.Height = 100;
             this.PlayList.Clear();
+            this.PlayList_ContentData.Clear();
             this.SetPlayButtonPic("Rows[5][20]");
             this.CurrentPlayMode = PlayMode.Stop;
             if (data.MainCategoryID.ToLower().Equals("radio"))
@@ -228,9 +229,10 @@ namespace fenvania
                 if (data.MainCategoryID.ToLower().Equals("radio"))
                     item.b_radio = true;
                 this.PlayList.Add(item);
+                this.PlayList_ContentData.Add(data);
                 this.UpdateUI();
-                // The buffering animation starts here. It has to be stopped by a caller through
-                // DisplayBuffering(false).
+                // The buffering animation starts here. ItemDisplay stops it through
+                // DisplayBuffering(false) once the media is open.
                 this.DisplayBuffering(true);
             }
         }
@@ -403,7 +405,7 @@ namespace fenvania
                     UC_Display.Timer_SetProcess.Stop();
                     this.MainCanvas.Children.Remove(UC_Display);
                 }
-                UC_Display = new ItemDisplay(this, 301d, height,this.PlayList, VibeWindow);
+                UC_Display = new ItemDisplay(this, 301d, height,this.PlayList, this.PlayList_ContentData, VibeWindow);
                 this.MainCanvas.Children.Add(UC_Display);
                 Canvas.SetLeft(UC_Display, 10d);
                 Canvas.SetTop(UC_Display, 74d);

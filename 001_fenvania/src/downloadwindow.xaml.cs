@@ -22,7 +22,7 @@ namespace fenvania
     using System.Windows.Threading;
     using System.Xml;
 
-    public class downloadwindow : UserControl, IComponentConnector
+    public partial class downloadwindow : UserControl
     {
         private int dwFlag;
         private System.Collections.ArrayList histlist = new System.Collections.ArrayList();
@@ -67,25 +67,6 @@ namespace fenvania
         private bool b_browser_closed;
         private MyBrower mbw_adobe;
         private DispatcherTimer Ckeck_Adobe_Download_Timer;
-
-        internal Canvas main_grid;
-        internal Image img_title;
-        internal Image img_arrow;
-        internal Image img_currdownerror;
-        internal TextBlock tb_download_num;
-        internal TextBlock tb_download_per;
-        internal Image img_clear_cur;
-        internal Image img_pause_cur;
-        internal Canvas download_pro;
-        internal Image img_progress_cur;
-        internal Image img_progress_left;
-        internal Image img_progress_mid;
-        internal Image img_progress_right;
-        internal Canvas dwWatingListbg;
-        internal Canvas dwWatingList;
-        internal ThreePicButton tp_refresh;
-        internal ThreePicButton tp_deleteall;
-        private bool _contentLoaded;
 
         [DllImport("winInet.dll", EntryPoint = "InternetGetConnectedState")]
         private static extern bool InternetGetConnectedState(ref int dwFlag, int dwReserved);
@@ -215,7 +196,7 @@ namespace fenvania
                     this.m_bPausePic = true;
                     ServicePointManager.DefaultConnectionLimit = 1000;
                     this.dftInfo = new DownLoadFileThread(this.m_url_Path, this.m_save_Path, this.m_fileName, this.m_spcontentid);
-                    this.dftInfo.DownloadChangeEvent += new DownloadDelegate(this.dftInfo_DownloadChangeEvent);
+                    this.dftInfo.DownloadChangeEvent += new DownLoadFileThread.DownloadDelegate(this.dftInfo_DownloadChangeEvent);
                     this.myTimer = new DispatcherTimer();
                     this.myTimer.Interval = new TimeSpan(0, 0, 1);
                     this.myTimer.Tick += new EventHandler(this.RefreshProgress);
@@ -361,7 +342,7 @@ namespace fenvania
                         DPI dpi = common.GetCurrentDPI();
                         if (this.main_win.bOpenAni)
                         {                           
-                            Popup_Animation AnimationPopup = new Popup_Animation((FrameworkElement)this.main_win.messagebox.viewbox, 416.0 / dpi.dpi_x, 308.0 / dpi.dpi_y, this.main_win.Width / dpi.dpi_x, this.main_win.Height / dpi.dpi_y, true);
+                            Popup_Animation AnimationPopup = new Popup_Animation(this.main_win.messagebox.viewbox, 416.0 / dpi.dpi_x, 308.0 / dpi.dpi_y, this.main_win.Width / dpi.dpi_x, this.main_win.Height / dpi.dpi_y, true);
                             AnimationPopup.sb.Begin((FrameworkElement)this.main_win.messagebox.viewbox, true);
                         }
                         this.main_win.messagebox.Show();
@@ -1811,7 +1792,7 @@ namespace fenvania
             this.dftInfo.Abort();
             ServicePointManager.DefaultConnectionLimit = 1000;
             this.dftInfo = new DownLoadFileThread(this.m_current_url, this.m_current_savepath, this.m_current_filename, this.m_current_spcontentid);
-            this.dftInfo.DownloadChangeEvent += new DownloadDelegate(this.dftInfo_DownloadChangeEvent);
+            this.dftInfo.DownloadChangeEvent += new DownLoadFileThread.DownloadDelegate(this.dftInfo_DownloadChangeEvent);
             this.myTimer = new DispatcherTimer();
             this.myTimer.Interval = new TimeSpan(0, 0, 1);
             this.myTimer.Tick += new EventHandler(this.RefreshProgress);
@@ -1838,116 +1819,6 @@ namespace fenvania
            
             return true;
         }
-        [DebuggerNonUserCode, GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (!this._contentLoaded)
-            {
-                this._contentLoaded = true;
-                Uri resourceLocator = new Uri("/DaldaTec.0;component/download/downloadwindow.xaml", UriKind.Relative);
-                Application.LoadComponent(this, resourceLocator);
-            }
-        }
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), DebuggerNonUserCode]
-        internal Delegate _CreateDelegate(Type delegateType, string handler)
-        {
-            return Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0"), EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.main_grid = (Canvas)target;
-                    return;
-
-                case 2:
-                    this.img_title = (Image)target;
-                    return;
-
-
-                case 3:
-                    this.img_arrow = (Image)target;
-                    this.img_arrow.MouseDown += new MouseButtonEventHandler(this.img_arrow_MouseDown);
-                    this.img_arrow.MouseEnter += new MouseEventHandler(this.img_arrow_MouseEnter);
-                    this.img_arrow.MouseLeave += new MouseEventHandler(this.img_arrow_MouseLeave);
-                    this.img_arrow.MouseUp += new MouseButtonEventHandler(this.img_arrow_MouseUp);
-                    return;
-
-                case 4:
-                    this.img_currdownerror = (Image)target;
-                    return;
-
-                case 5:
-                    this.tb_download_num = (TextBlock)target;
-                    return;
-
-
-                case 6:
-                    this.tb_download_per = (TextBlock)target;
-                    return;
-
-                case 7:
-                    this.img_clear_cur = (Image)target;
-                    this.img_clear_cur.MouseDown += new MouseButtonEventHandler(this.img_clear_cur_MouseDown);
-                    this.img_clear_cur.MouseLeave += new MouseEventHandler(this.img_clear_cur_MouseLeave);
-                    this.img_clear_cur.MouseEnter += new MouseEventHandler(this.img_clear_cur_MouseEnter);
-                    this.img_clear_cur.MouseUp += new MouseButtonEventHandler(this.onCancleClicked);
-                    return;
-
-                case 8:
-                    this.img_pause_cur = (Image)target;
-                    this.img_pause_cur.MouseDown += new MouseButtonEventHandler(this.onPauseClicked);
-                    this.img_pause_cur.MouseLeave += new MouseEventHandler(this.img_pause_cur_MouseLeave);
-                    this.img_pause_cur.MouseEnter += new MouseEventHandler(this.img_pause_cur_MouseEnter);
-                    this.img_pause_cur.MouseUp += new MouseButtonEventHandler(this.img_pause_cur_MouseUp);
-                    return;
-
-                case 9:
-                    this.download_pro = (Canvas)target;
-                    return;
-
-                case 10:
-                    this.img_progress_cur = (Image)target;
-                    return;
-
-
-                case 11:
-                    this.img_progress_left = (Image)target;
-                    return;
-
-
-                case 12:
-                    this.img_progress_mid = (Image)target;
-                    return;
-
-
-                case 13:
-                    this.img_progress_right = (Image)target;
-                    return;
-
-
-                case 14:
-                    this.dwWatingListbg = (Canvas)target;
-                    return;
-
-
-                case 15:
-                    this.dwWatingList = (Canvas)target;
-                    return;
-
-
-                case 16:
-                    this.tp_refresh = (ThreePicButton)target;
-                    return;
-
-
-                case 17:
-                    this.tp_deleteall = (ThreePicButton)target;
-                    return;
-        }
-        this._contentLoaded = true;
     }
 }
-}
+

@@ -268,7 +268,7 @@ namespace VibeClientDBRequest
 
 		//发送Request请求,返回值为响应的xml字符串
 
-		private static string SendRequest(string url,string xml)
+		public static string SendRequest(string url,string xml)
 		{
 			try
 			{
@@ -296,7 +296,7 @@ namespace VibeClientDBRequest
 		}
 
 		//返回值为ArrayList（FavContentData）
-		private static ArrayList GetFavoriteArrayList(XmlElement ele)
+		public static ArrayList GetFavoriteArrayList(XmlElement ele)
 		{
 			ArrayList content_array = new ArrayList();
 			XmlNodeList content_node = ele.GetElementsByTagName("Content");
@@ -757,10 +757,6 @@ namespace VibeClientDBRequest
 			xml = xml + "</getcontenturlrequest>";
 		
 			string response = SendRequest(url,xml);
-
-			StreamWriter sw = new StreamWriter("c:\\ex.txt");
-			sw.Write(response);
-			sw.Close();
 
 			try
 			{

@@ -278,13 +278,13 @@ namespace fenvania.MainPage
         }
 
         /// <summary>
-        /// bb is only called when something is attached to it.
+        /// back_fenvania_clickEvent is only called when something is attached to it.
         /// </summary>
         private void tb_fenvania_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (bb != null)
+            if (back_fenvania_clickEvent != null)
             {
-                bb();
+                back_fenvania_clickEvent();
             }
                 
         }
@@ -577,23 +577,23 @@ namespace fenvania.MainPage
         {
             if (lb_tab.Text.ToString() == CommonString.strFeatured)
             {
-                bc();
+                back_free_clickEvent();
             }
             else if (lb_tab.Text.ToString() == CommonString.strMyCollection)
             {
-                bd();
+                back_paid_clickEvent();
             }
             else if (lb_tab.Text.ToString() == CommonString.strFav)
             {
-                be();
+                back_fav_clickEvent();
             }
             else if (lb_tab.Text.ToString() == CommonString.strPly)
             {
-                bf();
+                back_ply_clickEvent();
             }
             else if (lb_tab.Text.ToString() == CommonString.strAll)
             {
-                bg();
+                back_all_clickEvent();
             }
         }
 
@@ -891,6 +891,30 @@ namespace fenvania.MainPage
                         {
                             ((Thumbnail)AllThumbnail[j]).Thumbnail_changedata(((ContentData)m_contentlist[i]));
                         }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Updates the shown thumbnails of one item with fresh data, matched by SPContentID.
+        /// </summary>
+        public void RefreshAllThumbnailList(ContentData m_data)
+        {
+            for (int i = 0; i < AllThumbnail.Count; i++)
+            {
+                if ((i + 1) % Y_NUM == 0)
+                {
+                    if (((ThumbnailWithBack)AllThumbnail[i]).m_Data.SPContentID == m_data.SPContentID)
+                    {
+                        ((ThumbnailWithBack)AllThumbnail[i]).Thumbnail_changedata(m_data);
+                    }
+                }
+                else
+                {
+                    if (((Thumbnail)AllThumbnail[i]).m_Data.SPContentID == m_data.SPContentID)
+                    {
+                        ((Thumbnail)AllThumbnail[i]).Thumbnail_changedata(m_data);
                     }
                 }
             }

@@ -11,7 +11,7 @@ using System.Windows.Threading;
 
 namespace fenvania.MainPage
 {
-	public partial class content_list : UserControl, IComponentConnector
+	public partial class content_list : UserControl
 	{
 		public content_list(ArrayList historylist, MainWindow mainwindow, bool b_listview, string searchkey)
 		{
@@ -236,7 +236,7 @@ namespace fenvania.MainPage
 						}
 						else
 						{
-							fenvania.MainPage.Thumbnail value = this.add_content(contentdata, content_list_sub.sub_wrappanel, false);
+							Thumbnail value = this.add_content(contentdata, content_list_sub.sub_wrappanel, false);
 							this.AllThumbnail.Add(value);
 						}
 					}
@@ -259,7 +259,7 @@ namespace fenvania.MainPage
 						}
 						else
 						{
-                            fenvania.MainPage.Thumbnail value2 = this.add_content(contentdata2, content_list_sub2.sub_wrappanel, false);
+                            Thumbnail value2 = this.add_content(contentdata2, content_list_sub2.sub_wrappanel, false);
 							this.AllThumbnail.Add(value2);
 						}
 					}

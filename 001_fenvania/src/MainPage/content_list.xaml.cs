@@ -183,6 +183,10 @@ namespace fenvania.MainPage
         }
         private string load_str_maincate(string maincatename)
         {
+            return load_str_maincate(main_win, maincatename);
+        }
+        internal static string load_str_maincate(MainWindow main_win, string maincatename)
+        {
             string ret = "";
             // A name from the feature content list, when one is loaded, takes priority. The
             // built-in mapping is used only when that lookup returns an empty string.
@@ -430,15 +434,15 @@ namespace fenvania.MainPage
                 sp_dropdown_list = new ArrayList();
                 for(int n=0;n<m_MainCategoryItem.SpList.Count;n++)
                 {
-                    DropDownItem combo1 = new DropDownItem(n, ((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[n]).strSpName, 120, 21);
+                    DropDownItem combo1 = new DropDownItem(n, ((CommonSpItem)m_MainCategoryItem.SpList[n]).strSpName, 120, 21);
                     combo1.clickEvent3 += new ComboDelegate(SP_DropdownItem_Click);
                     dropdown_list_sp.Children.Add(combo1);
                     sp_dropdown_list.Add(combo1);
                 }
                 // m_sp_index must be a valid index into SpList. This is only reached when SpList
                 // has at least one item.
-                lb_sp.Text = ((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).strSpName;
-                if (((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList.Count > 0)
+                lb_sp.Text = ((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).strSpName;
+                if (((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList.Count > 0)
                 {
                     // The arrow and subcategory selector are added back only when they are absent.
                     // This keeps a rebuild from adding the same child twice, which WPF rejects.
@@ -459,16 +463,16 @@ namespace fenvania.MainPage
                     // never survives a provider change.
                     AllIndex = -1;
                     List<UIElement> list = new List<UIElement>();
-                    for (int n = 0; n < ((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList.Count; n++)
+                    for (int n = 0; n < ((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList.Count; n++)
                     {
-                        if (!((fenvania.MainPage.CommonSubcategoryItem)((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[n]).b_add_all)
+                        if (!((CommonSubcategoryItem)((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[n]).b_add_all)
                         {
-                            DropDownItem combo2 = new DropDownItem(n, ((fenvania.MainPage.CommonSubcategoryItem)((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[n]).strSubcategoryName, 120, 21);
+                            DropDownItem combo2 = new DropDownItem(n, ((CommonSubcategoryItem)((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[n]).strSubcategoryName, 120, 21);
                             combo2.clickEvent3 += new ComboDelegate(Subcate_DropdownItem_Click);
                             // The threshold compares the full subcategory count, including the
                             // entries skipped by b_add_all, so the scroll viewer can be used even
                             // when fewer items are actually shown.
-                            if (((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList.Count > dropdown_item_cnt)
+                            if (((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList.Count > dropdown_item_cnt)
                             {
                                 combo2.Setlb_nameWidth();
                                 list.Add(combo2);
@@ -480,7 +484,7 @@ namespace fenvania.MainPage
                             subcate_dropdown_list.Add(combo2);
                             // An empty subcategory id marks the "all" entry. Its position is kept
                             // in AllIndex, which stays -1 when there is no such entry.
-                            if (((fenvania.MainPage.CommonSubcategoryItem)((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[n]).strSubcategoryId == "")
+                            if (((CommonSubcategoryItem)((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[n]).strSubcategoryId == "")
                             {
                                 AllIndex = n;
                             }
@@ -496,12 +500,12 @@ namespace fenvania.MainPage
                     // m_subcategory_index indexes the full SubcategoryList, not the dropdown, so
                     // it can point at an entry that was left out of the dropdown. It must be in
                     // range for the current provider.
-                    lb_subcate.Text = ((fenvania.MainPage.CommonSubcategoryItem)((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[m_subcategory_index]).strSubcategoryName;
+                    lb_subcate.Text = ((CommonSubcategoryItem)((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[m_subcategory_index]).strSubcategoryName;
 
                     // The price filter is shown only for providers whose API version is not "2.0"
                     // and only while the paid tab image is hidden. Otherwise both the arrow and
                     // the selector are hidden.
-                    if (((fenvania.MainPage.CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).strApiVersion != "2.0" && main_win.img_paid.Visibility==Visibility.Hidden)
+                    if (((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).strApiVersion != "2.0" && main_win.img_paid.Visibility==Visibility.Hidden)
                     {
                         img_arrow4.Visibility = Visibility.Visible;
                         contentprice_canvas.Visibility = Visibility.Visible;
