@@ -426,6 +426,16 @@ namespace fenvania
         {
             main_win = mainwindow;
             b_InitPopup = binitpopup;
+            // The first build of the page makes the popup its rows open; a playlist page is then
+            // rebuilt when the popup changes a playlist.
+            if (b_InitPopup)
+            {
+                main_win.InitContentPopup();
+                if (mode == 2)
+                {
+                    main_win.contentpopup.PlyRefresh_Listview_Event += new PlyRefresh_Listview_Delegate(Refresh_listview);
+                }
+            }
             if (mode == 1) //favorite
             {
                 favorite_list = contentlist;

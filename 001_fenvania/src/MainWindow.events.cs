@@ -78,13 +78,17 @@ namespace fenvania
         /// </summary>
         private void tb_welcomepage_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            InitPromotionPage();
+            m_promotionpage.promotionPageShow();
+            m_promotionpage.Show();
+        }
+        private void InitPromotionPage()
+        {
             if (m_promotionpage == null)
             {
                 m_promotionpage = new PromotionPage(this, Promotion_WebBrowser);
                 m_promotionpage.promotion_clickEvent += new PromotionDelegate(promotion_clickEvent);
             }
-            m_promotionpage.promotionPageShow();
-            m_promotionpage.Show();
         }
         private void promotion_clickEvent(string type)
         {
@@ -305,6 +309,13 @@ namespace fenvania
             uifunc.ReadLocalXml();
             uifunc.RefreshFavoriteIcon();
             uifunc.RefreshDownloadIcon();
+            // The session holds for an hour; after it, purchase and protected content ask for the
+            // password again (ConfirmPage).
+            m_expireddate = DateTime.Now.AddHours(1);
+            // The user's favourites are merged with the server's (FavUpData_Finish reads them again).
+            m_favupdata = new FavUpData(this);
+            m_favupdata.clickEvent += new GetFinshDelegate(FavUpData_Finish);
+            m_favupdata.GetFav();
             if (b_paid_login_click)
             {
                 b_paid_login_click = false;
@@ -409,13 +420,66 @@ namespace fenvania
             data.SPID = query["spid"] ?? "";
             data.SPContentID = query["spcontentid"] ?? "";
             data.MainCategoryID = query["maincategoryid"] ?? "";
+            InitContentPopup();
+            contentpopup.Thumbnail_Click(data, false, true, false);
+        }
+
+        /// <summary>
+        /// The content popup every tile opens, made once, above the pages (z-index 15).
+        /// </summary>
+        public void InitContentPopup()
+        {
             if (contentpopup == null)
             {
                 contentpopup = new content_popup(this);
                 Panel.SetZIndex(contentpopup, 15);
                 main_canvas.Children.Add(contentpopup);
             }
-            contentpopup.Thumbnail_Click(data, false, true, false);
+        }
+
+        /// <summary>
+        /// The licence page shows on the promotion page until it is accepted once; accepting it
+        /// opens the promotion, and Cancel ends the program.
+        /// </summary>
+        private void ShowLicensePage()
+        {
+            if (RegistryOperations.GetKeyVauleFromReg(RegistryOperations.VibeSubKey, "eula") == "1")
+            {
+                return;
+            }
+            // The promotion's browser is loaded only after the page: a hosted browser would
+            // cover it.
+            InitPromotionPage();
+            LicensePage licensepage = new LicensePage(this);
+            licensepage.SetEULAEvent += new SetEULADelegate(LicensePage_SetEULAEvent);
+            m_promotionpage.main_canvas.Children.Add(licensepage);
+            Panel.SetZIndex(licensepage, 30);
+            m_promotionpage.Show();
+        }
+        private void LicensePage_SetEULAEvent()
+        {
+            RegistryOperations.SetKeyVauleToReg(RegistryOperations.VibeSubKey, "eula", "1");
+            m_promotionpage.promotionPageShow();
+        }
+
+        /// <summary>
+        /// FavUpData reports from its own thread: after the sync at login the merged favourites
+        /// are read again; after the upload at exit the logout goes on (login_window.Logout).
+        /// </summary>
+        private void FavUpData_Finish(FavUpData favupdata)
+        {
+            Dispatcher.BeginInvoke(new Action(delegate
+            {
+                if (favupdata.b_UpFavWithClose)
+                {
+                    windowlogin.Logout(2);
+                }
+                else
+                {
+                    uifunc.ReadLocalXml();
+                    uifunc.RefreshFavoriteIcon();
+                }
+            }));
         }
     }
 }

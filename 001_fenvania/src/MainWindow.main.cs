@@ -86,6 +86,10 @@ namespace fenvania
                 uifunc.CloseWaitWindow();
                 uifunc.PreDataOk();
                 uifunc.ShowStore();
+                ShowLicensePage();
+                // The update checker runs beside the program; NotifyLivaUpData tells it when the
+                // program closes.
+                uifunc.CallLiveUpData();
             }
             else if (msg == WM_MESSAGE.MS_LoginOk)
             {

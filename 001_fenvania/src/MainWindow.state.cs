@@ -26,6 +26,7 @@ namespace fenvania
         public BgPlayWindow BackgroundPlayWindowWithExternPlayer;
         public PromotionPage m_promotionpage;
         public ExtendWebBrowser Promotion_WebBrowser;
+        public FavUpData m_favupdata;
         public System.Windows.Forms.NotifyIcon notifyIcon;
         public DispatcherTimer myTimer_ItemMoveAni_Return;
         public ListviewContainer LC_Free;

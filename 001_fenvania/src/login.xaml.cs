@@ -118,6 +118,16 @@ namespace fenvania
 
         public void Logout(int type) //type 1:logout 2:logout && exit
         {
+            // The user's favourites go up to the server first; on exit the logout waits for them
+            // (MainWindow.FavUpData_Finish calls Logout(2) again).
+            if (main_win.m_favupdata != null && !main_win.m_favupdata.b_UpFavWithClose)
+            {
+                main_win.m_favupdata.StartUpDataThread(type == 2);
+                if (type == 2)
+                {
+                    return;
+                }
+            }
             m_type = type;
             string queryurl = Config.getValue("headquarterhost") + "/client/webmethod/userinfo/validateticket.php/?deviceid=" + main_win.UserManager.DeviceID + "&type=" + type.ToString();
             if (wbs_access == null)

@@ -69,6 +69,8 @@ namespace fenvania.MainPage
             lb_1.Content = content_list.load_str_maincate(main_win, maincategoryitem.strMainCategoryName);
             // A store column's "More" opens its category's more page in the main window.
             clickEvent += new MoreclickDelegate(main_win.More_clickEvent);
+            // Its tiles open the content popup.
+            main_win.InitContentPopup();
         }
 
         public ContentContainer(FavlistItem_Dradefen favlistitem, MainWindow mainwindow)
