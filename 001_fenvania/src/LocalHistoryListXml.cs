@@ -70,9 +70,16 @@ namespace fenvania
             this.ReadHistoryListXml();
             if (curList != null)
             {
-                // Removes the first element that equals Item under ContentData's equality. If none
-                // does, the list is unchanged but is still written back.
-                curList.Remove(Item);
+                // The re-read list holds new objects, so the entry is found by its content id: the
+                // first match goes. If none matches, the list is unchanged but is still written back.
+                for (int i = 0; i < curList.Count; i++)
+                {
+                    if (((ContentData)curList[i]).SPContentID == Item.SPContentID)
+                    {
+                        curList.RemoveAt(i);
+                        break;
+                    }
+                }
             }
             CreateHistoryListXml(curList);
             return curList;

@@ -247,7 +247,8 @@ namespace fenvania
                     doc.Load(strListFilepath);
                     foreach (XmlNode node in doc.SelectSingleNode("CONTENTLIST").ChildNodes)
                     {
-                        if (node.Name == "ITEM")
+                        // A deleted entry is left as an empty ITEM.
+                        if (node.Name == "ITEM" && node.SelectSingleNode("SpContentID") != null)
                         {
                             idlist.Add(node.SelectSingleNode("SpContentID").InnerText);
                         }

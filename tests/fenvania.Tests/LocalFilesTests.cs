@@ -137,7 +137,7 @@ namespace fenvania.Tests
             Assert.Equal("h1", names[199]);
         }
 
-        [Fact(Skip = "fault: LocalHistoryListXml.DeleteItem re-reads the file and then removes by reference, so no entry is ever removed")]
+        [Fact]
         public void HistoryDeletesTheEntryItListed()
         {
             LocalHistoryListXml history = new LocalHistoryListXml(user, "TW");
