@@ -404,7 +404,19 @@ namespace fenvania
                 return false;
             }
             int.TryParse(root.GetAttribute("count"), out count);
-            foreach (FavContentData content in VibeRequest.GetFavoriteArrayList(root))
+            ArrayList contents;
+            try
+            {
+                contents = VibeRequest.GetFavoriteArrayList(root);
+            }
+            catch (Exception ex)
+            {
+                // A Content element the parser can't read (no parent id or name, a URI with no
+                // MIMEType) fails the whole reply, as in 004's own requests.
+                Log.Error(Log.GetLineNum(), "GetContentList: " + ex.Message);
+                return false;
+            }
+            foreach (FavContentData content in contents)
             {
                 ContentData data = new ContentData();
                 data.CurrentPage = currentpage;

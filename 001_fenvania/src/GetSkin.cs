@@ -10,7 +10,7 @@ namespace fenvania
     /// </summary>
     public class GetSkin
     {
-        public const string SkinTableFile = "skintable.csv";
+        private const string SkinTableFile = "skintable.csv";
 
         public static DataTable GetDefaultSkin()
         {

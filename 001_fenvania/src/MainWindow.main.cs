@@ -51,15 +51,12 @@ namespace fenvania
 
         private void Check_FeaturedData(object sender, EventArgs e)
         {
+            // The tree is marked whole after a web error too; one provider's failed request may
+            // set m_webexception while the tree is still loading, so only the whole tree counts.
             if (UserManager.GetFeatureContentList.m_common_MainCategoryList.b_AllMaincategoryOk)
             {
                 Check_FeaturedData_Timer.Stop();
-                SendMessageToMainWin(WM_MESSAGE.MS_GetDataOk);
-            }
-            else if (UserManager.GetFeatureContentList.m_webexception != "")
-            {
-                Check_FeaturedData_Timer.Stop();
-                SendMessageToMainWin(WM_MESSAGE.MS_WebFailed);
+                SendMessageToMainWin(UserManager.GetFeatureContentList.m_webexception == "" ? WM_MESSAGE.MS_GetDataOk : WM_MESSAGE.MS_WebFailed);
             }
         }
 

@@ -73,16 +73,7 @@ namespace fenvania
             img_unchecked.Visibility = System.Windows.Visibility.Collapsed;
 
             //标识fav
-            if (main_win.fav_id_list.IndexOf(m_Data.SPContentID) != -1)
-            {
-                imageFav.Visibility = System.Windows.Visibility.Visible;
-            }
-            else
-            {
-                imageFav.Visibility = System.Windows.Visibility.Collapsed;
-            }
-
-            LoadTag();
+            Thumbnail_changedata(Data);
         }
 
         private void Thumbnail_Loaded(object sender, RoutedEventArgs e)

@@ -113,7 +113,7 @@ namespace fenvania
                 }
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 {
-                    string ticket = HttpUtility.ParseQueryString(response.ResponseUri.Query)["t"];
+                    string ticket = common.GetQueryString(response.ResponseUri)["t"];
                     return ticket == null ? "" : ticket;
                 }
             }

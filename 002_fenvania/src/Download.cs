@@ -406,7 +406,6 @@ namespace fenvania
             {
                 System.Console.WriteLine(e.ToString());
                 error_message = (e.ToString());
-                File.Delete(save_Path + fileDownTmp);
                 //接続に失敗しました
                 processDownLoad = -1;
                 _downloadChangeEvent((int)processDownLoad);
@@ -414,6 +413,8 @@ namespace fenvania
                     fs.Close();
                 if (ns != null)
                     ns.Close();
+                // The temp file can only be deleted once its stream is closed.
+                File.Delete(save_Path + fileDownTmp);
                 return;
             }
             //ダウンロード開始

@@ -18,6 +18,9 @@ namespace fenvania.Tests
             Assert.Equal(new object[] { "11", "22", "33" }, ids.ToArray());
         }
 
+        // The ImageCache folder FileCache keeps under the local application data.
+        private static readonly string ImgDir = string.Format("{0}/Briveria/\\Vibe\\UserData\\ImageCache\\", Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
+
         [Fact]
         public void FileCacheStoresAPictureUnderTheCrcOfItsAddress()
         {
@@ -27,9 +30,9 @@ namespace fenvania.Tests
                 var crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
                 crc.Update(Encoding.Default.GetBytes(server.Url));
                 FileCache cache = FileCache.getFileCache();
-                File.Delete(PrefSetting.sImgDir + crc.Value);
+                File.Delete(ImgDir + crc.Value);
                 cache.FromUrl(server.Url);
-                Assert.Equal(data, File.ReadAllBytes(PrefSetting.sImgDir + crc.Value));
+                Assert.Equal(data, File.ReadAllBytes(ImgDir + crc.Value));
             }
         }
 
@@ -38,9 +41,9 @@ namespace fenvania.Tests
         {
             // 1041342088 is the standard CRC-32 of the address.
             FileCache cache = FileCache.getFileCache();
-            File.Delete(PrefSetting.sImgDir + "1041342088.err");
+            File.Delete(ImgDir + "1041342088.err");
             cache.FromUrl("http://127.0.0.1:1/cover.png");
-            Assert.True(File.Exists(PrefSetting.sImgDir + "1041342088.err"));
+            Assert.True(File.Exists(ImgDir + "1041342088.err"));
         }
     }
 }
