@@ -12,7 +12,6 @@ namespace VibeServer
     public partial class Server
     {
         private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
-        private readonly Dictionary<string, string> userInfos = new Dictionary<string, string>();
         private readonly HashSet<string> paid = new HashSet<string>();
 
         private void AddClientRoutes()
@@ -20,7 +19,7 @@ namespace VibeServer
             AddRoute("/access/requestticket/", RequestTicket);
             AddRoute("/access/logout/", Logout);
             AddRoute("/access/appvalidateticket/", ValidateTicket);
-            AddRoute("/client/webmethod/userinfo/validateticket.php/", r => Page(r, r.Query["t"] != null ? "Signed in." : "Signed out."));
+            AddRoute("/client/webmethod/userinfo/validateticket.php/", r => Page(r, TicketUser(r.Query["t"]) != null ? "Signed in." : "Signed out."));
             AddRoute("/client/webmethod/userinfo/", PostUserInfo);
             AddRoute("/client/webmethod/PromotionEnd.php", r => Page(r, "Done."));
             AddRoute("/client/buynowinfo/", BuyNowInfo);
@@ -36,7 +35,7 @@ namespace VibeServer
             }
         }
 
-        public bool IsPaid(string loginId, string spId, string spContentId)
+        private bool IsPaid(string loginId, string spId, string spContentId)
         {
             lock (sync)
             {
@@ -101,16 +100,10 @@ namespace VibeServer
             return "";
         }
 
-        /// <summary>What the program posts after sign-in (device, model, OS, region); kept per user.</summary>
+        /// <summary>What the program posts after sign-in (device, model, OS, region): taken for a known user.</summary>
         private string PostUserInfo(Request request)
         {
-            string loginId = request.Value("userid");
-            bool known = FindUser(loginId) != null;
-            if (known)
-            {
-                userInfos[loginId] = request.Text;
-            }
-            return "<userinforesponse><status>" + (known ? "0" : "1") + "</status></userinforesponse>";
+            return "<userinforesponse><status>" + (FindUser(request.Value("userid")) != null ? "0" : "1") + "</status></userinforesponse>";
         }
 
         /// <summary>Buy-now info: the address of the stand-in's payment page for this package, which takes no payment.</summary>
@@ -120,12 +113,14 @@ namespace VibeServer
             {
                 return "<buynowinforesponse><status>1</status><paymenturl></paymenturl></buynowinforesponse>";
             }
-            string url = request.BaseUrl + "/payment/";
-            foreach (string name in new[] { "spid", "spcontentid", "packageid", "username", "redirecturl" })
-            {
-                url = WithQuery(url, name, request.Value(name));
-            }
-            return "<buynowinforesponse><status>0</status>" + Element("paymenturl", url) + "</buynowinforesponse>";
+            return "<buynowinforesponse><status>0</status>" + Element("paymenturl", PaymentUrl(request, request.Value("packageid"), request.Value("username"))) + "</buynowinforesponse>";
+        }
+
+        /// <summary>The stand-in's payment page for a package of the request's spid and spcontentid, which takes no payment.</summary>
+        protected internal static string PaymentUrl(Request request, string packageId, string userName)
+        {
+            string url = WithQuery(WithQuery(request.BaseUrl + "/payment/", "spid", request.Value("spid")), "spcontentid", request.Value("spcontentid"));
+            return WithQuery(WithQuery(WithQuery(url, "packageid", packageId), "username", userName), "redirecturl", request.Value("redirecturl"));
         }
 
         private string PaymentPage(Request request)

@@ -154,7 +154,7 @@ namespace VibeServer
                 {
                     content.RemoveChild(package);
                 }
-                foreach (string name in new[] { "PreviewURI", "PremiumURI", "DownloadURI" })
+                foreach (string name in new[] { "PreviewURI", "PremiumURI", "DownloadURI", "CoverPicURI" })
                 {
                     if (content[name] != null)
                     {
@@ -179,7 +179,7 @@ namespace VibeServer
             {
                 foreach (XmlElement package in item.SelectNodes("package"))
                 {
-                    reply.Append("<package>").Append(Element("packageid", Child(package, "packageid"))).Append(Element("paymenturl", request.BaseUrl + "/payment/"))
+                    reply.Append("<package>").Append(Element("packageid", Child(package, "packageid"))).Append(Element("paymenturl", PaymentUrl(request, Child(package, "packageid"), request.Value("userid"))))
                         .Append(Element("packagedesc", Child(package, "packagedesc"))).Append(Element("price", Child(package, "price"))).Append(Element("currency", Child(package, "currency"))).Append("</package>");
                 }
             }

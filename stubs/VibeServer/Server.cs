@@ -23,7 +23,6 @@ namespace VibeServer
         public XmlDocument Body;
         public NameValueCollection Query;
         public NameValueCollection Form;
-        public NameValueCollection Headers;
         public string BaseUrl;
         public string ContentType = "text/xml";
         public string Location;
@@ -86,15 +85,22 @@ namespace VibeServer
         {
             if (port == 0)
             {
-                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
+                port = FreePort();
             }
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
+            return port;
+        }
+
+        /// <summary>A loopback port free at the time of the call.</summary>
+        public static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
             return port;
         }
 
@@ -183,7 +189,6 @@ namespace VibeServer
             request.Path = http.Url.AbsolutePath;
             request.Method = http.HttpMethod;
             request.Query = http.QueryString;
-            request.Headers = http.Headers;
             request.BaseUrl = "http://" + http.Url.Authority;
             using (StreamReader reader = new StreamReader(http.InputStream, Encoding.UTF8))
             {

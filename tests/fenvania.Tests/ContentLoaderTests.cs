@@ -14,7 +14,7 @@ namespace fenvania.Tests
     /// <summary>The session and its content lists (UserManager -> CommonContentList) against the stand-in's content data.</summary>
     public class ContentLoaderTests : IClassFixture<VibeServerFixture>
     {
-        private static void WaitFor(Func<bool> done)
+        internal static void WaitFor(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done())
@@ -150,10 +150,7 @@ namespace fenvania.Tests
         [Fact]
         public void WebErrorIsCountedAndReported()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int closedPort = VibeServer.Server.FreePort();
             CommonContentList feature = Session("TW").GetFeatureContentList;
             Assert.Equal("", feature.m_webexception);
             CommonMainCategoryItem video = Video(feature);

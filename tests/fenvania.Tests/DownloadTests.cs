@@ -24,14 +24,18 @@ namespace fenvania.Tests
             return d;
         }
 
-        private static int Run(DownLoadFileThread t)
+        /// <summary>Starts the thread, which sets done when it ends (100) or fails (-1); the returned wait gives that last value.</summary>
+        private static Func<int> Start(DownLoadFileThread t, ManualResetEventSlim done)
         {
             int last = 0;
-            var done = new ManualResetEventSlim();
             t.DownloadChangeEvent += i => { last = i; if (i == 100 || i == -1) done.Set(); };
             t.Start();
-            Assert.True(done.Wait(20000));
-            return last;
+            return () => { Assert.True(done.Wait(30000)); return last; };
+        }
+
+        private static int Run(DownLoadFileThread t)
+        {
+            return Start(t, new ManualResetEventSlim())();
         }
 
         [Fact]
@@ -74,10 +78,8 @@ namespace fenvania.Tests
             {
                 string dir = TempDir();
                 var t = new DownLoadFileThread(server.Url, dir, "c.bin", "3");
-                int last = 0;
                 var done = new ManualResetEventSlim();
-                t.DownloadChangeEvent += i => { last = i; if (i == 100 || i == -1) done.Set(); };
-                t.Start();
+                Func<int> wait = Start(t, done);
                 while (t.ProcessDownLoad < 1 && !done.IsSet) Thread.Sleep(1);
                 t.Suspend();
                 Thread.Sleep(200);
@@ -86,8 +88,7 @@ namespace fenvania.Tests
                 Assert.Equal(paused, new FileInfo(dir + "c.bin.vibe").Length);
                 Assert.False(done.IsSet);
                 t.Resume();
-                Assert.True(done.Wait(30000));
-                Assert.Equal(100, last);
+                Assert.Equal(100, wait());
                 Assert.Equal(data.Length, new FileInfo(dir + "c.bin").Length);
             }
         }

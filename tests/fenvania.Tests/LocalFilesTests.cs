@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Microsoft.Win32;
 using Xunit;
 
@@ -22,14 +20,7 @@ namespace fenvania.Tests
     public class LocalFilesTests : IClassFixture<VibeServerFixture>
     {
         private readonly string user = "u" + Guid.NewGuid().ToString("N");
-        private readonly string data;
-
-        public LocalFilesTests()
-        {
-            Type paths = typeof(UserManager).Assembly.GetType("fenvania.CommonStringPath");
-            paths.GetMethod("InitPath").Invoke(null, null);
-            data = (string)paths.GetField("commonpath").GetValue(null);
-        }
+        private readonly string data = VibeServerFixture.DataPath;
 
         private static ContentData Content(string name, string categoryId, string categoryName, string playlistId)
         {
@@ -195,11 +186,7 @@ namespace fenvania.Tests
 
                 UserManager session = new UserManager();
                 Assert.Equal(new[] { "1", "amy", "secret", "US" }, new[] { session.loginmethod, session.m_UserId, session.m_Pwd, session.region_info });
-                Stopwatch watch = Stopwatch.StartNew();
-                while (session.regionList.Count == 0 && watch.Elapsed < TimeSpan.FromSeconds(20))
-                {
-                    Thread.Sleep(20);
-                }
+                ContentLoaderTests.WaitFor(() => session.regionList.Count != 0);
                 Assert.Equal(new[] { "GB" }, session.regionList.Cast<RegionXmlItem>().Select(r => r.code));
             }
             finally

@@ -1,13 +1,12 @@
 using System;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 
 namespace fenvania.Tests
 {
     /// <summary>
     /// Serves one byte array on a free loopback port, honouring "Range: bytes=N-", and records the
-    /// Range header of each request. Each request can be held back until a test lets it go.
+    /// Range header of each request.
     /// </summary>
     public sealed class LoopbackFileServer : IDisposable
     {
@@ -15,15 +14,11 @@ namespace fenvania.Tests
         private readonly byte[] body;
         public readonly string Url;
         public string LastRange;
-        public int Requests;
 
         public LoopbackFileServer(byte[] body)
         {
             this.body = body;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = VibeServer.Server.FreePort();
             Url = "http://127.0.0.1:" + port + "/file.bin";
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
@@ -38,7 +33,6 @@ namespace fenvania.Tests
                 try { ctx = listener.GetContext(); } catch { return; }
                 try
                 {
-                    Interlocked.Increment(ref Requests);
                     string range = ctx.Request.Headers["Range"];
                     if (ctx.Request.HttpMethod == "HEAD")
                     {

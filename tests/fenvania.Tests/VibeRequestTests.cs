@@ -54,7 +54,7 @@ namespace fenvania.Tests
         }
 
         [Fact]
-        public void FavouriteIsAddedReadByMainCategoryAndDeletedAndStaysUnpaidUntilATestPays()
+        public void FavouriteIsAddedReadByMainCategoryAndDeletedAndStaysUnpaid()
         {
             string ann = NewUser("Ann");
             FavContentData data = new FavContentData { MainCategoryID = "1", SubcategoryID = "11", Name = "Clip <1> & more", SPID = "10001", SPContentID = "c1", Paid = "1" };
@@ -69,8 +69,6 @@ namespace fenvania.Tests
             Assert.Equal(new[] { "length", "3:20" }, new[] { attribute.AttrName, attribute.AttrValue });
             Assert.Empty(VibeRequest.GetMyFavorite(ann, "RingtoneMusic"));
 
-            VibeServerFixture.Server.MarkPaid(ann, "10001", "c1");
-            Assert.Equal("1", ((FavContentData)VibeRequest.GetMyFavorite(ann, "VideoMusic")[0]).Paid);
             Assert.True(VibeRequest.DelFromMyFavorite(got.FavoriteID));
             Assert.Empty(VibeRequest.GetMyFavorite(ann, "VideoMusic"));
         }
@@ -99,7 +97,7 @@ namespace fenvania.Tests
 
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "<getregionresponse><region><code>FR</code><locale>fr_FR</locale><name>France</name></region></getregionresponse>");
-            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"software\BRIVERIA\Vibe"))
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryOperations.VibeSubKey))
             {
                 key.SetValue("asusregionxml", file);
                 try

@@ -9,8 +9,8 @@ namespace fenvania.Tests
     /// <summary>
     /// The server stand-in, started once per test run on a free loopback port, with the settings the code
     /// reads pointed at it: 004's host, and HKCU\software\BRIVERIA\Vibe host, liveupdatehost, region and
-    /// Datapath (a fresh temp folder with a trailing separator). Use the static members, or take it as a
-    /// class or collection fixture.
+    /// Datapath (a fresh temp folder with a trailing separator), which the program's data path
+    /// (CommonStringPath.InitPath) then takes. Use the static members, or take it as a class or collection fixture.
     /// </summary>
     public class VibeServerFixture
     {
@@ -46,13 +46,14 @@ namespace fenvania.Tests
                 BaseUrl = "http://127.0.0.1:" + started.Start(0);
                 DataPath = Path.Combine(Path.GetTempPath(), "vibe" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
                 Directory.CreateDirectory(DataPath);
-                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"software\BRIVERIA\Vibe"))
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(RegistryOperations.VibeSubKey))
                 {
                     key.SetValue("host", BaseUrl);
                     key.SetValue("liveupdatehost", BaseUrl);
                     key.SetValue("region", "TW");
                     key.SetValue("Datapath", DataPath);
                 }
+                typeof(UserManager).Assembly.GetType("fenvania.CommonStringPath").GetMethod("InitPath").Invoke(null, null);
                 VibeRequest.SetHost(BaseUrl);
                 server = started;
             }
