@@ -123,24 +123,28 @@ namespace fenvania
                 // 添加返回,前进,刷新,关闭按钮
                 BackButton.Width = 39;
                 BackButton.Height = 31;
+                BackButton.ButtonImagePath = "Rows[14][0]";
                 Canvas.SetLeft(BackButton, 17);
                 Canvas.SetTop(BackButton, 6);
                 BackButton.Click += BackButton_Click;
 
                 GoButton.Width = 39;
                 GoButton.Height = 31;
+                GoButton.ButtonImagePath = "Rows[15][0]";
                 Canvas.SetLeft(GoButton, 70);
                 Canvas.SetTop(GoButton, 6);
                 GoButton.Click += GoButton_Click;
 
                 RefreshButton.Width = 39;
                 RefreshButton.Height = 31;
+                RefreshButton.ButtonImagePath = "Rows[16][0]";
                 Canvas.SetLeft(RefreshButton, 123);
                 Canvas.SetTop(RefreshButton, 6);
                 RefreshButton.Click += RefreshButton_Click;
 
                 CloseButton.Width = 31;
                 CloseButton.Height = 31;
+                CloseButton.ButtonImagePath = "Rows[13][0]";
                 // The close button is anchored 51 units in from the right edge, so it follows the
                 // canvas width.
                 Canvas.SetLeft(CloseButton, MainCanvas.Width - 51);

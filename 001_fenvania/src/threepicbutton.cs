@@ -61,5 +61,27 @@ namespace fenvania
 			get { return (Brush)GetValue(PressedBackgroundProperty); }
 			set { SetValue(PressedBackgroundProperty, value); }
 		} 		
+
+		private string buttonImagePath;
+
+		/// <summary>
+		/// A skin-table path that gives the normal, mouse-over and pressed looks alike, with the
+		/// button_threepic style.
+		/// </summary>
+		public string ButtonImagePath
+		{
+			get { return buttonImagePath; }
+			set
+			{
+				buttonImagePath = value;
+				new SetThreePicBtnBinding(this, value, value, value);
+			}
+		}
+
+		public object ButtonContent
+		{
+			get { return Content; }
+			set { Content = value; }
+		}
 	}
 }
