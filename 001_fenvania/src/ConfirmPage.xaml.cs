@@ -42,6 +42,8 @@ namespace fenvania
         {    
             InitializeComponent();
             main_win = mainwindow;
+            button1.Content = CommonString.strOk;
+            button2.Content = CommonString.strCancel;
 
             // The control covers the whole current resolution so the canvas can center or stretch
             // the 416x235 dialog inside it.
