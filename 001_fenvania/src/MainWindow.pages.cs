@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AxWMPLib;
 using System.Windows.Threading;
+using ZALSAZO.ComLib;
 namespace fenvania
 {
     public partial class MainWindow : Window

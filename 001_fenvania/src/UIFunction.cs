@@ -9,6 +9,7 @@ using Microsoft.Win32;
 using fenvania.MainPage;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
+using OneInstance;
 
 namespace fenvania
 {

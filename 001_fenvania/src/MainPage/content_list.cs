@@ -11,7 +11,7 @@ using System.Windows.Threading;
 
 namespace fenvania.MainPage
 {
-	public partial class content_list : UserControl
+	public partial class content_list : UserControl, IComponentConnector
 	{
 		public content_list(ArrayList historylist, MainWindow mainwindow, bool b_listview, string searchkey)
 		{
