@@ -26,6 +26,7 @@ namespace fenvania.MainPage
             // with current_guid, so a search started meanwhile stops this thread from resetting or
             // requesting subcategories that now belong to the newer search.
             string guid = this.current_guid;
+            bool b_store = TabShown(this.main_win.img_store), b_premium = TabShown(this.main_win.img_premium), b_paid = TabShown(this.main_win.img_paid);
 
             // These are reset before any request is issued, so the timer-driven Add_Content_Search
             // calls fill fresh lists for this search. The empty-result check compares against
@@ -67,7 +68,7 @@ namespace fenvania.MainPage
 
                     // The visible marker image picks the section. Only the first visible one of
                     // store, premium and paid is used. If none is visible, no request is made.
-                    if (this.main_win.img_store.Visibility == Visibility.Visible)
+                    if (b_store)
                     {
                         // Price filter index 0, 1 and 2 map to ContentPrice.all, free and paid.
                         // Any other index sends no request, so this subcategory never reports done
@@ -87,7 +88,7 @@ namespace fenvania.MainPage
                             this.main_win.UserManager.GetFeatureContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index]).SubcategoryList[subcategory_count], 1, this.REQ_NUM, ContentType.free, ContentPrice.paid, userid, "0", this.m_searchkey, this.current_page, b_RetryLoad);
                         }
                     }
-                    else if (this.main_win.img_premium.Visibility == Visibility.Visible)
+                    else if (b_premium)
                     {
                         if (this.m_contentprice_index == 0)
                         {
@@ -104,7 +105,7 @@ namespace fenvania.MainPage
                             this.main_win.UserManager.GetAllContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index]).SubcategoryList[subcategory_count], 1, this.REQ_NUM, ContentType.premium, ContentPrice.paid, userid, "0", this.m_searchkey, this.current_page, b_RetryLoad);
                         }
 
-                    } else if (this.main_win.img_paid.Visibility == Visibility.Visible) {
+                    } else if (b_paid) {
                         // The paid section ignores the price filter and login check. It always
                         // passes ContentPrice.all, the raw m_UserId and "1" where the other
                         // sections pass "0".
@@ -120,7 +121,7 @@ namespace fenvania.MainPage
                     ((CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index]).SubcategoryList[subcategory_index]).b_searckOk = false;
                     ((CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index]).SubcategoryList[subcategory_index]).SearchList.Clear();
 
-                    if (this.main_win.img_store.Visibility == Visibility.Visible)
+                    if (b_store)
                     {
                         if (this.m_contentprice_index == 0)
                         {
@@ -137,7 +138,7 @@ namespace fenvania.MainPage
                             this.main_win.UserManager.GetFeatureContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index]).SubcategoryList[subcategory_index], 1, this.REQ_NUM, ContentType.free, ContentPrice.paid, userid, "0", this.m_searchkey, this.current_page, b_RetryLoad);
                         }
                     }
-                    else if (this.main_win.img_premium.Visibility == Visibility.Visible)
+                    else if (b_premium)
                     {
                         if (this.m_contentprice_index == 0)
                         {
@@ -155,7 +156,7 @@ namespace fenvania.MainPage
                         }
 
                     }
-                    else if (this.main_win.img_paid.Visibility == Visibility.Visible)
+                    else if (b_paid)
                     {
                         this.main_win.UserManager.GetPaidContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[this.m_sp_index]).SubcategoryList[subcategory_index], 1, this.REQ_NUM, ContentType.premium, ContentPrice.all, this.main_win.UserManager.m_UserId, "1", this.m_searchkey, this.current_page, b_RetryLoad);
                     }
@@ -178,7 +179,7 @@ namespace fenvania.MainPage
                             ((CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_index]).b_searckOk = false;
                             ((CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_index]).SearchList.Clear();
 
-                            if (this.main_win.img_store.Visibility == Visibility.Visible)
+                            if (b_store)
                             {
                                 if (this.m_contentprice_index == 0)
                                 {
@@ -195,7 +196,7 @@ namespace fenvania.MainPage
                                     this.main_win.UserManager.GetFeatureContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[k], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_index], 1, this.REQ_NUM, ContentType.free, ContentPrice.paid, userid, "0", this.m_searchkey, this.current_page, b_RetryLoad);
                                 }
                             }
-                            else if (this.main_win.img_premium.Visibility == Visibility.Visible)
+                            else if (b_premium)
                             {
                                 if (this.m_contentprice_index == 0)
                                 {
@@ -212,7 +213,7 @@ namespace fenvania.MainPage
                                     this.main_win.UserManager.GetAllContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[k], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_index], 1, this.REQ_NUM, ContentType.premium, ContentPrice.paid, userid, "0", this.m_searchkey, this.current_page, b_RetryLoad);
                                 }
 
-                            } else if (this.main_win.img_paid.Visibility == Visibility.Visible) {
+                            } else if (b_paid) {
                                 this.main_win.UserManager.GetPaidContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[k], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_index], 1, this.REQ_NUM, ContentType.premium, ContentPrice.all, this.main_win.UserManager.m_UserId, "1", this.m_searchkey, this.current_page, b_RetryLoad);
                             }
 
@@ -229,7 +230,7 @@ namespace fenvania.MainPage
                             ((CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_count]).b_searckOk = false;
                             ((CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_count]).SearchList.Clear();
 
-                            if (this.main_win.img_store.Visibility == Visibility.Visible)
+                            if (b_store)
                             {
                                 if (this.m_contentprice_index == 0)
                                 {
@@ -246,7 +247,7 @@ namespace fenvania.MainPage
                                     this.main_win.UserManager.GetFeatureContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[k], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_count], 1, this.REQ_NUM, ContentType.free, ContentPrice.paid, userid, "0", this.m_searchkey, this.current_page, b_RetryLoad);
                                 }
                             }
-                            else if (this.main_win.img_premium.Visibility == Visibility.Visible)
+                            else if (b_premium)
                             {
                                 if (this.m_contentprice_index == 0)
                                 {
@@ -263,7 +264,7 @@ namespace fenvania.MainPage
                                     this.main_win.UserManager.GetAllContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[k], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_count], 1, this.REQ_NUM, ContentType.premium, ContentPrice.paid, userid, "0", this.m_searchkey, this.current_page, b_RetryLoad);
                                 }
 
-                            } else if (this.main_win.img_paid.Visibility == Visibility.Visible) {
+                            } else if (b_paid) {
                                 this.main_win.UserManager.GetPaidContentList.GetAllContentInSubcategory(this.m_MainCategoryItem, (CommonSpItem)this.m_MainCategoryItem.SpList[k], (CommonSubcategoryItem)((CommonSpItem)this.m_MainCategoryItem.SpList[k]).SubcategoryList[subcategory_count], 1, this.REQ_NUM, ContentType.premium, ContentPrice.all, this.main_win.UserManager.m_UserId, "1", this.m_searchkey, this.current_page, b_RetryLoad);
                             }
                         }

@@ -241,6 +241,16 @@ namespace fenvania.MainPage
                 }                
             }
         }
+        /// <summary>
+        /// The fetch threads branch on the tab marks (img_store, img_premium, img_paid), which
+        /// only the UI thread may read.
+        /// </summary>
+        private bool TabShown(Image mark)
+        {
+            bool b_shown = false;
+            this.Dispatcher.Invoke(new noarg(delegate { b_shown = mark.Visibility == Visibility.Visible; }));
+            return b_shown;
+        }
         // --------- 進入Thread開始抓Content ---------
         private void Start_Get_Content_Thread(object obj)
         {
@@ -249,6 +259,7 @@ namespace fenvania.MainPage
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new noarg(VisibleAni));
 
             bool b_newsort = (bool)obj;
+            bool b_store = TabShown(main_win.img_store), b_premium = TabShown(main_win.img_premium), b_paid = TabShown(main_win.img_paid);
             string strUserId = "";
             if (main_win.UserManager.m_loginStatus == 1)
             {
@@ -279,7 +290,7 @@ namespace fenvania.MainPage
                     }
                 }                
                 
-                if (main_win.img_store.Visibility == Visibility.Visible)
+                if (b_store)
                 {
 
                     // Price index 0, 1 and 2 map to ContentPrice all, free and paid. Any other
@@ -292,7 +303,7 @@ namespace fenvania.MainPage
                         main_win.UserManager.GetFeatureContentList.GetAllContentInSubcategory(m_MainCategoryItem, (CommonSpItem)m_MainCategoryItem.SpList[m_sp_index], (CommonSubcategoryItem)((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[m_subcategory_index], start_index, end_index, ContentType.free, ContentPrice.paid, strUserId, "0", "", current_page, b_newsort);
 
                 }
-                else if (main_win.img_premium.Visibility == Visibility.Visible)
+                else if (b_premium)
                 {
                     if (m_contentprice_index == 0)
                         main_win.UserManager.GetAllContentList.GetAllContentInSubcategory(m_MainCategoryItem, (CommonSpItem)m_MainCategoryItem.SpList[m_sp_index], (CommonSubcategoryItem)((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[m_subcategory_index], start_index, end_index, ContentType.premium, ContentPrice.all, strUserId, "0", "", current_page, b_newsort);
@@ -301,7 +312,7 @@ namespace fenvania.MainPage
                     else if (m_contentprice_index == 2)
                         main_win.UserManager.GetAllContentList.GetAllContentInSubcategory(m_MainCategoryItem, (CommonSpItem)m_MainCategoryItem.SpList[m_sp_index], (CommonSubcategoryItem)((CommonSpItem)m_MainCategoryItem.SpList[m_sp_index]).SubcategoryList[m_subcategory_index], start_index, end_index, ContentType.premium, ContentPrice.paid, strUserId, "0", "", current_page, b_newsort);
                 }
-                else if (main_win.img_paid.Visibility == Visibility.Visible)
+                else if (b_paid)
                 {
                     // The paid tab ignores the price filter. It always sends the logged-in user id
                     // and "1", even when the user is not logged in.
