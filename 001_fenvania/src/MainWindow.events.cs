@@ -210,13 +210,15 @@ namespace fenvania
         }
 
         /// <summary>
-        /// Opens the "more" page of a store column's main category in the view mode showing now.
+        /// Opens the "more" page of a store column's main category in the view mode showing now,
+        /// with the search box that searches the server within it (content_list's store branch).
         /// </summary>
         public void More_clickEvent(MainPage.ContentContainer Container)
         {
             m_sp_index = 0;
             m_subcategory_index = 0;
             m_contentprice_index = 0;
+            uifunc.Visible_Search();
             if (Container.m_ContentType == ContentType.all)
             {
                 maincategoryitem_all = Container.m_MainCategoryItemData;
