@@ -311,6 +311,9 @@ namespace fenvania
             uifunc.ReadLocalXml();
             uifunc.RefreshFavoriteIcon();
             uifunc.RefreshDownloadIcon();
+            // The paid tree was fetched at the start with the id stored then (none before a first
+            // login): it is fetched again for this user, and ShowPaid builds its pages anew.
+            StartGetPaidData();
             // The session holds for an hour; after it, purchase and protected content ask for the
             // password again (ConfirmPage).
             m_expireddate = DateTime.Now.AddHours(1);
