@@ -22,6 +22,7 @@ namespace fenvania
             this.InitializeComponent();
             lb_1.Content = CommonString.strCreate;
             lb_emptyply.Text = CommonString.strEmptyPly;
+            new SetThreePicBtnBinding(btn_addlist, "Rows[41][1]", "Rows[42][1]", "Rows[40][1]");
             main_win = mainwindow;
             // Needs main_win assigned first; a 1080-high resolution gives a 930-high panel.
             this.Height = main_win.cur_resolution.Height - 150;
