@@ -423,7 +423,7 @@ namespace fenvania.MainPage
 
             // Picking an item always closes the subcategory dropdown, and clears its open flag so
             // the next click opens it again.
-            dropdown_list_subcate.Visibility = Visibility.Collapsed;
+            dropdown_list_subcate.Visibility = Visibility.Hidden;
             b_subcate_dropdown_click = false;
         }
 
@@ -693,9 +693,9 @@ namespace fenvania.MainPage
                 }
 
                 del_canvas.Visibility = Visibility.Visible;
-                ply_dropdown.Visibility = Visibility.Collapsed;
+                ply_dropdown.Visibility = Visibility.Hidden;
                 b_dropdown_click = false;
-                dropdown_list_subcate.Visibility = Visibility.Collapsed;
+                dropdown_list_subcate.Visibility = Visibility.Hidden;
                 b_subcate_dropdown_click = false;
                 // Without this return, the shared tail below would rebuild the items without the
                 // delete flag and hide del_canvas again.
@@ -746,9 +746,9 @@ namespace fenvania.MainPage
             // and rebuilds the playlist items in normal mode. It reads m_playlist[m_subcate], so a
             // valid playlist index is needed here.
             del_canvas.Visibility = Visibility.Collapsed;
-			ply_dropdown.Visibility = Visibility.Collapsed;
+			ply_dropdown.Visibility = Visibility.Hidden;
             b_dropdown_click = false;
-            dropdown_list_subcate.Visibility = Visibility.Collapsed;
+            dropdown_list_subcate.Visibility = Visibility.Hidden;
             b_subcate_dropdown_click = false;
 
             m_ply_thumbnail_list = new ArrayList();
