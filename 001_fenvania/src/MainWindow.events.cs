@@ -210,13 +210,15 @@ namespace fenvania
         }
 
         /// <summary>
-        /// Opens the "more" page of a store column's main category in the view mode showing now.
+        /// Opens the "more" page of a store column's main category in the view mode showing now,
+        /// with the search box that searches the server within it (content_list's store branch).
         /// </summary>
         public void More_clickEvent(MainPage.ContentContainer Container)
         {
             m_sp_index = 0;
             m_subcategory_index = 0;
             m_contentprice_index = 0;
+            uifunc.Visible_Search();
             if (Container.m_ContentType == ContentType.all)
             {
                 maincategoryitem_all = Container.m_MainCategoryItemData;
@@ -309,6 +311,9 @@ namespace fenvania
             uifunc.ReadLocalXml();
             uifunc.RefreshFavoriteIcon();
             uifunc.RefreshDownloadIcon();
+            // The paid tree was fetched at the start with the id stored then (none before a first
+            // login): it is fetched again for this user, and ShowPaid builds its pages anew.
+            StartGetPaidData();
             // The session holds for an hour; after it, purchase and protected content ask for the
             // password again (ConfirmPage).
             m_expireddate = DateTime.Now.AddHours(1);
