@@ -663,8 +663,8 @@ namespace fenvania
                             if ((MainWin.UserManager.m_loginStatus == (int)LoginStatus.Login) && b_sso) {
                                 var ticket = MainWin.UserManager.getTicket();
                                 var url =
-                                    "https://sp.store.example/access/appvalidateticket/?a=" + ticket +
-                                    "&l=" + HttpUtility.UrlEncode("https://sp.store.example/access/requestticket/?l=" + m_PlayType.Uri, System.Text.Encoding.UTF8);
+                                    Config.getValue("memberhost") + "/access/appvalidateticket/?a=" + ticket +
+                                    "&l=" + HttpUtility.UrlEncode(Config.getValue("memberhost") + "/access/requestticket/?l=" + m_PlayType.Uri, System.Text.Encoding.UTF8);
                                 System.Diagnostics.Process.Start(url);
                             }
                             else if (IsWebUrl(m_PlayType.Uri))
@@ -694,7 +694,7 @@ namespace fenvania
                                 UTF8Encoding enc = new UTF8Encoding();
                                 byte[] postDataBytes = enc.GetBytes(postData);
                                 byte[] postHeaderBytes = enc.GetBytes(additionalHeaders);
-                                String url = "https://sp.store.example/access/requestticket/";
+                                String url = Config.getValue("memberhost") + "/access/requestticket/";
                                 m_WebBrower.Navigate(url, null, postDataBytes, additionalHeaders);
                             }
                             else

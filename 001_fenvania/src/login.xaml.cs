@@ -113,7 +113,7 @@ namespace fenvania
                 byte[] arrHeader = tncoder.GetBytes(sHttpHeaders);
                 string urlStr = null;
                 requesttime = System.DateTime.Now;
-                wbs_access.Navigate("https://sp.service.example/access/requestticket/", urlStr, arrURi, sHttpHeaders);
+                wbs_access.Navigate(Config.getValue("memberhost") + "/access/requestticket/", urlStr, arrURi, sHttpHeaders);
         }
 
         public void Logout(int type) //type 1:logout 2:logout && exit
@@ -137,7 +137,7 @@ namespace fenvania
             }
             b_logout = false;
             requesttime = System.DateTime.Now;
-            wbs_access.Navigate("https://sp.service.example:443/access/logout/?si=access1&l=" + HttpUtility.UrlEncode(queryurl, System.Text.Encoding.UTF8));
+            wbs_access.Navigate(Config.getValue("memberhost") + "/access/logout/?si=access1&l=" + HttpUtility.UrlEncode(queryurl, System.Text.Encoding.UTF8));
         }
                 
         private void wbs_access_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
