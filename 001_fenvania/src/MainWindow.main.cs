@@ -101,6 +101,8 @@ namespace fenvania
                     tb_login.Text = CommonString.strLogin;
                     lb_user.Text = CommonString.strPlease;
                     uifunc.ClearLocalXml();
+                    // Else a new login as that account takes the login window's "same account" branch and skips MS_LoginOk.
+                    windowlogin.PreAccountID = "";
                 }
                 uifunc.ShowLoginWindowAgain();
             }
