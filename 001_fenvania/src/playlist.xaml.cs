@@ -193,6 +193,7 @@ namespace fenvania
                 // Stop after one page of thumbnails, even when the list is longer.
                 if (index >= CountPerPage) break;
                 Thumbnail thumbnail = new Thumbnail(data, main_win);
+                thumbnail.MouseLeftButtonUp += new MouseButtonEventHandler(thumbnail_MouseLeftButtonUp);
                 Canvas.SetTop(thumbnail, 9);
                 Canvas.SetLeft(thumbnail, index * (thumbnail.Width + 4));
                 ItemCanvas.Children.Add(thumbnail);
@@ -213,6 +214,7 @@ namespace fenvania
             {
                 ContentData data = (ContentData)list[playlist_index];
                 Thumbnail thumbnail = new Thumbnail(data, main_win);
+                thumbnail.MouseLeftButtonUp += new MouseButtonEventHandler(thumbnail_MouseLeftButtonUp);
                 // Only the currently playing item gets the highlight background and name style.
                 // The preview canvases never show it.
                 if (CurrentIndex == playlist_index)
@@ -225,6 +227,14 @@ namespace fenvania
                 Canvas.SetLeft(thumbnail, item_index * (thumbnail.Width + 4));
                 ItemCanvas.Children.Add(thumbnail);
             }
+        }
+
+        /// <summary>
+        /// A click on a tile of the strip switches the player to that item.
+        /// </summary>
+        private void thumbnail_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            main_win.contentpopup.UpdateMedia(((Thumbnail)sender).m_Data, true);
         }
 
         private void DisplayNextItems(ArrayList list, int FirstIndex)
