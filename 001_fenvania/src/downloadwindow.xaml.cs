@@ -53,7 +53,6 @@ namespace fenvania
         private MainWindow main_win;
         private System.Collections.ArrayList download_list = new System.Collections.ArrayList();
         private string m_auermusic_Path;
-        private string m_SpContentID;
 
         private ContentData m_contentdata;
         private string strSpName;
@@ -146,7 +145,6 @@ namespace fenvania
             }
             this.m_show_filename = strFileNamePre;
             this.m_spcontentid = strSpcontentid;
-            this.m_SpContentID = strSpcontentid;
             if (this.m_player_type == 4)
             {
                 if (this.IsItemHaddownloaded(this.m_spcontentid, this.m_historylist_Path))
@@ -495,7 +493,7 @@ namespace fenvania
                 strFileUrl = sDwInfo.Url_Path,
                 strId = sDwInfo.strId
             };
-            if (this.m_player_type == 9)
+            if (this.m_current_player_type == 9)
             {
                 this.read_acsm_file();
                 string AdobeInstallPath = RegistryOperations.GetKeyVauleFromReg("software\\Adobe\\Digital Editions", "InstallPath");
@@ -531,7 +529,7 @@ namespace fenvania
             }
             else
             {
-                if (this.m_player_type == 4)
+                if (this.m_current_player_type == 4)
                 {
                     LocalXmlManager.AddAnItemToContentList(tmpdwInfo, this.m_historylist_Path);
                 }
@@ -539,7 +537,7 @@ namespace fenvania
                 {
                     LocalXmlManager.AddAnItemToContentList(tmpdwInfo, this.m_auermusic_Path);
                 }
-                if (this.m_player_type == 5)
+                if (this.m_current_player_type == 5)
                 {
                     FileInfo fif = new FileInfo(tmpdwInfo.strFileDir + "\\" + tmpdwInfo.strFileName);
                     if (fif.Exists)
@@ -551,7 +549,7 @@ namespace fenvania
 
                 if (this._Download_Success_Event != null)
                 {
-                    this._Download_Success_Event(this.m_SpContentID);
+                    this._Download_Success_Event(sDwInfo.strId);
                 }
             }
         }
@@ -842,7 +840,7 @@ namespace fenvania
                             LocalXmlManager.AddAnItemToContentList(tmpdwInfo, this.m_auermusic_Path);
                             if (this._Download_Success_Event != null)
                             {
-                                this._Download_Success_Event(this.m_SpContentID);
+                                this._Download_Success_Event(this.m_sDwInfo.strId);
                             }
                         }
                     }
