@@ -1,9 +1,11 @@
 // Part of the server stand-in: a small working replacement for the content server, for tests and tries.
 // The program's own requests: sign-in (requestticket -> validateticket.php with a ticket), sign-out, the
-// user info it posts after sign-in, the ticket check of the stores, and buy-now info. The billing side
+// user info it posts after sign-in, the ticket check of the stores, buy-now info, the action log it posts on
+// every play (kept for the run) and the promotion page (the featured items). The billing side
 // answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes content paid.
 using System;
 using System.Collections.Generic;
+using System.Text;
 using System.Web;
 using System.Xml;
 
@@ -13,6 +15,7 @@ namespace VibeServer
     {
         private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
         private readonly HashSet<string> paid = new HashSet<string>();
+        private readonly List<XmlDocument> actionLogs = new List<XmlDocument>();
 
         private void AddClientRoutes()
         {
@@ -24,6 +27,8 @@ namespace VibeServer
             AddRoute("/client/webmethod/PromotionEnd.php", r => Page(r, "Done."));
             AddRoute("/client/buynowinfo/", BuyNowInfo);
             AddRoute("/payment/", PaymentPage);
+            AddRoute("/client/actionlog/", ActionLog);
+            AddRoute("/promotion/", PromotionPage);
         }
 
         /// <summary>Marks a content paid for a user. Only tests call it: nothing on the wire pays.</summary>
@@ -121,6 +126,29 @@ namespace VibeServer
         {
             string url = WithQuery(WithQuery(request.BaseUrl + "/payment/", "spid", request.Value("spid")), "spcontentid", request.Value("spcontentid"));
             return WithQuery(WithQuery(WithQuery(url, "packageid", packageId), "username", userName), "redirecturl", request.Value("redirecturl"));
+        }
+
+        /// <summary>An action log (actionlogrequest: user, content, action type, address) is kept for the run.</summary>
+        private string ActionLog(Request request)
+        {
+            bool taken = request.Body != null && request.Body.DocumentElement.Name == "actionlogrequest";
+            if (taken)
+            {
+                actionLogs.Add(request.Body);
+            }
+            return Status("actionlogresponse", taken);
+        }
+
+        /// <summary>The promotion page ("Hot News", the first run): the featured items of data/content.xml.</summary>
+        private string PromotionPage(Request request)
+        {
+            request.ContentType = "text/html";
+            StringBuilder page = new StringBuilder("<html><body><h1>Hot News</h1><ul>");
+            foreach (XmlElement item in LoadData("content.xml").SelectNodes("//Content[@featured='1']"))
+            {
+                page.Append("<li>" + Escape(item.GetAttribute("Name")) + "</li>");
+            }
+            return page.Append("</ul></body></html>").ToString();
         }
 
         private string PaymentPage(Request request)

@@ -1,5 +1,5 @@
 // Part of the server stand-in: a small working replacement for the content server, for tests and tries.
-// The core: an HttpListener on 127.0.0.1, a table of routes (path -> handler), and files served from data/files/.
+// The core: an HttpListener on 127.0.0.1, a table of routes (path -> handler), and files served from data/files/ (whole, or from the offset a Range asks).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -26,6 +26,7 @@ namespace VibeServer
         public string BaseUrl;
         public string ContentType = "text/xml";
         public string Location;
+        public string Range;
         public int StatusCode = 200;
 
         /// <summary>Text of the first element of that name in the body, or "" when there is none.</summary>
@@ -190,6 +191,7 @@ namespace VibeServer
             request.Method = http.HttpMethod;
             request.Query = http.QueryString;
             request.BaseUrl = "http://" + http.Url.Authority;
+            request.Range = http.Headers["Range"];
             using (StreamReader reader = new StreamReader(http.InputStream, Encoding.UTF8))
             {
                 request.Text = reader.ReadToEnd();
@@ -211,7 +213,10 @@ namespace VibeServer
             return request;
         }
 
-        /// <summary>A file under data/files/, with its Content-Length (a HEAD request gets the length alone).</summary>
+        /// <summary>
+        /// A file under data/files/, with its Content-Length (a HEAD request gets the length alone). "Range: bytes=N-"
+        /// with N inside the file gets 206 and the bytes from N; another Range is ignored (the whole file, 200).
+        /// </summary>
         private bool ServeFile(Request request, HttpListenerResponse response)
         {
             string root = System.IO.Path.Combine(dataFolder, "files");
@@ -227,14 +232,24 @@ namespace VibeServer
                 response.Close();
                 return true;
             }
-            Write(response, File.ReadAllBytes(file));
+            byte[] bytes = File.ReadAllBytes(file);
+            int from;
+            if (request.Range != null && request.Range.StartsWith("bytes=") && request.Range.EndsWith("-")
+                && int.TryParse(request.Range.Substring(6, request.Range.Length - 7), out from) && from >= 0 && from < bytes.Length)
+            {
+                response.StatusCode = 206;
+                response.AddHeader("Content-Range", "bytes " + from + "-" + (bytes.Length - 1) + "/" + bytes.Length);
+                Write(response, bytes, from);
+                return true;
+            }
+            Write(response, bytes);
             return true;
         }
 
-        private static void Write(HttpListenerResponse response, byte[] bytes)
+        private static void Write(HttpListenerResponse response, byte[] bytes, int from = 0)
         {
-            response.ContentLength64 = bytes.Length;
-            response.OutputStream.Write(bytes, 0, bytes.Length);
+            response.ContentLength64 = bytes.Length - from;
+            response.OutputStream.Write(bytes, from, bytes.Length - from);
             response.Close();
         }
 

@@ -79,7 +79,7 @@ namespace fenvania.Tests
             Assert.Equal(new[] { "", "101", "102" }, provider.SubcategoryList.Cast<CommonSubcategoryItem>().Select(s => s.strSubcategoryId));
             Assert.Same(feature, video.BaseContentListGetData);
             WaitFor(() => video.b_FeatureFirstPageShowOk);
-            Assert.Equal(5, video.FeatureFirstPageShowList.Count);
+            Assert.Equal(6, video.FeatureFirstPageShowList.Count);
             WaitFor(() => Video(session.GetPaidContentList).b_PaidFirstPageShowOk);
             Assert.Empty(Video(session.GetPaidContentList).PaidFirstPageShowList);
         }
