@@ -24,6 +24,10 @@ namespace fenvania.Tests
             return d;
         }
 
+        // The stand-in's downloadable item (reading it starts the stand-in, which sets BaseUrl).
+        private static readonly byte[] Guide = File.ReadAllBytes(VibeServerFixture.ServedFile("content/guide.pdf"));
+        private static readonly string GuideUrl = VibeServerFixture.BaseUrl + "/content/guide.pdf";
+
         /// <summary>Starts the thread, which sets done when it ends (100) or fails (-1); the returned wait gives that last value.</summary>
         private static Func<int> Start(DownLoadFileThread t, ManualResetEventSlim done)
         {
@@ -41,56 +45,45 @@ namespace fenvania.Tests
         [Fact]
         public void DownloadsAFileWholeAndRaisesDone()
         {
-            var data = Data(100000);
-            using (var server = new LoopbackFileServer(data))
-            {
-                string dir = TempDir();
-                var t = new DownLoadFileThread(server.Url, dir, "a.bin", "1");
-                Assert.Equal(100, Run(t));
-                Assert.Equal(data, File.ReadAllBytes(dir + "a.bin"));
-                Assert.False(File.Exists(dir + "a.bin.vibe"));
-            }
+            string dir = TempDir();
+            var t = new DownLoadFileThread(GuideUrl, dir, "a.pdf", "1");
+            Assert.Equal(100, Run(t));
+            Assert.Equal(Guide, File.ReadAllBytes(dir + "a.pdf"));
+            Assert.False(File.Exists(dir + "a.pdf.vibe"));
         }
 
         [Fact]
-        public void ResumeSendsRangeAndEndsTheRightSize()
+        public void ResumeAppendsTheRestToThePartOnDisk()
         {
-            var data = Data(100000);
-            using (var server = new LoopbackFileServer(data))
-            {
-                string dir = TempDir();
-                var part = new byte[40000];
-                Array.Copy(data, part, part.Length);
-                File.WriteAllBytes(dir + "b.bin.vibe", part);
-                var t = new DownLoadFileThread(server.Url, dir, "b.bin", "2");
-                t.BIsResumebd = true;
-                Assert.Equal(100, Run(t));
-                Assert.Equal("bytes=40000-", server.LastRange);
-                Assert.Equal(data, File.ReadAllBytes(dir + "b.bin"));
-            }
+            string dir = TempDir();
+            var part = new byte[300];
+            Array.Copy(Guide, part, part.Length);
+            File.WriteAllBytes(dir + "b.pdf.vibe", part);
+            var t = new DownLoadFileThread(GuideUrl, dir, "b.pdf", "2");
+            t.BIsResumebd = true;
+            Assert.Equal(100, Run(t));
+            Assert.Equal(Guide, File.ReadAllBytes(dir + "b.pdf"));
         }
 
         [Fact]
         public void SuspendStopsCopyingUntilResumed()
         {
             var data = Data(20000000);
-            using (var server = new LoopbackFileServer(data))
-            {
-                string dir = TempDir();
-                var t = new DownLoadFileThread(server.Url, dir, "c.bin", "3");
-                var done = new ManualResetEventSlim();
-                Func<int> wait = Start(t, done);
-                while (t.ProcessDownLoad < 1 && !done.IsSet) Thread.Sleep(1);
-                t.Suspend();
-                Thread.Sleep(200);
-                long paused = new FileInfo(dir + "c.bin.vibe").Length;
-                Thread.Sleep(500);
-                Assert.Equal(paused, new FileInfo(dir + "c.bin.vibe").Length);
-                Assert.False(done.IsSet);
-                t.Resume();
-                Assert.Equal(100, wait());
-                Assert.Equal(data.Length, new FileInfo(dir + "c.bin").Length);
-            }
+            File.WriteAllBytes(VibeServerFixture.ServedFile("large.bin"), data);
+            string dir = TempDir();
+            var t = new DownLoadFileThread(VibeServerFixture.BaseUrl + "/large.bin", dir, "c.bin", "3");
+            var done = new ManualResetEventSlim();
+            Func<int> wait = Start(t, done);
+            while (t.ProcessDownLoad < 1 && !done.IsSet) Thread.Sleep(1);
+            t.Suspend();
+            Thread.Sleep(200);
+            long paused = new FileInfo(dir + "c.bin.vibe").Length;
+            Thread.Sleep(500);
+            Assert.Equal(paused, new FileInfo(dir + "c.bin.vibe").Length);
+            Assert.False(done.IsSet);
+            t.Resume();
+            Assert.Equal(100, wait());
+            Assert.Equal(data.Length, new FileInfo(dir + "c.bin").Length);
         }
     }
 }

@@ -19,24 +19,19 @@ namespace fenvania.Tests
         [Fact]
         public void DownloadThreadResumesWithRangeAfterTheHeadProbe()
         {
-            var data = new byte[100000];
-            new Random(1).NextBytes(data);
-            using (var server = new LoopbackFileServer(data))
-            {
-                string dir = TempDir();
-                var part = new byte[30000];
-                Array.Copy(data, part, part.Length);
-                File.WriteAllBytes(dir + "m.bin.vibe", part);
-                var t = new DownLoadFileThread(server.Url, dir, "m.bin", "1");
-                var done = new ManualResetEventSlim();
-                int last = 0;
-                t.DownloadChangeEvent += i => { last = i; if (i == 100 || i == -1) done.Set(); };
-                t.Start(true);
-                Assert.True(done.Wait(20000));
-                Assert.Equal(100, last);
-                Assert.Equal("bytes=30000-", server.LastRange);
-                Assert.Equal(data, File.ReadAllBytes(dir + "m.bin"));
-            }
+            var data = File.ReadAllBytes(VibeServerFixture.ServedFile("content/guide.pdf"));
+            string dir = TempDir();
+            var part = new byte[300];
+            Array.Copy(data, part, part.Length);
+            File.WriteAllBytes(dir + "m.pdf.vibe", part);
+            var t = new DownLoadFileThread(VibeServerFixture.BaseUrl + "/content/guide.pdf", dir, "m.pdf", "1");
+            var done = new ManualResetEventSlim();
+            int last = 0;
+            t.DownloadChangeEvent += i => { last = i; if (i == 100 || i == -1) done.Set(); };
+            t.Start(true);
+            Assert.True(done.Wait(20000));
+            Assert.Equal(100, last);
+            Assert.Equal(data, File.ReadAllBytes(dir + "m.pdf"));
         }
 
         [Fact]

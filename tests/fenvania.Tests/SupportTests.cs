@@ -24,16 +24,14 @@ namespace fenvania.Tests
         [Fact]
         public void FileCacheStoresAPictureUnderTheCrcOfItsAddress()
         {
-            var data = Encoding.ASCII.GetBytes("picture");
-            using (var server = new LoopbackFileServer(data))
-            {
-                var crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
-                crc.Update(Encoding.Default.GetBytes(server.Url));
-                FileCache cache = FileCache.getFileCache();
-                File.Delete(ImgDir + crc.Value);
-                cache.FromUrl(server.Url);
-                Assert.Equal(data, File.ReadAllBytes(ImgDir + crc.Value));
-            }
+            var data = File.ReadAllBytes(VibeServerFixture.ServedFile("content/cover.png"));
+            string url = VibeServerFixture.BaseUrl + "/content/cover.png";
+            var crc = new ICSharpCode.SharpZipLib.Checksum.Crc32();
+            crc.Update(Encoding.Default.GetBytes(url));
+            FileCache cache = FileCache.getFileCache();
+            File.Delete(ImgDir + crc.Value);
+            cache.FromUrl(url);
+            Assert.Equal(data, File.ReadAllBytes(ImgDir + crc.Value));
         }
 
         [Fact]

@@ -34,6 +34,12 @@ namespace fenvania.Tests
             }
         }
 
+        /// <summary>The file under the stand-in's data/files/ that BaseUrl + "/" + name serves.</summary>
+        public static string ServedFile(string name)
+        {
+            return Path.Combine(Server.DataFolder, "files", name);
+        }
+
         public static void Start()
         {
             lock (gate)
