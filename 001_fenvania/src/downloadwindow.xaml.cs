@@ -53,6 +53,7 @@ namespace fenvania
         private MainWindow main_win;
         private System.Collections.ArrayList download_list = new System.Collections.ArrayList();
         private string m_auermusic_Path;
+        private string m_SpContentID;
 
         private ContentData m_contentdata;
         private string strSpName;
@@ -145,6 +146,7 @@ namespace fenvania
             }
             this.m_show_filename = strFileNamePre;
             this.m_spcontentid = strSpcontentid;
+            this.m_SpContentID = strSpcontentid;
             if (this.m_player_type == 4)
             {
                 if (this.IsItemHaddownloaded(this.m_spcontentid, this.m_historylist_Path))
