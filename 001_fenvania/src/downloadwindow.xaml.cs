@@ -1404,6 +1404,11 @@ namespace fenvania
             imghisdel.MouseEnter += new MouseEventHandler(this.hisDel_MouseEnter);
             imghisdel.MouseLeave += new MouseEventHandler(this.hisDel_MouseLeave);
             imghisdel.Stretch = Stretch.None;
+            // At its natural size the 1x1 skin art is a dot: the delete takes the 16x16 box that
+            // img_clear_cur, with the same art, has.
+            imghisdel.Stretch = Stretch.Uniform;
+            imghisdel.Width = 16;
+            imghisdel.Height = 16;
             imghisdel.Margin = new Thickness(228, ytmp, 247, (ytmp + 19));
 
  
