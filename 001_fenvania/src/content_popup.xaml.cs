@@ -2690,6 +2690,8 @@ namespace fenvania
                     m_ContentData.ContentType = "premium";
                 }
             }
+            // Read the tabs here on the UI thread, so Start_Recommended_Thread's call returns at once.
+            m_ContentData = Check_ContentType_Recommend(m_ContentData);
 
             b_Delete = b_delete;
             b_CustonPro = b_custonprotocol;
