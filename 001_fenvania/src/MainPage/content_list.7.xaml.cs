@@ -463,7 +463,7 @@ namespace fenvania.MainPage
                     {
                         // Without b_Ismore, the first-page control's mode decides which favourites
                         // canvas to return to.
-                        if (main_win.firstpage_fav.b_isimg)
+                        if (main_win.firstpage_fav != null && main_win.firstpage_fav.b_isimg)
                         {
                             main_win.last_search_canvas = main_win.fav_list_canvas;
                         }                        
@@ -485,7 +485,7 @@ namespace fenvania.MainPage
                     }
                     else
                     {
-                        if (main_win.firstpage_ply.b_isimg)
+                        if (main_win.firstpage_ply != null && main_win.firstpage_ply.b_isimg)
                         {
                             main_win.last_search_canvas = main_win.ply_list_canvas;
                         }                       
