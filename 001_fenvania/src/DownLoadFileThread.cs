@@ -348,6 +348,7 @@ namespace fenvania
                     {
                         return ifinished;
                     }
+                    fs.Close();
                 }
                 else
                 {
