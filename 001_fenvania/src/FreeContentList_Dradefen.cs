@@ -5,6 +5,7 @@ using System.Net;
 using System.Xml;
 using System.Threading;
 using System.Windows.Controls;
+using fenvania.MainPage;
 
 
 namespace fenvania
@@ -115,7 +116,7 @@ namespace fenvania
                         strpresentationname = oNode;
                     }
                     CategoryItemData itemdata = new CategoryItemData();
-                    itemdata.clickEvent = new MainPage.MoreclickDelegate(m_MainWindow.More_clickEvent);
+                    itemdata.clickEvent = new MoreclickDelegate(m_MainWindow.More_clickEvent);
 
                     if (!File.Exists(oNode + "\\GroupShow.xml"))
                     {
@@ -280,7 +281,7 @@ namespace fenvania
                                                 // reference for later tab and thumbnail loads, and
                                                 // the region it was fetched with.
                                                 CategoryItemData NewItem = new CategoryItemData(item);
-                                                NewItem.clickEvent = new MainPage.MoreclickDelegate(m_MainWindow.More_clickEvent);
+                                                NewItem.clickEvent = new MoreclickDelegate(m_MainWindow.More_clickEvent);
                                                 NewItem.GetData = this;
                                                 NewItem.region_info = region;
                                                 m_CategoryItemDataList.Add(NewItem);

@@ -22,7 +22,7 @@ namespace fenvania
     using System.Windows.Threading;
     using System.Xml;
 
-    public partial class downloadwindow : UserControl
+    public partial class downloadwindow : UserControl, IComponentConnector
     {
         private int dwFlag;
         private System.Collections.ArrayList histlist = new System.Collections.ArrayList();
