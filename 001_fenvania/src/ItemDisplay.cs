@@ -268,7 +268,8 @@ namespace fenvania
                     }
                     else
                     {
-                        // When musickind is 7, or for a guest (no history before a login), played items are not added to the history.
+                        // When musickind is 7, or for a guest (no history before a login), played
+                        // items are not added to the history.
                         if (MainWin.musickind != 7 && VibeWin.localhistory != null)
                         {
                             // PlayList_ContentData is indexed by position with CurrentIndex. It

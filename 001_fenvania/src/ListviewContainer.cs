@@ -418,7 +418,8 @@ namespace fenvania
         }
 
         /// <summary>
-        /// Any mode other than 1 or 2 only stores the window and the popup flag and builds nothing.
+        /// Any mode other than 1 or 2 builds no page: it stores the window and the popup flag and,
+        /// with the flag, makes the content popup.
         /// This constructor never shows the loading animation and never subscribes to favourite
         /// refreshes.
         /// </summary>

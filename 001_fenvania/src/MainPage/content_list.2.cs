@@ -26,7 +26,9 @@ namespace fenvania.MainPage
             // with current_guid, so a search started meanwhile stops this thread from resetting or
             // requesting subcategories that now belong to the newer search.
             string guid = this.current_guid;
-            bool b_store = TabShown(this.main_win.img_store), b_premium = TabShown(this.main_win.img_premium), b_paid = TabShown(this.main_win.img_paid);
+            bool b_store = TabShown(this.main_win.img_store);
+            bool b_premium = TabShown(this.main_win.img_premium);
+            bool b_paid = TabShown(this.main_win.img_paid);
 
             // These are reset before any request is issued, so the timer-driven Add_Content_Search
             // calls fill fresh lists for this search. The empty-result check compares against

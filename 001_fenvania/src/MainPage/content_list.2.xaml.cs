@@ -259,7 +259,9 @@ namespace fenvania.MainPage
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Send, new noarg(VisibleAni));
 
             bool b_newsort = (bool)obj;
-            bool b_store = TabShown(main_win.img_store), b_premium = TabShown(main_win.img_premium), b_paid = TabShown(main_win.img_paid);
+            bool b_store = TabShown(main_win.img_store);
+            bool b_premium = TabShown(main_win.img_premium);
+            bool b_paid = TabShown(main_win.img_paid);
             string strUserId = "";
             if (main_win.UserManager.m_loginStatus == 1)
             {
