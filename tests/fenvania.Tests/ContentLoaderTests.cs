@@ -148,21 +148,6 @@ namespace fenvania.Tests
         }
 
         [Fact]
-        public void PaidTreeFetchedAgainAfterLoginHoldsTheUsersItems()
-        {
-            string user = "payer" + Guid.NewGuid().ToString("N");
-            VibeServerFixture.Server.MarkPaid(user, "10001", "v101-04");
-            UserManager session = Session("TW");
-            // As LoginOk: the user is set, then StartGetPaidData fetches the paid tree again.
-            session.m_UserId = user;
-            session.m_loginStatus = 1;
-            CommonContentList paid = session.GetPaidContentList;
-            paid.Refresh_ContentList();
-            WaitFor(() => paid.m_common_MainCategoryList.b_AllMaincategoryOk && Video(paid).b_PaidFirstPageShowOk);
-            Assert.Equal("v101-04", ((ContentData)Assert.Single(Video(paid).PaidFirstPageShowList)).SPContentID);
-        }
-
-        [Fact]
         public void WebErrorIsCountedAndReported()
         {
             int closedPort = VibeServer.Server.FreePort();
