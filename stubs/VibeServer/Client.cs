@@ -1,7 +1,7 @@
 // Part of the server stand-in: a small working replacement for the content server, for tests and tries.
 // The program's own requests: sign-in (requestticket -> validateticket.php with a ticket), sign-out, the
 // user info it posts after sign-in, the ticket check of the stores, buy-now info, the action log it posts on
-// every play (kept for the run) and the promotion page (the featured items). The billing side
+// every play (answered, not kept) and the promotion page (the featured items). The billing side
 // answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes content paid.
 using System;
 using System.Collections.Generic;
@@ -15,7 +15,6 @@ namespace VibeServer
     {
         private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
         private readonly HashSet<string> paid = new HashSet<string>();
-        private readonly List<XmlDocument> actionLogs = new List<XmlDocument>();
 
         private void AddClientRoutes()
         {
@@ -128,15 +127,10 @@ namespace VibeServer
             return WithQuery(WithQuery(WithQuery(url, "packageid", packageId), "username", userName), "redirecturl", request.Value("redirecturl"));
         }
 
-        /// <summary>An action log (actionlogrequest: user, content, action type, address) is kept for the run.</summary>
+        /// <summary>An action log (actionlogrequest: user, content, action type, address) is answered taken; nothing reads it, so it is not kept.</summary>
         private string ActionLog(Request request)
         {
-            bool taken = request.Body != null && request.Body.DocumentElement.Name == "actionlogrequest";
-            if (taken)
-            {
-                actionLogs.Add(request.Body);
-            }
-            return Status("actionlogresponse", taken);
+            return Status("actionlogresponse", request.Body != null && request.Body.DocumentElement.Name == "actionlogrequest");
         }
 
         /// <summary>The promotion page ("Hot News", the first run): the featured items of data/content.xml.</summary>
