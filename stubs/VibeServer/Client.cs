@@ -1,8 +1,9 @@
 // Part of the server stand-in: a small working replacement for the content server, for tests and tries.
 // The program's own requests: sign-in (requestticket -> validateticket.php with a ticket), sign-out, the
 // user info it posts after sign-in, the ticket check of the stores, buy-now info, the action log it posts on
-// every play (answered, not kept) and the promotion page (the featured items). The billing side
-// answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes content paid.
+// every play (answered, not kept), the promotion page (the featured items) and a blank page for the ad frames.
+// The billing side answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes
+// content paid.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -28,6 +29,8 @@ namespace VibeServer
             AddRoute("/payment/", PaymentPage);
             AddRoute("/client/actionlog/", ActionLog);
             AddRoute("/promotion/", PromotionPage);
+            // The popup's three ad frames (?id=1..3): the ad service is not rebuilt, so they get a blank page.
+            AddRoute("/client/ads/AdRotator/", r => Page(r, ""));
         }
 
         /// <summary>Marks a content paid for a user. Only tests call it: nothing on the wire pays.</summary>
