@@ -1,7 +1,8 @@
 // Part of the server stand-in: a small working replacement for the content server, for tests and tries.
 // The program's own requests: sign-in (requestticket -> validateticket.php with a ticket), sign-out, the
-// user info it posts after sign-in, the ticket check of the stores, buy-now info, the action log it posts on
-// every play (answered, not kept), the promotion page (the featured items) and a blank page for the ad frames.
+// user info it posts after sign-in, the ticket check of the stores, the sign-on session (a cookie) that
+// sign-in and that check start and sign-out ends, buy-now info, the action log it posts on every play
+// (answered, not kept), the promotion page (the featured items) and a blank page for the ad frames.
 // The billing side answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes
 // content paid.
 using System;
@@ -15,6 +16,7 @@ namespace VibeServer
     public partial class Server
     {
         private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
         private readonly HashSet<string> paid = new HashSet<string>();
 
         private void AddClientRoutes()
@@ -68,24 +70,43 @@ namespace VibeServer
             return url + (url.Contains("?") ? "&" : "?") + name + "=" + HttpUtility.UrlEncode(value);
         }
 
-        /// <summary>The sign-in form: a known user with the right password goes on to the address l with a ticket t.</summary>
+        /// <summary>
+        /// The sign-in form: a known user with the right password goes on to the address l with a ticket t and starts a
+        /// sign-on session. A request without a user id (a store's) goes on the same way with the session of a sign-in.
+        /// </summary>
         private string RequestTicket(Request request)
         {
-            User user = FindUser(request.Form["userid"]);
+            string loginId = request.Form["userid"];
+            User user = FindUser(loginId);
             string back = request.Form["l"] ?? request.Query["l"];
-            if (user == null || user.Password == "" || user.Password != request.Form["password"] || string.IsNullOrEmpty(back))
+            bool signIn = user != null && user.Password != "" && user.Password == request.Form["password"];
+            bool signedOn = string.IsNullOrEmpty(loginId) && sessions.TryGetValue(request.Session ?? "", out loginId);
+            if (!(signIn || signedOn) || string.IsNullOrEmpty(back))
             {
                 return Page(request, "Wrong account or password.");
             }
+            if (signIn)
+            {
+                StartSession(request, loginId);
+            }
             string ticket = Guid.NewGuid().ToString("N");
-            tickets[ticket] = user.LoginId;
+            tickets[ticket] = loginId;
             request.Location = WithQuery(back, "t", ticket);
             return "";
         }
 
-        /// <summary>Sign-out goes back to l without a ticket, which the program reads as signed out.</summary>
+        /// <summary>A new sign-on session for the user, which the browser sends back as the cookie "session".</summary>
+        private void StartSession(Request request, string loginId)
+        {
+            string session = Guid.NewGuid().ToString("N");
+            sessions[session] = loginId;
+            request.SetCookie = "session=" + session + "; path=/";
+        }
+
+        /// <summary>Sign-out ends the sign-on session and goes back to l without a ticket, which the program reads as signed out.</summary>
         private string Logout(Request request)
         {
+            sessions.Remove(request.Session ?? "");
             string back = request.Query["l"];
             if (string.IsNullOrEmpty(back))
             {
@@ -95,14 +116,16 @@ namespace VibeServer
             return "";
         }
 
-        /// <summary>A store's ticket check: a valid ticket goes on to l.</summary>
+        /// <summary>A store's ticket check: a valid ticket starts a sign-on session for its user and goes on to l.</summary>
         private string ValidateTicket(Request request)
         {
-            if (TicketUser(request.Query["a"]) == null || string.IsNullOrEmpty(request.Query["l"]))
+            string loginId = TicketUser(request.Query["a"]);
+            if (loginId == null || string.IsNullOrEmpty(request.Query["l"]))
             {
                 request.StatusCode = 403;
                 return Page(request, "Ticket not valid.");
             }
+            StartSession(request, loginId);
             request.Location = request.Query["l"];
             return "";
         }

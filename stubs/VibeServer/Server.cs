@@ -27,6 +27,8 @@ namespace VibeServer
         public string ContentType = "text/xml";
         public string Location;
         public string Range;
+        public string Session;
+        public string SetCookie;
         public int StatusCode = 200;
 
         /// <summary>Text of the first element of that name in the body, or "" when there is none.</summary>
@@ -157,6 +159,10 @@ namespace VibeServer
                         response.StatusCode = 302;
                         response.RedirectLocation = request.Location;
                     }
+                    if (request.SetCookie != null)
+                    {
+                        response.AddHeader("Set-Cookie", request.SetCookie);
+                    }
                     response.ContentType = request.ContentType;
                     Write(response, Encoding.ASCII.GetBytes(Ascii(reply ?? "")));
                 }
@@ -192,6 +198,7 @@ namespace VibeServer
             request.Query = http.QueryString;
             request.BaseUrl = "http://" + http.Url.Authority;
             request.Range = http.Headers["Range"];
+            request.Session = http.Cookies["session"] == null ? null : http.Cookies["session"].Value;
             using (StreamReader reader = new StreamReader(http.InputStream, Encoding.UTF8))
             {
                 request.Text = reader.ReadToEnd();
