@@ -1,8 +1,10 @@
 // Part of the server stand-in: a small working replacement for the content server, for tests and tries.
 // The program's own requests: sign-in (requestticket -> validateticket.php with a ticket), sign-out, the
-// user info it posts after sign-in, the ticket check of the stores, buy-now info, the action log it posts on
-// every play (kept for the run) and the promotion page (the featured items). The billing side
-// answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes content paid.
+// user info it posts after sign-in, the ticket check of the stores, the sign-on session (a cookie) that
+// sign-in and that check start and sign-out ends, buy-now info, the action log it posts on every play
+// (answered, not kept), the promotion page (the featured items) and a blank page for the ad frames.
+// The billing side answers unpaid: the payment page takes no payment; only MarkPaid (a test's own call) makes
+// content paid.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -14,8 +16,8 @@ namespace VibeServer
     public partial class Server
     {
         private readonly Dictionary<string, string> tickets = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
         private readonly HashSet<string> paid = new HashSet<string>();
-        private readonly List<XmlDocument> actionLogs = new List<XmlDocument>();
 
         private void AddClientRoutes()
         {
@@ -29,6 +31,8 @@ namespace VibeServer
             AddRoute("/payment/", PaymentPage);
             AddRoute("/client/actionlog/", ActionLog);
             AddRoute("/promotion/", PromotionPage);
+            // The popup's three ad frames (?id=1..3): the ad service is not rebuilt, so they get a blank page.
+            AddRoute("/client/ads/AdRotator/", r => Page(r, ""));
         }
 
         /// <summary>Marks a content paid for a user. Only tests call it: nothing on the wire pays.</summary>
@@ -66,24 +70,43 @@ namespace VibeServer
             return url + (url.Contains("?") ? "&" : "?") + name + "=" + HttpUtility.UrlEncode(value);
         }
 
-        /// <summary>The sign-in form: a known user with the right password goes on to the address l with a ticket t.</summary>
+        /// <summary>
+        /// The sign-in form: a known user with the right password goes on to the address l with a ticket t and starts a
+        /// sign-on session. A request without a user id (a store's) goes on the same way with the session of a sign-in.
+        /// </summary>
         private string RequestTicket(Request request)
         {
-            User user = FindUser(request.Form["userid"]);
+            string loginId = request.Form["userid"];
+            User user = FindUser(loginId);
             string back = request.Form["l"] ?? request.Query["l"];
-            if (user == null || user.Password == "" || user.Password != request.Form["password"] || string.IsNullOrEmpty(back))
+            bool signIn = user != null && user.Password != "" && user.Password == request.Form["password"];
+            bool signedOn = string.IsNullOrEmpty(loginId) && sessions.TryGetValue(request.Session ?? "", out loginId);
+            if (!(signIn || signedOn) || string.IsNullOrEmpty(back))
             {
                 return Page(request, "Wrong account or password.");
             }
+            if (signIn)
+            {
+                StartSession(request, loginId);
+            }
             string ticket = Guid.NewGuid().ToString("N");
-            tickets[ticket] = user.LoginId;
+            tickets[ticket] = loginId;
             request.Location = WithQuery(back, "t", ticket);
             return "";
         }
 
-        /// <summary>Sign-out goes back to l without a ticket, which the program reads as signed out.</summary>
+        /// <summary>A new sign-on session for the user, which the browser sends back as the cookie "session".</summary>
+        private void StartSession(Request request, string loginId)
+        {
+            string session = Guid.NewGuid().ToString("N");
+            sessions[session] = loginId;
+            request.SetCookie = "session=" + session + "; path=/";
+        }
+
+        /// <summary>Sign-out ends the sign-on session and goes back to l without a ticket, which the program reads as signed out.</summary>
         private string Logout(Request request)
         {
+            sessions.Remove(request.Session ?? "");
             string back = request.Query["l"];
             if (string.IsNullOrEmpty(back))
             {
@@ -93,14 +116,16 @@ namespace VibeServer
             return "";
         }
 
-        /// <summary>A store's ticket check: a valid ticket goes on to l.</summary>
+        /// <summary>A store's ticket check: a valid ticket starts a sign-on session for its user and goes on to l.</summary>
         private string ValidateTicket(Request request)
         {
-            if (TicketUser(request.Query["a"]) == null || string.IsNullOrEmpty(request.Query["l"]))
+            string loginId = TicketUser(request.Query["a"]);
+            if (loginId == null || string.IsNullOrEmpty(request.Query["l"]))
             {
                 request.StatusCode = 403;
                 return Page(request, "Ticket not valid.");
             }
+            StartSession(request, loginId);
             request.Location = request.Query["l"];
             return "";
         }
@@ -128,15 +153,10 @@ namespace VibeServer
             return WithQuery(WithQuery(WithQuery(url, "packageid", packageId), "username", userName), "redirecturl", request.Value("redirecturl"));
         }
 
-        /// <summary>An action log (actionlogrequest: user, content, action type, address) is kept for the run.</summary>
+        /// <summary>An action log (actionlogrequest: user, content, action type, address) is answered taken; nothing reads it, so it is not kept.</summary>
         private string ActionLog(Request request)
         {
-            bool taken = request.Body != null && request.Body.DocumentElement.Name == "actionlogrequest";
-            if (taken)
-            {
-                actionLogs.Add(request.Body);
-            }
-            return Status("actionlogresponse", taken);
+            return Status("actionlogresponse", request.Body != null && request.Body.DocumentElement.Name == "actionlogrequest");
         }
 
         /// <summary>The promotion page ("Hot News", the first run): the featured items of data/content.xml.</summary>
