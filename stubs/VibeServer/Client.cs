@@ -153,7 +153,7 @@ namespace VibeServer
             return WithQuery(WithQuery(WithQuery(url, "packageid", packageId), "username", userName), "redirecturl", request.Value("redirecturl"));
         }
 
-        /// <summary>An action log (actionlogrequest: user, content, action type, address) is answered taken; nothing reads it, so it is not kept.</summary>
+        /// <summary>An action log (actionlogrequest: user, content, action type, address) gets a status reply; it is not kept.</summary>
         private string ActionLog(Request request)
         {
             return Status("actionlogresponse", request.Body != null && request.Body.DocumentElement.Name == "actionlogrequest");
