@@ -66,22 +66,6 @@ namespace fenvania.Tests
         }
 
         [Fact]
-        public void ProgramsDownloadFinishesOverTheEmptyTargetARestartLeaves()
-        {
-            string dir = TempDir();
-            File.WriteAllBytes(dir + "d.pdf", new byte[0]);
-            // The program's own class, started as downloadwindow starts it; 408 says the target exists.
-            var t = new fenvania.DownLoadFileThread(GuideUrl, dir, "d.pdf", "4");
-            var done = new ManualResetEventSlim();
-            int last = 0;
-            t.DownloadChangeEvent += i => { last = i; if (i != 408) done.Set(); };
-            t.Start(false);
-            Assert.True(done.Wait(30000));
-            Assert.Equal(100, last);
-            Assert.Equal(Guide, File.ReadAllBytes(dir + "d.pdf"));
-        }
-
-        [Fact]
         public void SuspendStopsCopyingUntilResumed()
         {
             var data = Data(20000000);

@@ -35,6 +35,23 @@ namespace fenvania.Tests
         }
 
         [Fact]
+        public void DownloadThreadFinishesOverTheEmptyTargetARestartLeaves()
+        {
+            var data = File.ReadAllBytes(VibeServerFixture.ServedFile("content/guide.pdf"));
+            string dir = TempDir();
+            File.WriteAllBytes(dir + "d.pdf", new byte[0]);
+            // Started as downloadwindow starts it; 408 says the target exists.
+            var t = new DownLoadFileThread(VibeServerFixture.BaseUrl + "/content/guide.pdf", dir, "d.pdf", "4");
+            var done = new ManualResetEventSlim();
+            int last = 0;
+            t.DownloadChangeEvent += i => { last = i; if (i != 408) done.Set(); };
+            t.Start(false);
+            Assert.True(done.Wait(30000));
+            Assert.Equal(100, last);
+            Assert.Equal(data, File.ReadAllBytes(dir + "d.pdf"));
+        }
+
+        [Fact]
         public void ChapterMarksFileKeepsItsPaths()
         {
             string file = TempDir() + "ChapterMarks.xml";
