@@ -262,7 +262,7 @@ namespace fenvania
             {
                 CurrentProcess = this.ProcessUnzip;
             }
-            if (((((int)CurrentProcess) == 100) && this.m_fileName.Contains(".zip")) && (this.int_upzip_status == 0))
+            if (((((int)CurrentProcess) == 100) && this.m_current_filename.Contains(".zip")) && (this.int_upzip_status == 0))
             {
                 DWFILEINFO dwFileInfo = new DWFILEINFO
                 {
@@ -285,7 +285,7 @@ namespace fenvania
                     thread.Start(parameter);
                 }
             }
-            if (m_fileName.Contains(".zip") && this.int_upzip_status == 0)
+            if (m_current_filename.Contains(".zip") && this.int_upzip_status == 0)
             {
                 CurrentProcess = CurrentProcess / 10.0 * 9.5;
             }
