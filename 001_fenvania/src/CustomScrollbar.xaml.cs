@@ -556,7 +556,11 @@ namespace fenvania
             }
             // Reports the position to subscribers after clamping, so they only ever receive a
             // value from 0 to 100.
-            this._postionChangeEvent(imovpersent);
+            ScrollBarChanged handler = this._postionChangeEvent;
+            if (handler != null)
+            {
+                handler(imovpersent);
+            }
         }
         /// <summary>
         /// 向左移动scrollbar
@@ -648,8 +652,8 @@ namespace fenvania
                 }
                 // Converts the pointer offset to a percentage before the offset itself is clamped,
                 // using integer truncation. Default horizontal with the pointer at X 150: imargin
-                // = 150 - 48 = 102, and 10200 / 138 = 73.
-                imovpersent = (int)((imargin * 100) / (iMoveDistance()));
+                // = 150 - 48 = 102, and (102 - 13) * 100 / 138 = 64.
+                imovpersent = (int)(((imargin - _dbArrowWidth) * 100) / (iMoveDistance()));
                 checkmovepersent();
                 // Clamps the thumb's leading edge between the near arrow and the last position
                 // where it still fits before the far arrow. Default horizontal range: 13 to 151.
