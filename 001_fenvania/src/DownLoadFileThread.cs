@@ -479,7 +479,8 @@ namespace fenvania
                         myHttp.Timeout = 30000;// 30S, for previous bug
                         // A Range header is sent only when resuming from a non-zero offset and the
                         // target was not already complete.
-                        if ((bIsResumebd) && (iPosition > 0) && (ifileoper != ifinished))
+                        bool bRange = (bIsResumebd) && (iPosition > 0) && (ifileoper != ifinished);
+                        if (bRange)
                         {
                             myHttp.AddRange((int)iPosition);
                         }
@@ -487,11 +488,17 @@ namespace fenvania
                         myresp = (HttpWebResponse)myHttp.GetResponse();
                         // The retry count restarts after every successful response.
                         itryagaintimes = 0;
+                        if (bRange && myresp.StatusCode != HttpStatusCode.PartialContent)
+                        {
+                            fs.SetLength(0);
+                            iPosition = 0;
+                            bRange = false;
+                        }
 
-                        // With no new bytes to fetch, or an unknown length while data already
-                        // exists, the file counts as done. ProcessDownLoad becomes 100 without
-                        // raising the event or renaming.
-                        if ((iPosition == myresp.ContentLength) || ((iPosition > 0) && (myresp.ContentLength == -1)))
+                        // Without a range, a whole file as long as the data already on disk, or an
+                        // unknown length while data already exists, counts as done. ProcessDownLoad
+                        // becomes 100 without raising the event or renaming.
+                        if (((!bRange) && (iPosition == myresp.ContentLength)) || ((iPosition > 0) && (myresp.ContentLength == -1)))
                         {
                             if (fs != null)
                             {
@@ -513,7 +520,7 @@ namespace fenvania
                             // full size is offset plus remainder. Example: 1000 bytes on disk and
                             // 4000 remaining gives FileLength 5000.
                             FileLength = iPosition + myresp.ContentLength;
-                            DownLoadLength += iPosition;
+                            DownLoadLength = iPosition;
                         }
                         else
                         {
