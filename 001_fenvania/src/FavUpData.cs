@@ -149,15 +149,13 @@ namespace fenvania
         }
 
         /// <summary>
-        /// Guests never sync. The server and client lists are read on the calling thread, and only
-        /// the comparison runs on a worker thread.
+        /// Guests never sync. The server and client lists are read and compared on a worker
+        /// thread.
         /// </summary>
         private bool AllowGetFav()
         {
             if (IsGuest) return false;
 
-            SeverL = GetSeverFav();
-            ClientL = GetClientFav();           
             StartGetCompareResultThread();
             return true;
         }
@@ -507,8 +505,7 @@ namespace fenvania
             ArrayList Cfavlist = new ArrayList();
             Cfavlist = GetClientFav();
 
-            // With no local items and no close pending, nothing is sent. When closing, the event
-            // fires, but an empty request is still sent afterwards and the event may fire again.
+            // With no local items, nothing is sent. When closing, the event fires first.
             if (Cfavlist.Count == 0)
             {
                 if (bIsClosed)
@@ -517,6 +514,7 @@ namespace fenvania
                     // Raising the event with no subscriber throws a NullReferenceException on this
                     // worker thread.
                     _clickEvent(this); 
+                    return;
                 }
                 else
                 {
@@ -587,29 +585,28 @@ namespace fenvania
                 }
             }
 
-            // Field values are concatenated without XML escaping, so characters such as & or < in
-            // a name reach the server unescaped.
+            // Field values are XML-escaped, so characters such as & or < in a name stay valid.
             string oldXml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
             oldXml = oldXml + "<sendtomyfavoriterequest><loginid>" + m_UserId + "</loginid><myfavoritexml>";
             string newOut = "";
             for (int a = 0; a < defauCollArr.Count; a++)
             {
                 SeverFavStruct tempStruct = (SeverFavStruct)defauCollArr[a];
-                string excange = " <Content><Local>" + tempStruct.Local +
-                                                     "</Local><MainCategoryName>" + tempStruct.MainCategoryName +
-                                                     "</MainCategoryName><MainCategoryID>" + tempStruct.MainCategoryID +
-                                                     "</MainCategoryID><SubCategoryID>" + tempStruct.SubCategoryID +
-                                                     "</SubCategoryID><SPID>" + tempStruct.SPID +
-                                                     "</SPID><SPContentID>" + tempStruct.SPContentID +
-                                                     "</SPContentID><ContentID>" + tempStruct.ContentID +
-                                                     "</ContentID><Name>" + tempStruct.Name +
-                                                     "</Name><IsFree>" + tempStruct.IsFree +
-                                                     "</IsFree><CoverPicUrl1>" + tempStruct.CoverPicUrl1 +
-                                                     "</CoverPicUrl1><LoginID>" + tempStruct.LoginID + "</LoginID>";
+                string excange = " <Content><Local>" + System.Security.SecurityElement.Escape(tempStruct.Local) +
+                                                     "</Local><MainCategoryName>" + System.Security.SecurityElement.Escape(tempStruct.MainCategoryName) +
+                                                     "</MainCategoryName><MainCategoryID>" + System.Security.SecurityElement.Escape(tempStruct.MainCategoryID) +
+                                                     "</MainCategoryID><SubCategoryID>" + System.Security.SecurityElement.Escape(tempStruct.SubCategoryID) +
+                                                     "</SubCategoryID><SPID>" + System.Security.SecurityElement.Escape(tempStruct.SPID) +
+                                                     "</SPID><SPContentID>" + System.Security.SecurityElement.Escape(tempStruct.SPContentID) +
+                                                     "</SPContentID><ContentID>" + System.Security.SecurityElement.Escape(tempStruct.ContentID) +
+                                                     "</ContentID><Name>" + System.Security.SecurityElement.Escape(tempStruct.Name) +
+                                                     "</Name><IsFree>" + System.Security.SecurityElement.Escape(tempStruct.IsFree) +
+                                                     "</IsFree><CoverPicUrl1>" + System.Security.SecurityElement.Escape(tempStruct.CoverPicUrl1) +
+                                                     "</CoverPicUrl1><LoginID>" + System.Security.SecurityElement.Escape(tempStruct.LoginID) + "</LoginID>";
 
                 for (int b = 0; b < tempStruct.Regions.Count; b++)
                 {
-                    excange = excange + "<Region>" + tempStruct.Regions[b].ToString() + "</Region>";
+                    excange = excange + "<Region>" + System.Security.SecurityElement.Escape(tempStruct.Regions[b].ToString()) + "</Region>";
 
                 }
                 excange = excange + "</Content>";
@@ -791,8 +788,8 @@ namespace fenvania
 
         /// <summary>
         /// Merges the grouped server list into local storage: adds missing items and removes stale
-        /// ones per region. The completion event fires on every path except an exception, which is
-        /// swallowed.
+        /// ones per region. The completion event fires on every path, and an exception is
+        /// swallowed after reporting completion.
         /// </summary>
         private void GetCompareResult(ArrayList SeverL, ArrayList ClientL)
         {
@@ -816,9 +813,9 @@ namespace fenvania
                     return;
                 }
 
-                // With no local data at all, each server item is added once per region it lists.
-                // RealFile is the same object as file, so clearing Regions also shrinks
-                // file.Regions, and the inner loop ends after the first region.
+                // With no local data at all, each server item is added once under each known region
+                // it lists.
+                // RealFile is a copy of file, so each region gets its own item.
                 if (ClientL.Count == 0)
                 {
                     for (int a = 0; a < SeverL.Count; a++)
@@ -829,11 +826,13 @@ namespace fenvania
                             SeverFavStruct file = (SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b];
                             for (int c = 0; c < file.Regions.Count;c++ )
                             {
-                                // Only the first server item of each region is compared against
-                                // the client items here; the other server items are rechecked on
-                                // later passes of the outer loop. The break below ends the region
-                                // scan after the first match.
-                                SeverFavStruct RealFile = (SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b];
+                                // The item sits in the group of every known region it lists, so
+                                // each group stores it under its own region only.
+                                if (file.Regions[c].ToString() != ((tempClientFavStruct)SeverL[a]).CurRegion)
+                                {
+                                    continue;
+                                }
+                                SeverFavStruct RealFile = new SeverFavStruct((SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b]);
                                 RealFile.Regions.Clear();
                                 RealFile.Regions.Add(file.Regions[c].ToString()); 
                                 RealFile.Local = RegistryOperations.GetLocale(); 
@@ -964,6 +963,7 @@ namespace fenvania
             }
             catch
             {
+                _clickEvent(this);
             }
         }
 
@@ -1003,6 +1003,8 @@ namespace fenvania
         }
         private void Start_Thread_GetCompareResult()
         { 
+            SeverL = GetSeverFav();
+            ClientL = GetClientFav();
             GetCompareResult(SeverL, ClientL); 
         }
 
