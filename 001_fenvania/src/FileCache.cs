@@ -101,6 +101,7 @@ namespace fenvania
 
                 if (string.IsNullOrEmpty(Url) == false)
                 {
+                    Crc32 crc32 = new Crc32();
                     crc32.ComputeHash(System.Text.Encoding.Default.GetBytes(Url));
                     string path = AppCacheDirectory + "\\" + crc32.CrcValue.ToString(CultureInfo.InvariantCulture);
                     try
