@@ -488,6 +488,7 @@ namespace fenvania
                     }
 					if (main_win.contentcontainer_allerror == freeContentList.Count)
 					{
+						myTimer_ContentContainer_OK.Stop();
 						lb_showstatus.Visibility = Visibility.Visible;
                         tb_refresh.Visibility = Visibility.Visible;
 						
@@ -510,6 +511,7 @@ namespace fenvania
                 }
 				if (main_win.contentcontainer_error == freeContentList.Count)
                 {
+                    myTimer_ContentContainer_OK.Stop();
                     lb_showstatus.Visibility = Visibility.Visible;
                     tb_refresh.Visibility = Visibility.Visible;
 					
@@ -850,6 +852,8 @@ namespace fenvania
             else
             {
                 // Created anew on each call that finds data unfinished.
+                if (Check_Maincategory_DataChange_OK != null)
+                    Check_Maincategory_DataChange_OK.Stop();
                 Check_Maincategory_DataChange_OK = new DispatcherTimer();
                 Check_Maincategory_DataChange_OK.Interval = new TimeSpan(0, 0, 0, 0, 500);
                 Check_Maincategory_DataChange_OK.Tick += new EventHandler(Check_Maincategory_DataChange_OK_Thread);
@@ -1026,6 +1030,8 @@ namespace fenvania
             m_MainCategoryList = maincategorylist;
             m_CategoryItemDataList = m_MainCategoryList.MainCategoryList;
             freeContentList.Clear();
+            countList.Clear();
+            count = 0;
             wrapPanel1.Children.Clear();
             // Forces a collection after dropping every column.
             System.GC.Collect();
@@ -1549,6 +1555,8 @@ namespace fenvania
         public void refresh_favorite()
         {
             wrapPanel1.Children.Clear();
+            freeContentList.Clear();
+            wrapPanel1.Width = 0;
             m_CategoryItemDataList = main_win.localfavorite.ReadFavoriteListXml();
             if (m_CategoryItemDataList.Count == 0)
             {
@@ -1565,8 +1573,8 @@ namespace fenvania
                 test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
                 wrapPanel1.Width = test.Width * (i + 1);
                 Canvas.SetLeft(test, i * test.Width);
-                // freeContentList is not cleared here, so each refresh appends to what earlier
-                // builds left in it.
+                // freeContentList is cleared above, so it holds only the columns of this
+                // refresh.
                 freeContentList.Add(test);
                 wrapPanel1.Children.Add(test);
             }
