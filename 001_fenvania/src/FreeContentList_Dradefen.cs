@@ -206,6 +206,7 @@ namespace fenvania
                     }
                     else
                     {
+                        httpwebresponse.Close();
                         error_cnt++;
                         trycount++;
                         if (trycount > nReTryNum)
@@ -297,6 +298,10 @@ namespace fenvania
             }
             catch (System.Exception)
             {
+            }
+            finally
+            {
+                oxmlreader.Close();
             }
         }
 
@@ -405,6 +410,10 @@ namespace fenvania
             }
             catch
             {
+            }
+            finally
+            {
+                oxmlreader.Close();
             }
 
         }
@@ -561,6 +570,7 @@ namespace fenvania
                 }
                 else
                 {
+                    httpwebresponse.Close();
                     categoryitemdata.error_cnt = categoryitemdata.error_cnt + 1;
                     return;
                 }
@@ -590,6 +600,10 @@ namespace fenvania
             }
             catch
             {
+            }
+            finally
+            {
+                oxmlreader.Close();
             }
         }
         //取得Maincategory下subcategory列表中item对应的下一级目录
@@ -734,6 +748,7 @@ namespace fenvania
                 }
                 else
                 {
+                    httpwebresponse.Close();
                     tempsub.error_cnt = tempsub.error_cnt + 1;
                     return tempsub.error_cnt;
                 }
@@ -764,6 +779,10 @@ namespace fenvania
             {
                 tempsub.error_cnt = tempsub.error_cnt + 1;
                 return tempsub.error_cnt;
+            }
+            finally
+            {
+                oxmlreader.Close();
             }
         }
         /// <summary>
