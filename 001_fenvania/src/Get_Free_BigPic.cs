@@ -27,6 +27,7 @@ namespace fenvania
             // Returns the second imglink in the response if there is one, otherwise the first.
             // When none is found or the request fails, it returns the string "NULL".
             XmlTextReader oxmlreader = null;
+            HttpWebResponse httpwebresponse = null;
             string strimglink = "NULL";
             try
             {
@@ -35,7 +36,6 @@ namespace fenvania
                 string strrequest = "<getcontent><content>" + thiscontentid + "</content><locale>" + thislocal + "</locale><region>" + thisregion + "</region></getcontent>";
 
                 set_HttpWebRequest(httpwebrequest, strrequest);
-                HttpWebResponse httpwebresponse;
                 httpwebresponse = (HttpWebResponse)httpwebrequest.GetResponse();
                 Stream stream;
                 stream = httpwebresponse.GetResponseStream();
@@ -45,6 +45,10 @@ namespace fenvania
             catch (SystemException)
             {
                
+                if (httpwebresponse != null)
+                {
+                    httpwebresponse.Close();
+                }
                 return strimglink;
             }
             try
@@ -75,6 +79,11 @@ namespace fenvania
             catch (SystemException)
             {
                 return "NULL";
+            }
+            finally
+            {
+                oxmlreader.Close();
+                httpwebresponse.Close();
             }
         }
         /// <summary>
