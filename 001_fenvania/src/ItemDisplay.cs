@@ -424,6 +424,15 @@ namespace fenvania
             MainCanvas.Children.Remove(Scroll_bgBottom);
             MainCanvas.Children.Remove(Scroll_Bar);
             MainCanvas.Children.Remove(Scroll_Back);
+
+            Scroll_UpArrow.MouseEnter -= new MouseEventHandler(Scroll_UpArrow_MouseEnter);
+            Scroll_UpArrow.MouseLeave -= new MouseEventHandler(Scroll_UpArrow_MouseLeave);
+            Scroll_UpArrow.MouseLeftButtonDown -= new MouseButtonEventHandler(Scroll_UpArrow_MouseLeftButtonDown);
+            Scroll_UpArrow.MouseLeftButtonUp -= new MouseButtonEventHandler(Scroll_UpArrow_MouseLeftButtonUp);
+            Scroll_DownArrow.MouseEnter -= new MouseEventHandler(Scroll_DownArrow_MouseEnter);
+            Scroll_DownArrow.MouseLeave -= new MouseEventHandler(Scroll_DownArrow_MouseLeave);
+            Scroll_DownArrow.MouseLeftButtonDown -= new MouseButtonEventHandler(Scroll_DownArrow_MouseLeftButtonDown);
+            Scroll_DownArrow.MouseLeftButtonUp -= new MouseButtonEventHandler(Scroll_DownArrow_MouseLeftButtonUp);
         }
 
         public void UpdataList()
