@@ -583,11 +583,10 @@ using fenvania;
             DPI CurrentDPI = common.GetCurrentDPI();
             if (BriveriaPlayerWindow.m_PlayListWindow != null)
             {
-                // Compares Top with the resting position as strings, so the slide only stops when
-                // the two doubles print the same. After N steps of 24/dpi_y the window must land
-                // exactly on CurrentResolusion.Height - Height/dpi_y, or this branch keeps moving
-                // it every tick.
-                if (BriveriaPlayerWindow.m_PlayListWindow.Top.ToString() != (CurrentResolusion.Height - BriveriaPlayerWindow.m_PlayListWindow.Height / CurrentDPI.dpi_y).ToString())
+                // Keeps moving while Top is still below the resting position
+                // CurrentResolusion.Height - Height/dpi_y; the else branch then snaps every window
+                // to its exact final position.
+                if (BriveriaPlayerWindow.m_PlayListWindow.Top > (CurrentResolusion.Height - BriveriaPlayerWindow.m_PlayListWindow.Height / CurrentDPI.dpi_y))
                 {
                     // Each tick raises the playlist, the visible control bar and the player window
                     // by the same 24/dpi_y so they move as one block. At dpi_y 1.0 that is 24
