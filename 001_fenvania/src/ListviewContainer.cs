@@ -547,6 +547,7 @@ namespace fenvania
             // The playlist canvas is made visible again, because a refresh can also come from the
             // new-playlist dialog.
             main_win.ply_list_canvas.Visibility = Visibility.Visible;
+            this.HiddenAni();
 
             if (l1.Count == 0)
             {
