@@ -23,9 +23,9 @@ namespace fenvania
             // default file holding only the default skin path is written first.
             if (!File.Exists(FilePath))
             {
-                if (!Directory.Exists(m_strUserId))
+                if (!Directory.Exists(CommonStringPath.commonpath + m_strUserId))
                 {
-                    Directory.CreateDirectory(m_strUserId);
+                    Directory.CreateDirectory(CommonStringPath.commonpath + m_strUserId);
                 }
                 CreateUserInfoXml(temp);
                 b_hasuser = false;
