@@ -56,6 +56,7 @@ namespace fenvania
             }
             // Any failure while building or writing returns false. The caller still gets curList
             // with the change in memory.
+            TextWriter writer = null;
             try
             {
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
@@ -64,7 +65,9 @@ namespace fenvania
                 ns.Add("", "");
 
                 XmlSerializer ser = new XmlSerializer(typeof(MyPlaylist_Dradefen), "");
-                TextWriter writer = new StreamWriter(FilePath);
+                // Written to a side file first, so the saved file stays whole until the new one is
+                // complete.
+                writer = new StreamWriter(FilePath + ".tmp");
                 MyPlaylist_Dradefen MyPlaylist = new MyPlaylist_Dradefen();
 
                 Playlist_Dradefen[] playlist_Dradefen = new Playlist_Dradefen[PlayList.Count];
@@ -136,10 +139,16 @@ namespace fenvania
 
                 ser.Serialize(writer, MyPlaylist, ns);
                 writer.Close();
-
+                writer = null;
+                if (File.Exists(FilePath))
+                    File.Replace(FilePath + ".tmp", FilePath, null);
+                else
+                    File.Move(FilePath + ".tmp", FilePath);
             }
             catch
             {
+                if (writer != null)
+                    writer.Close();
                 return false;
             }
 
