@@ -68,6 +68,7 @@ namespace fenvania
                             if (xmlEleTmp2.Name == "FileSaveDir")
                                 waitingFileInfo.strFileDir = xmlEleTmp2.InnerText;
                         }
+                        arrtmp.Add(waitingFileInfo);
                     }
                 }
             }
@@ -187,8 +188,10 @@ namespace fenvania
                 doc.Load(strListFilepath);
 
                 XmlNodeList nodelist = doc.SelectSingleNode("CONTENTLIST").ChildNodes;
-                foreach (XmlNode node in nodelist)
+                // Walked from the end, so taking an item out does not end the walk.
+                for (int i = nodelist.Count - 1; i >= 0; i--)
                 {
+                    XmlNode node = nodelist[i];
                     XmlNodeList subnodelist = node.ChildNodes;
                     bool isFindID = false;
                     string strFileName = "";
@@ -215,9 +218,8 @@ namespace fenvania
                                 // it.
                                 File.Delete(node2.InnerText + strFileName);
                                 XmlElement xmlele = (XmlElement)node;
-                                // RemoveAll clears the item's children and attributes but leaves
-                                // the empty element in place in the saved list.
-                                xmlele.RemoveAll();
+                                // The whole item element is taken out of the saved list.
+                                xmlele.ParentNode.RemoveChild(xmlele);
                                 break;
                             }
                         }

@@ -247,7 +247,7 @@ namespace fenvania
                     doc.Load(strListFilepath);
                     foreach (XmlNode node in doc.SelectSingleNode("CONTENTLIST").ChildNodes)
                     {
-                        // A deleted entry is left as an empty ITEM.
+                        // An empty ITEM, which older deletes left behind, is skipped.
                         if (node.Name == "ITEM" && node.SelectSingleNode("SpContentID") != null)
                         {
                             idlist.Add(node.SelectSingleNode("SpContentID").InnerText);
