@@ -314,10 +314,15 @@ namespace fenvania.MainPage
       
         public void refresh_playlist()//另外在我们有些界面，选择使用的data的集合已经有了，还有SubCategory的数量的index已经有了选择回来了就需要去add我content；
         {
-            // This relies on m_subcate already being a valid index into curList. Unlike
-            // refresh_favorite, the index is not checked here, and m_mode stays as it was last
+            // An m_subcate that is out of range for curList falls back to 0, and an empty
+            // curList shows the empty state. m_mode stays as it was last
             // set.
             m_playlist = main_win.localplaylist.curList;
+            if (m_subcate >= m_playlist.Count)
+            {
+                m_subcate = 0;
+                main_win.m_subcategory_index = 0;
+            }
 
             subcate_dropdown_list = new ArrayList();
             dropdown_list_subcate.Children.Clear();
@@ -347,10 +352,20 @@ namespace fenvania.MainPage
                 m_scrollviewer = new myScroll(l, dropdown_item_cnt * 21 - 38, dropdown_item_cnt * 21, 117, false);
                 dropdown_list_subcate.Children.Add(m_scrollviewer);
             }
-            lb_subcate.Text = ((PlaylistItem_Dradefen)m_playlist[m_subcate]).Name;
+            if (m_playlist.Count != 0)
+            {
+                lb_subcate.Text = ((PlaylistItem_Dradefen)m_playlist[m_subcate]).Name;
+                subcate_canvas.Visibility = Visibility.Visible;
+                img_action.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                subcate_canvas.Visibility = Visibility.Hidden;
+                img_action.Visibility = Visibility.Hidden;
+            }
             m_ply_thumbnail_list = new ArrayList();
             m_ply_list_list = new ArrayList();
-            for (int j = 0; j < ((PlaylistItem_Dradefen)m_playlist[m_subcate]).ContentList.Count; j++)
+            for (int j = 0; m_playlist.Count != 0 && j < ((PlaylistItem_Dradefen)m_playlist[m_subcate]).ContentList.Count; j++)
             {
                 ContentData data = (ContentData)((PlaylistItem_Dradefen)m_playlist[m_subcate]).ContentList[j];
                 if (m_mode == 1)
