@@ -148,10 +148,9 @@ namespace fenvania.MainPage
                             }
                         }
                         main_wrappanel.Children.Add(contentlist_sub);
-                        // The page number is current_page + pageTemp, which equals pageNum only
-                        // when current_page is 1. The whole-page loop uses current_page + i
-                        // instead.
-                        this.page_num_list.Add(this.current_page + pageTemp);
+                        // The page number is current_page + m_count, following the whole pages
+                        // built above. The whole-page loop uses current_page + i.
+                        this.page_num_list.Add(this.current_page + m_count);
                         // Filler images are added only in thumbnail mode and only after the
                         // partial page. The list layout below gets no filler.
                         Add_Green_Content(contentlist_sub, m_contentlist.Count, Y_NUM);
@@ -223,7 +222,7 @@ namespace fenvania.MainPage
                             AllListItem.Add(temp_listviewitem);
                         }
                         main_wrappanel.Children.Add(contentlist_sub);
-                        this.page_num_list.Add(this.current_page + pageTemp);
+                        this.page_num_list.Add(this.current_page + m_count);
                     }
                 }
                 #endregion
