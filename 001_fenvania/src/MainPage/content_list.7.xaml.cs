@@ -31,17 +31,6 @@ namespace fenvania.MainPage
                 // puts the current page number back into the box.
                 try
                 {
-                    // Stop the poll timer and the running loader before moving, so a fetch for the
-                    // old page cannot keep filling the grid after the jump.
-                    if (Check_Content_OK != null)
-                    {
-                        Check_Content_OK.Stop();
-                    }
-                    if (Get_Content_Thread != null)
-                    {
-                        Get_Content_Thread.Abort();
-                    }
-
                     // Store, premium or paid tab with neither search view showing. These tabs load
                     // pages on demand, and page_num_list holds the pages already placed in
                     // main_wrappanel. Every other view uses the absolute slide in the else branch.
@@ -51,6 +40,20 @@ namespace fenvania.MainPage
                         // the box text.
                         if (Convert.ToInt32(tb_curpage.Text) <= pageNum && Convert.ToInt32(tb_curpage.Text) > 0)
                         {
+                            // Stop the poll timer and the running loader before moving to a page
+                            // that is not loaded yet, so a fetch for the old page cannot keep filling
+                            // the grid after the jump. sb_Completed_PageChanged starts them again.
+                            if (page_num_list.IndexOf(Convert.ToInt32(tb_curpage.Text)) == -1)
+                            {
+                                if (Check_Content_OK != null)
+                                {
+                                    Check_Content_OK.Stop();
+                                }
+                                if (Get_Content_Thread != null)
+                                {
+                                    Get_Content_Thread.Abort();
+                                }
+                            }
                             // The previous page is kept in temp so the slide distance can be
                             // measured from it.
                             int temp = current_page;
