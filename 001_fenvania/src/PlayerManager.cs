@@ -399,7 +399,7 @@ namespace fenvania
         private ArrayList ReadInfoFromM3U(string filepath)
         {
             int index = filepath.LastIndexOf("\\");
-            string dir = filepath.Substring(0, index);
+            string dir = index == -1 ? "" : filepath.Substring(0, index);
             ArrayList m3udata = new ArrayList();
             // Only a playlist named PLAYLIST.M3U holds paths relative to its own folder; those are
             // joined to the folder here. Any other name, such as the generated PLAYLIST_New.M3U,
@@ -489,8 +489,8 @@ namespace fenvania
         }
         /// <summary>
         /// Returns the path of an entry whose lower-cased path contains the suffix. When several
-        /// match, the last entry visited wins. A later subfolder with no match resets the result to
-        /// "", so the outcome depends on the order of the directory listing.
+        /// match, the last entry visited wins. A later subfolder with no match leaves an earlier
+        /// result in place.
         /// </summary>
         private static string IsSuffixExists(string srcPath, string suffix)
         {
@@ -513,7 +513,9 @@ namespace fenvania
                     }
                     else if (Directory.Exists(fileOrDir))
                     {
-                        retfile = IsSuffixExists(fileOrDir, suffix);
+                        string found = IsSuffixExists(fileOrDir, suffix);
+                        if (found != "")
+                            retfile = found;
                     }
                 }
             }
@@ -850,7 +852,7 @@ namespace fenvania
 
             if (resourceName.LastIndexOf("?") != -1)
             {
-                resourceName = resourceName.Remove(0, resourceName.LastIndexOf("?"));
+                resourceName = resourceName.Remove(resourceName.IndexOf("?"));
             }
             if (resourceName.LastIndexOf(".") != -1)
             {
@@ -865,7 +867,10 @@ namespace fenvania
 
             httpWebRequest.UserAgent = "IE";
             WebResponse httpWebResponse = httpWebRequest.GetResponse();
-            resourceName = httpWebResponse.ResponseUri.ToString().Remove(0, httpWebResponse.ResponseUri.ToString().LastIndexOf("/"));
+            string responseUri = httpWebResponse.ResponseUri.ToString();
+            string[] str = httpWebResponse.Headers.GetValues("Content-Disposition");
+            httpWebResponse.Close();
+            resourceName = responseUri.Remove(0, responseUri.LastIndexOf("/"));
             if (resourceName.LastIndexOf("?") != -1)
             {
                 resourceName = resourceName.Remove(0, resourceName.LastIndexOf("?"));
@@ -876,7 +881,6 @@ namespace fenvania
                 if (resourceName != "")
                     return Trim(resourceName);
             }
-            string[] str = httpWebResponse.Headers.GetValues("Content-Disposition");
             if (str != null && str.Length > 0)
             {
                 foreach (string temp in str)
