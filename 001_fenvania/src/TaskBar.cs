@@ -35,9 +35,9 @@ namespace fenvania
         /// </summary>
         public static void Show()
         {
-            // Show only brings the tray window to the foreground and does not undo the ShowWindow
-            // call made by Hide.
+            // Show makes the tray window visible again and brings it to the foreground.
             IntPtr handle = FindWindowA("Shell_TrayWnd", string.Empty);
+            ShowWindow(handle, 5);
             SetForegroundWindow(handle);
         }
 
@@ -59,8 +59,9 @@ namespace fenvania
         {
             set
             {
-                // cbSize is left at 0 rather than set to the structure size before the call.
+                // cbSize is set to the structure size before the call.
                 APPBARDATA abd = new APPBARDATA();
+                abd.cbSize = Marshal.SizeOf(typeof(APPBARDATA));
                 abd.hwnd = FindWindowA("Shell_TrayWnd", string.Empty);
 
                 if (value)
