@@ -51,6 +51,12 @@ namespace fenvania
                 _mTimer.Interval = 200;
                 _mTimer.Enabled = true;
             }
+            else
+            {
+                _mTimer.Enabled = false;
+                _strNameScroll = "";
+                _textNameTumnail.Text = _strName;
+            }
         }
 
         private void TimerTick(Object sender, EventArgs e)
