@@ -1133,15 +1133,19 @@ namespace fenvania
             try
             {
                 HttpWebRequest myHttpWebRequest = (HttpWebRequest)WebRequest.Create(Uri);
-                HttpWebResponse myHttpWebResponse = (HttpWebResponse)myHttpWebRequest.GetResponse();
-                if (myHttpWebResponse.ContentType.Contains("text/html"))
+                using (HttpWebResponse myHttpWebResponse = (HttpWebResponse)myHttpWebRequest.GetResponse())
                 {
-                    Stream receiveStream = myHttpWebResponse.GetResponseStream();
-                    System.IO.StreamReader readStream = new System.IO.StreamReader(receiveStream, System.Text.Encoding.UTF8);
-                    String strread = readStream.ReadToEnd();
-                    if (strread.ToLower().Contains(".pdf"))
+                    if (myHttpWebResponse.ContentType.Contains("text/html"))
                     {
-                        return true;
+                        Stream receiveStream = myHttpWebResponse.GetResponseStream();
+                        using (System.IO.StreamReader readStream = new System.IO.StreamReader(receiveStream, System.Text.Encoding.UTF8))
+                        {
+                            String strread = readStream.ReadToEnd();
+                            if (strread.ToLower().Contains(".pdf"))
+                            {
+                                return true;
+                            }
+                        }
                     }
                 }
             }
