@@ -192,10 +192,11 @@ namespace fenvania
                 // the same scroll point. A margin of -600 on content 1200 high with a track of 300
                 // gives a thumb top of 150.
                 BlockTop = (-1 * StackPanel.Margin.Top) * ScrollLength / TrueStackLength;
-                MoveBar(0, BlockLength);
-                // Passing 0 re-applies the current offset through the clamps. If the content has
-                // shrunk, this pulls the panel back so its bottom stays at the bottom of the view.
-                MoveStackPanel(0);
+                MoveBar(BlockTop, BlockLength);
+                // Passing the current margin re-applies the current offset through the clamps. If
+                // the content has shrunk, this pulls the panel back so its bottom stays at the
+                // bottom of the view.
+                MoveStackPanel(StackPanel.Margin.Top);
 				
 			}
 			//the true length does not exceed scroll length then clear scrollbar.
