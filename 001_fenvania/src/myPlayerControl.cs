@@ -58,7 +58,7 @@ namespace fenvania
         int m_iCurrent;
         /// <summary>
         /// Holds the type of the item that was current before the last advance; -1 means nothing
-        /// has been shown yet, so the first Play always assigns the host child.
+        /// has been shown yet. Play decides the host child from host.Child, not from this.
         /// </summary>
         int m_lasttype = -1;
 
@@ -109,9 +109,9 @@ namespace fenvania
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Replaces the media player created at field initialisation, so only this instance
-            // carries the PlayStateChange handler; the earlier one is never hosted unless Play
-            // recreates it after disposal.
+            // Replaces the media player created at field initialisation, so the earlier instance,
+            // which has no PlayStateChange handler, is never hosted; Play attaches the handler
+            // again when it recreates the player after disposal.
             m_MediaPlayer = new AxWindowsMediaPlayer();
             m_MediaPlayer.PlayStateChange += new _WMPOCXEvents_PlayStateChangeEventHandler(MediaPlayer_PlayStateChange);
         }
@@ -147,14 +147,18 @@ namespace fenvania
             {
                 //webbrowser
                 case 0:
+                    System.Windows.Forms.WebBrowser oldBrowser = m_WebBrowser;
                     m_WebBrowser = new System.Windows.Forms.WebBrowser();
                     m_WebBrowser.DocumentCompleted += m_WebBrowser_DocumentCompleted;
-                    // The host child is only swapped when the type changes, so a run of
-                    // consecutive web pages keeps the first browser as the hosted child while
-                    // later ones are created unhosted.
-                    if (m_lasttype != 0)
+                    // Each web page gets a fresh browser, which always becomes the hosted child;
+                    // the previous browser is released once it has been replaced.
+                    if (host.Child != m_WebBrowser)
                     {
                         host.Child = m_WebBrowser;
+                    }
+                    if (oldBrowser != null)
+                    {
+                        oldBrowser.Dispose();
                     }
 
                     m_WebBrowser.Url = new Uri(m_urlList[m_iCurrent]);
@@ -162,9 +166,13 @@ namespace fenvania
                     break;
                 //flash
                 case 1:
-                    // Stop disposes the flash control and nothing recreates it, so a flash item
-                    // played after Stop uses the disposed control.
-                    if (m_lasttype != 1)
+                    // Stop and player_exit dispose the flash control, so it is rebuilt here before
+                    // reuse.
+                    if (m_FlashPlayer.IsDisposed)
+                    {
+                        m_FlashPlayer = new AxShockwaveFlash();
+                    }
+                    if (host.Child != m_FlashPlayer)
                     {
                         host.Child = m_FlashPlayer;
                     }
@@ -174,12 +182,13 @@ namespace fenvania
                 //多媒体
                 case 2:
                     // Stop and player_exit dispose the media player, so it is rebuilt here before
-                    // reuse; a rebuilt instance has no PlayStateChange handler attached.
+                    // reuse; a rebuilt instance gets the PlayStateChange handler attached.
                     if (m_MediaPlayer.IsDisposed)
                     {
                         m_MediaPlayer = new AxWindowsMediaPlayer();
+                        m_MediaPlayer.PlayStateChange += new _WMPOCXEvents_PlayStateChangeEventHandler(MediaPlayer_PlayStateChange);
                     }
-                    if (m_lasttype != 2)
+                    if (host.Child != m_MediaPlayer)
                     {
                         host.Child = m_MediaPlayer;
                     }
@@ -259,8 +268,7 @@ namespace fenvania
                 // Only starts the timer; no Tick handler is attached to it in this control.
                 timer.Start();
 
-                // The type is recorded before advancing so the next Play can tell whether the host
-                // child has to change.
+                // The type of the finished item is recorded before advancing.
                 m_lasttype = m_typeList[m_iCurrent];
                 m_iCurrent++;
             }
