@@ -147,12 +147,18 @@ namespace fenvania
                 DisplayItems(CurrentPlayList, (pageIndex - 1) * CountPerPage);
             }
             SetArrowState();
-            Timer_NextMove = new DispatcherTimer();
-            Timer_NextMove.Interval = new TimeSpan(0, 0, 0, 0, 50);
-            Timer_NextMove.Tick += new EventHandler(NextMove);
-            Timer_PreMove = new DispatcherTimer();
-            Timer_PreMove.Interval = new TimeSpan(0, 0, 0, 0, 50);
-            Timer_PreMove.Tick += new EventHandler(PreMove);
+            if (Timer_NextMove == null)
+            {
+                Timer_NextMove = new DispatcherTimer();
+                Timer_NextMove.Interval = new TimeSpan(0, 0, 0, 0, 50);
+                Timer_NextMove.Tick += new EventHandler(NextMove);
+            }
+            if (Timer_PreMove == null)
+            {
+                Timer_PreMove = new DispatcherTimer();
+                Timer_PreMove.Interval = new TimeSpan(0, 0, 0, 0, 50);
+                Timer_PreMove.Tick += new EventHandler(PreMove);
+            }
 
         }
         public PlayList(ArrayList list, MainWindow MainWin)
@@ -172,6 +178,8 @@ namespace fenvania
             InitWindow();
             CurrentPlayList = list;
             DisplayItems(CurrentPlayList);
+            CurrentPage = 1;
+            SetArrowState();
             Timer_NextMove = new DispatcherTimer();
             Timer_NextMove.Interval = new TimeSpan(0, 0, 0, 0, 50);
             Timer_NextMove.Tick += new EventHandler(NextMove);
@@ -407,15 +415,17 @@ namespace fenvania
         {
             SetImagePath((Image)sender, "Rows[2][6]");
             // The arrow stays disabled until the page change completes, either below or at the end
-            // of PreMove. This keeps a second click from starting another slide while one is
-            // running.
+            // of PreMove; when no page change starts (first page, or a next-page slide is
+            // running) it is enabled again at once.
             left_arrow.IsEnabled = false;
             var WEIScore = common.GetWEIScore();
             // CurrentPage is 1-based, so the start of the previous page is CountPerPage *
             // (CurrentPage - 2). On page 3 with 9 per page, that is item 9. On page 1 the result
-            // is negative, and nothing happens.
+            // is negative, and no page change happens.
             int FirstIndex = CountPerPage * (CurrentPage - 2);
-            if (FirstIndex >= 0)
+            if (FirstIndex < 0 || Timer_NextMove.IsEnabled)
+                left_arrow.IsEnabled = true;
+            if (FirstIndex >= 0 && !Timer_NextMove.IsEnabled)
             {
                 // Only machines with a WEI score above 2 get the sliding animation. Others swap
                 // the page contents at once.
@@ -543,6 +553,8 @@ namespace fenvania
         {
             CurrentPlayList = list;
             DisplayItems(CurrentPlayList);
+            CurrentPage = 1;
+            SetArrowState();
         }
 
         private void Win_Closing(object sender, System.ComponentModel.CancelEventArgs e)
