@@ -62,22 +62,28 @@ namespace VibeClientDBRequest
         public FavContentData(FavContentData data)
         {
             // Sharing the strings is harmless because strings cannot change. The three link
-            // objects and the attribute list are shared, not duplicated, so setPreviewUri or
-            // AddAttribute on either instance shows up in both. A null argument throws here.
+            // objects and the attribute list are duplicated, so setPreviewUri or AddAttribute
+            // on one instance does not show up in the other. A null argument throws here.
             favoriteid=data.favoriteid;
             name=data.name;
             spid=data.spid;
             spcontentid=data.spcontentid;
             playertype=data.playertype;
             coverpicuri=data.coverpicuri;
-            this.previewuri=data.previewuri;
-            this.premiumuri=data.premiumuri;
-            this.downloaduri=data.downloaduri;
+            this.previewuri = new TypeUri();
+            this.previewuri.MIMEType=data.previewuri.MIMEType;
+            this.previewuri.URL=data.previewuri.URL;
+            this.premiumuri = new TypeUri();
+            this.premiumuri.MIMEType=data.premiumuri.MIMEType;
+            this.premiumuri.URL=data.premiumuri.URL;
+            this.downloaduri = new TypeUri();
+            this.downloaduri.MIMEType=data.downloaduri.MIMEType;
+            this.downloaduri.URL=data.downloaduri.URL;
             isfree=data.isfree;
             paid=data.paid;
             tag1=data.tag1;
             tag2=data.tag2;
-            this.attrlist=data.attrlist;
+            this.attrlist=new ArrayList(data.attrlist);
 
             this.OsSet=data.OsSet;
             this.maincategoryid=data.maincategoryid;
