@@ -103,6 +103,7 @@ namespace AutomaticUpdate
     {
         public bool bInstallComplete;
         public InstallInfo Info;
+        private bool bReplaceFailed;
 
         [DllImport("User32.dll")]
         private static extern int SendMessage(int hWnd, int Msg, int wParam, int lParam);
@@ -162,6 +163,10 @@ namespace AutomaticUpdate
 
             //install completed,write record
             bInstallComplete = true;
+            if (bReplaceFailed)
+            {
+                return;
+            }
             Info.Info.Status = "installed";
             LiveUpdate.UpdateDownloadListFile(Info.Info);
         }
@@ -239,7 +244,7 @@ namespace AutomaticUpdate
                     Object vista = n_Reg.GetValue("CurrentVersion");
 
                     //check current os is vista or not
-                    if (vista != null && string.Compare(vista.ToString(), "6.0") > 0)
+                    if (vista != null && string.Compare(vista.ToString(), "6.0") >= 0)
                     {
                         ProcessStartInfo proInfo = new ProcessStartInfo();
                         proInfo.FileName = Info.Save_Path + Info.Info.FileName;
@@ -266,6 +271,7 @@ namespace AutomaticUpdate
             }
             catch
             {
+                bReplaceFailed = true;
             }
 
         }
@@ -295,7 +301,7 @@ namespace AutomaticUpdate
                     Object vista = n_Reg.GetValue("CurrentVersion");
 
                     //check current os is vista or not
-                    if (vista != null && string.Compare(vista.ToString(), "6.0") > 0)
+                    if (vista != null && string.Compare(vista.ToString(), "6.0") >= 0)
                     {
                         BriveriaCompress.UnCompress(filepath, path, "");
                     }
