@@ -1535,7 +1535,7 @@ namespace AutomaticUpdate
             xml+="<downloadurllist>";
             foreach(DownloadUrl du in component.DownloadList)
             {
-                xml+="<downloadurl region='"+du.Region+"'>"+du.Url+"</downloadurl>";
+                xml+="<downloadurl region='"+System.Security.SecurityElement.Escape(du.Region)+"'>"+System.Security.SecurityElement.Escape(du.Url)+"</downloadurl>";
             }
             xml+="</downloadurllist>";
             xml+="<size>"+component.FileSize+"</size>";
@@ -1543,7 +1543,7 @@ namespace AutomaticUpdate
             xml+="<installaction>"+component.InstallAction+"</installaction>";
             xml+="<exceptionaction>"+component.ExceptionAction+"</exceptionaction>";
             xml+="<priority>"+component.Priority+"</priority>";
-            xml+="<errorurl>"+component.ErrorUrl+"</errorurl>";
+            xml+="<errorurl>"+System.Security.SecurityElement.Escape(component.ErrorUrl)+"</errorurl>";
             xml+="<region inclusive='"+component.rRegion.Inclusive+"'>"+component.rRegion.sRegion+"</region>";
             xml+="<os inclusive='"+component.oOs.Inclusive+"'>"+component.oOs.sOs+"</os>";
             xml+="<model inclusive='"+component.mModel.Inclusive+"'>"+component.mModel.sModel+"</model>";
@@ -1561,7 +1561,7 @@ namespace AutomaticUpdate
             xml+="<downloadurllist>";
             foreach(DownloadUrl du in component.DownloadList)
             {
-                xml+="<downloadurl region='"+du.Region+"'>"+du.Url+"</downloadurl>";
+                xml+="<downloadurl region='"+System.Security.SecurityElement.Escape(du.Region)+"'>"+System.Security.SecurityElement.Escape(du.Url)+"</downloadurl>";
             }
             xml+="</downloadurllist>";
             xml+="<size>"+component.FileSize+"</size>";
@@ -1569,7 +1569,7 @@ namespace AutomaticUpdate
             xml+="<installaction>"+component.InstallAction+"</installaction>";
             xml+="<exceptionaction>"+component.ExceptionAction+"</exceptionaction>";
             xml+="<priority>"+component.Priority+"</priority>";
-            xml+="<errorurl>"+component.ErrorUrl+"</errorurl>";
+            xml+="<errorurl>"+System.Security.SecurityElement.Escape(component.ErrorUrl)+"</errorurl>";
             xml+="<status>"+component.Status+"</status>";
             
             xml+="<savepath></savepath>";
