@@ -94,6 +94,7 @@ namespace fenvania
             // A null list writes nothing. Any other failure returns false and leaves curList as
             // changed in memory.
             if (HistoryList == null) return false;
+            TextWriter writer = null;
             try
             {
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
@@ -102,7 +103,9 @@ namespace fenvania
                 ns.Add("", "");
 
                 XmlSerializer ser = new XmlSerializer(typeof(History_Dradefen), "");
-                TextWriter writer = new StreamWriter(FilePath);
+                // Written to a side file first, so the saved file stays whole until the new one is
+                // complete.
+                writer = new StreamWriter(FilePath + ".tmp");
 
                 History_Dradefen MyHistory = new History_Dradefen();
 
@@ -164,9 +167,16 @@ namespace fenvania
                 //序列化对象
                 ser.Serialize(writer, MyHistory, ns);
                 writer.Close();
+                writer = null;
+                if (File.Exists(FilePath))
+                    File.Replace(FilePath + ".tmp", FilePath, null);
+                else
+                    File.Move(FilePath + ".tmp", FilePath);
             }
             catch
             {
+                if (writer != null)
+                    writer.Close();
                 return false;
             }
             return true;

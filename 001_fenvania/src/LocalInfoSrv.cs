@@ -390,6 +390,7 @@ namespace fenvania
             {
                 return false;
             }
+            TextWriter writer = null;
             try
             {
                 XmlSerializerNamespaces xsn = new XmlSerializerNamespaces();
@@ -397,7 +398,9 @@ namespace fenvania
                 // default xsi and xsd namespace declarations to the root element.
                 xsn.Add("", "");
                 XmlSerializer xml = new XmlSerializer(typeof(MyFavorite_Dradefen), "");
-                TextWriter writer = new StreamWriter(FilePath);
+                // Written to a side file first, so the saved file stays whole until the new one is
+                // complete.
+                writer = new StreamWriter(FilePath + ".tmp");
                 MyFavorite_Dradefen Allcurrentlist = new MyFavorite_Dradefen();
                 // Categories and their items are copied into fixed-size arrays for the serializer.
                 // Arrays of length zero are written for an empty list or for a category with no
@@ -463,13 +466,18 @@ namespace fenvania
                     categoryList[i] = allcurrentlist;
                 }
                 Allcurrentlist.MainCategory = categoryList;
-                // If an exception happens before Close, the writer is not closed. The file may
-                // stay locked or hold partial XML until the writer is finalized.
                 xml.Serialize(writer, Allcurrentlist, xsn);
                 writer.Close();
+                writer = null;
+                if (File.Exists(FilePath))
+                    File.Replace(FilePath + ".tmp", FilePath, null);
+                else
+                    File.Move(FilePath + ".tmp", FilePath);
             }
             catch
             {
+                if (writer != null)
+                    writer.Close();
                 return false;
             }
             return true;
