@@ -211,10 +211,10 @@ namespace fenvania
                 // stays in step after a resize. A margin of -150 on that 600-pixel stack puts the
                 // thumb at 150 * 200 / 600 = 50.
                 BlockTop = -1 * StackPanel.Margin.Top * ScrollLength / TrueStackLength;
-                // A non-zero length here also resizes ScrollBar2. MoveStackPanel(0) then scrolls
-                // the content back to the top, and the thumb is not moved again to match.
-                MoveBar(0, BlockLength);
-                MoveStackPanel(0);
+                // A non-zero length here also resizes ScrollBar2. Passing the current margin
+                // re-applies the current offset through the clamps, and the thumb stays in step.
+                MoveBar(BlockTop, BlockLength);
+                MoveStackPanel(StackPanel.Margin.Top);
             }
             else
             {
