@@ -464,13 +464,16 @@ namespace fenvania
         {
             SetImagePath((Image)sender, "Rows[5][6]");
             // Disabled until NextMove or the instant branch finishes, so clicks cannot stack up
-            // slides.
+            // slides; when no page change starts (last page, or a previous-page slide is running)
+            // it is enabled again at once.
             right_arrow.IsEnabled = false;
             var WEIScore = common.GetWEIScore();
             // CountPerPage * CurrentPage is the first item of the next page, because CurrentPage
             // is 1-based.
             int FirstIndex = CountPerPage * CurrentPage;
-            if (FirstIndex < CurrentPlayList.Count)
+            if (FirstIndex >= CurrentPlayList.Count || Timer_PreMove.IsEnabled)
+                right_arrow.IsEnabled = true;
+            if (FirstIndex < CurrentPlayList.Count && !Timer_PreMove.IsEnabled)
             {
                 if (WEIScore > 2)
                 {
