@@ -381,6 +381,13 @@ namespace fenvania
                             ReWeb.Timeout = 8000;
                             ReWeb.AddRange((int)tmplength);
                             wrsp = ReWeb.GetResponse();
+                            // A server that ignores the range sends the whole file, which then
+                            // replaces the part on disk.
+                            if (((HttpWebResponse)wrsp).StatusCode != HttpStatusCode.PartialContent)
+                            {
+                                fs.SetLength(0);
+                                tmplength = 0;
+                            }
                         }
                     }
                 }
@@ -394,7 +401,7 @@ namespace fenvania
                     fileLength = tmplength + wrsp.ContentLength;
                     // Counting starts from the bytes already on disk so the percentage covers the
                     // whole file.
-                    DownLoadLength += tmplength;
+                    DownLoadLength = tmplength;
                 }
                 else
                 {
