@@ -66,6 +66,18 @@ namespace fenvania.Tests
         }
 
         [Fact]
+        public void ResumeStartsOverWhenTheRangeGetsTheWholeFile()
+        {
+            // A stale part longer than the file: the stand-in answers its range with the whole file.
+            string dir = TempDir();
+            File.WriteAllBytes(dir + "e.pdf.vibe", new byte[Guide.Length + 30]);
+            var t = new DownLoadFileThread(GuideUrl, dir, "e.pdf", "6");
+            t.BIsResumebd = true;
+            Assert.Equal(100, Run(t));
+            Assert.Equal(Guide, File.ReadAllBytes(dir + "e.pdf"));
+        }
+
+        [Fact]
         public void SuspendStopsCopyingUntilResumed()
         {
             var data = Data(20000000);

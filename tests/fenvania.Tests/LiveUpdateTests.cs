@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using AutomaticUpdate;
@@ -53,6 +54,23 @@ namespace fenvania.Tests
                 LiveUpdate.RecordUpdateArchive();
                 Assert.Contains("<manifestversion>1.1</manifestversion>", File.ReadAllText("productinfo.xml"));
                 Assert.Contains("<componentid>vibedata</componentid>", File.ReadAllText(VibeServerFixture.DataPath + "archive.xml"));
+            });
+        }
+
+        [Fact]
+        public void DownloadListKeepsAddressesWithAnAmpersand()
+        {
+            MethodInfo write = typeof(LiveUpdate).GetMethod("GenerateDownloadListFile", BindingFlags.NonPublic | BindingFlags.Static);
+            MethodInfo read = typeof(LiveUpdate).GetMethod("GenerateListFromDownloadFile", BindingFlags.NonPublic | BindingFlags.Static);
+            InFolderWithVersion("1.0", () =>
+            {
+                var component = new DownloadComponentInfo { Status = "pending", ErrorUrl = "http://e/?a=1&b=2" };
+                component.DownloadList.Add(new DownloadUrl { Region = "TW", Url = "http://h/f?a=1&b=2" });
+                write.Invoke(null, new object[] { new ArrayList { component } });
+                object info = ((ArrayList)read.Invoke(null, new object[] { "pending" }))[0];
+                var back = (DownloadComponentInfo)info.GetType().GetProperty("Info").GetValue(info);
+                Assert.Equal("http://e/?a=1&b=2", back.ErrorUrl);
+                Assert.Equal("http://h/f?a=1&b=2", ((DownloadUrl)back.DownloadList[0]).Url);
             });
         }
 

@@ -34,6 +34,26 @@ namespace fenvania.Tests
             Assert.Equal(data, File.ReadAllBytes(dir + "m.pdf"));
         }
 
+        [Theory]
+        [InlineData(335)] // the rest to fetch is as long as the part on disk
+        [InlineData(700)] // a stale part longer than the file: the range gets the whole file (200)
+        public void DownloadThreadResumeEndsWithTheWholeFile(int onDisk)
+        {
+            var data = File.ReadAllBytes(VibeServerFixture.ServedFile("content/guide.pdf"));
+            string dir = TempDir();
+            var part = new byte[onDisk];
+            Array.Copy(data, part, Math.Min(onDisk, data.Length));
+            File.WriteAllBytes(dir + "h.pdf.vibe", part);
+            var t = new DownLoadFileThread(VibeServerFixture.BaseUrl + "/content/guide.pdf", dir, "h.pdf", "5");
+            var done = new ManualResetEventSlim();
+            int last = 0;
+            t.DownloadChangeEvent += i => { last = i; if (i == 100 || i == -1) done.Set(); };
+            t.Start(false);
+            Assert.True(done.Wait(20000));
+            Assert.Equal(100, last);
+            Assert.Equal(data, File.ReadAllBytes(dir + "h.pdf"));
+        }
+
         [Fact]
         public void DownloadThreadFinishesOverTheEmptyTargetARestartLeaves()
         {
