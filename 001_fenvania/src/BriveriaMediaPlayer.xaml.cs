@@ -157,7 +157,7 @@ namespace fenvania
                                     tempdata.pm = new PlayerManager(tempdata, MainWin);
                                     tempdata.pm.Check();
                                 }
-                                if (tempdata.pm.getPlayType().Kind == 2)
+                                if (tempdata.pm.getPlayType().Kind == MimeType.WMP)
                                 {
                                     newlist.Add(tempdata);
                                 }

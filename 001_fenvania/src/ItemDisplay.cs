@@ -270,7 +270,7 @@ namespace fenvania
                     {
                         // When musickind is 7, or for a guest (no history before a login), played
                         // items are not added to the history.
-                        if (MainWin.musickind != 7 && VibeWin.localhistory != null)
+                        if (MainWin.musickind != MimeType.WMPAUDIOBOOK && VibeWin.localhistory != null)
                         {
                             // PlayList_ContentData is indexed by position with CurrentIndex. It
                             // must stay parallel to PlayList, or this cast picks the wrong entry
@@ -675,7 +675,7 @@ namespace fenvania
             if (CurrentIndex < PlayList.Count) // 播放下一曲
             {
                 ChangeMedia();
-                if (MainWin.musickind == 7)
+                if (MainWin.musickind == MimeType.WMPAUDIOBOOK)
                 {
                     UpdataABList();
                 }

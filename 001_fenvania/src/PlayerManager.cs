@@ -335,43 +335,41 @@ namespace fenvania
         private int GetFileType(string uri)
         {
             // ".cepub" is tested before ".epub" because every ".cepub" path also contains ".epub".
-            // The codes returned here are MimeType values: 11 CADE, 8 ADE, 7 WMPAUDIOBOOK, 2 WMP,
-            // 12 EXE, 15 PDF, 17 FILE.
             if (uri.Contains(".cepub"))
             {
-                return 11;
+                return MimeType.CADE;
             }
             else if (uri.Contains(".epub"))
             {
-                return 8;
+                return MimeType.ADE;
             }
             
             else if (uri.Contains(".mp3"))
             {
-                if (b_zip) return 7;
-                return 2;
+                if (b_zip) return MimeType.WMPAUDIOBOOK;
+                return MimeType.WMP;
             }
             else if (uri.Contains(".exe"))
             {
-                return 12;
+                return MimeType.EXE;
             }
             else if (uri.Contains(".html"))
             {
-                return 12;
+                return MimeType.EXE;
             }
             else if (uri.Contains(".pdf"))
             {
-                return 15;
+                return MimeType.PDF;
             }
             else if (uri.Contains(".txt") || uri.Contains(".doc") || uri.Contains(".docx") || uri.Contains(".ppt") || uri.Contains(".pptx") || uri.Contains(".xls") || uri.Contains(".xlsx"))
             {
-                return 17;
+                return MimeType.FILE;
             }
             else
             {
                 // -1 (NONE) for "" and for "FileNotExist". Check still accepts the latter by its
                 // Uri.
-                return -1;
+                return MimeType.NONE;
             }
         }
         private ArrayList GetFileList(string srcPath,ArrayList filelist)
@@ -537,7 +535,7 @@ namespace fenvania
                 // A local copy wins over every remote link. "FileNotExist" also counts as local:
                 // the download history names the item, but no listed file is on disk, so the
                 // button still shows play wording instead of falling back to preview or download.
-                if ((_PlayType.Uri != "" && _PlayType.Kind != -1) || (_PlayType.Uri == "FileNotExist"))
+                if ((_PlayType.Uri != "" && _PlayType.Kind != MimeType.NONE) || (_PlayType.Uri == "FileNotExist"))
                 {
                     _Play = true;
                     _ButtonString = CheckPlayWording(m_Data.MainCategoryID);
@@ -634,14 +632,14 @@ namespace fenvania
                 // No link was usable, so the action log is replaced with a fresh one to avoid
                 // reporting a stale action.
                 _Play = false;
-                _PlayType.Kind = -1;
+                _PlayType.Kind = MimeType.NONE;
                 _PlayType.Uri = "";
                 main_win.m_actionlog = new ActionLog();
             }
             catch
             {
                 _Play = false;
-                _PlayType.Kind = -1;
+                _PlayType.Kind = MimeType.NONE;
                 _PlayType.Uri = "";
                 main_win.m_actionlog = new ActionLog();
 
@@ -733,14 +731,14 @@ namespace fenvania
                     }
                 }
                 _Play = false;
-                _PlayType.Kind = -1;
+                _PlayType.Kind = MimeType.NONE;
                 _PlayType.Uri = "";
                 main_win.m_actionlog = new ActionLog();
             }
             catch
             {
                 _Play = false;
-                _PlayType.Kind = -1;
+                _PlayType.Kind = MimeType.NONE;
                 _PlayType.Uri = "";
                 main_win.m_actionlog = new ActionLog();
 
@@ -756,7 +754,7 @@ namespace fenvania
             // UNKNOWN.
             if (mimetype == null)
             {
-                return -1;
+                return MimeType.NONE;
             }
             mimetype = mimetype.Replace("\r", "");
             mimetype = mimetype.Replace("\n", "");
@@ -764,7 +762,7 @@ namespace fenvania
             mimetype = mimetype.Replace(" ", "");
             if (mimetype.Equals(""))
             {
-                return -1;
+                return MimeType.NONE;
             }
 
             if (string.CompareOrdinal(mimetype, "application/vnd.adobe.adept+xml") == 0)
@@ -1229,8 +1227,9 @@ namespace fenvania
 #endregion
 
     /// <summary>
-    /// Numeric kinds stored in PlayType.Kind and logged by name. GetFileType returns these values
-    /// as literals, so renumbering a constant changes what those literals mean.
+    /// Numeric kinds stored in PlayType.Kind and logged by name. content_popup still tests some of
+    /// them as numeric ranges (0 to 2, 3 to 6) and BriveriaMediaPlayer switches on Kind with
+    /// PlayerType's 0 to 2, so renumbering a constant changes what that code means.
     /// </summary>
     public class MimeType
     {

@@ -328,7 +328,7 @@ namespace fenvania
                     }
                     // Kind 7 lists are built from plain file paths with no ContentData, so the
                     // list control is created without the content data list.
-                    if(this.musickind == 7)
+                    if(this.musickind == MimeType.WMPAUDIOBOOK)
                     {
                        UC_Display = new ItemDisplay(this, 301d, height, this.PlayList, VibeWindow); 
                     }else
@@ -346,7 +346,7 @@ namespace fenvania
 
                     // For kind 7 the play button state is not taken from the main player's control
                     // bar.
-                    if(this.musickind != 7)
+                    if(this.musickind != MimeType.WMPAUDIOBOOK)
                     {
                         this.SetPlayButton(this.VibeWindow.BriveriaPlayerWindow.m_CtrlBar.GetPlayButtonEnabled());
                     }
@@ -508,7 +508,7 @@ namespace fenvania
             Timer_ShowUI.Stop();
 
             // Kind 7 lists do not report their state back to the main player window.
-            if (this.musickind != 7)
+            if (this.musickind != MimeType.WMPAUDIOBOOK)
             {
                 VibeWindow.BriveriaPlayerWindow.backplayer_state = 2;
             }

@@ -782,7 +782,7 @@ namespace fenvania
                     }
                 }
 
-                if ((playType.Kind > 2 && playType.Kind < 7) || playType.Kind == 9 || playType.Kind == 10 || playType.Kind == 14 || playType.Kind == 16)
+                if ((playType.Kind > 2 && playType.Kind < 7) || playType.Kind == MimeType.ACSMDOWNLOAD || playType.Kind == MimeType.CEPUBDOWNLOAD || playType.Kind == MimeType.PDFDOWNLOAD || playType.Kind == MimeType.FILEDOWNLOAD)
                 {
                     //downloading
                     if (main_win.downloadManager == null)
@@ -828,7 +828,7 @@ namespace fenvania
                     main_win.downloadManager.AddtoDownload(m_ContentData, playType, m_ContentData.MainCategoryID, filename, contentname, artist, m_ContentData.SPContentID);
                     main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
                 }
-                else if (playType.Kind == 13)
+                else if (playType.Kind == MimeType.UDNREADER)
                 {
                     if (!common.IsDotNet4())
                     {
@@ -865,12 +865,12 @@ namespace fenvania
                         main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
                     }
                 }
-                else if (playType.Kind == 17)
+                else if (playType.Kind == MimeType.FILE)
                 {
                     System.Diagnostics.Process.Start(playType.Uri);
                     main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
                 }
-                else if (playType.Kind == 15)
+                else if (playType.Kind == MimeType.PDF)
                 {
                     try
                     {
@@ -891,13 +891,13 @@ namespace fenvania
                 }
                 else
                 {
-                    if (playType.Kind == 7)
+                    if (playType.Kind == MimeType.WMPAUDIOBOOK)
                     { //audiobook
                         CurrentList = m_ContentData.pm.getAudiobookList();
                         PlayMedia();
                         main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
                     }
-                    else if (playType.Kind == 11)
+                    else if (playType.Kind == MimeType.CADE)
                     { //encrypt
                         if (main_win.UserManager.m_loginStatus == 1)
                         {
@@ -909,12 +909,12 @@ namespace fenvania
                         }
                         main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
                     }
-                    else if (playType.Kind == 8)
+                    else if (playType.Kind == MimeType.ADE)
                     { //book(epub)
                         OpenFileWithADE(playType);
                         main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
                     }
-                    else if (playType.Kind == 12)
+                    else if (playType.Kind == MimeType.EXE)
                     { //executable file
                         StartExe(playType);
                         main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
@@ -944,7 +944,7 @@ namespace fenvania
                         }
                         else
                         {
-                            if (playType.Kind == 0 && m_ContentData.SPID == "10140" && IsPdf(playType.Uri))
+                            if (playType.Kind == MimeType.BROWSER && m_ContentData.SPID == "10140" && IsPdf(playType.Uri))
                             {
                                 String reader_path = common.GetAdobeReaderInstalledPath();
                                 if (reader_path == "")
@@ -1115,7 +1115,7 @@ namespace fenvania
                 String tmpname = Guid.NewGuid().ToString("N").ToUpper() + ".tmp";
                 if (common.DeCrypt(pt.Uri, Path.GetTempPath() + tmpname, userid))
                 {
-                    pt.Kind = 8;
+                    pt.Kind = MimeType.ADE;
                     pt.Uri = Path.GetTempPath() + tmpname;
                     Check_AdobeProcess_Timer.Stop();
                     main_win.AdobetmpList.Add(Path.GetTempPath() + tmpname);
@@ -1313,12 +1313,12 @@ namespace fenvania
                 this.Dispatcher.Invoke(DispatcherPriority.Send, new noarg(UI_Play));
 
                 PlayType pt = m_ContentData.pm.getPlayType();
-                if (pt.Kind == 8) //book(epub)
+                if (pt.Kind == MimeType.ADE) //book(epub)
                 {
                     OpenFileWithADE(pt);
                     main_win.UserManager.sendActionLog(m_ContentData, main_win.m_actionlog);
                 }
-                if (pt.Kind == 15) //pdf
+                if (pt.Kind == MimeType.PDF) //pdf
                 {
                     try
                     {
@@ -1458,7 +1458,7 @@ namespace fenvania
         {
             String maincatename = m_ContentData.MainCategoryName;
 
-            if (m_ContentData.pm.getPlayType().Kind == 2 && (CurrentList == null || CurrentList.Count == 0 ))
+            if (m_ContentData.pm.getPlayType().Kind == MimeType.WMP && (CurrentList == null || CurrentList.Count == 0 ))
             {
                 if (main_win.BackgroundPlayWindow == null || main_win.BackgroundPlayWindow.bInitEnd)
                 {
@@ -1484,7 +1484,7 @@ namespace fenvania
             }
             else
             {
-                if (m_ContentData.pm.getPlayType().Kind == 7)
+                if (m_ContentData.pm.getPlayType().Kind == MimeType.WMPAUDIOBOOK)
                 {
                     if (main_win.BackgroundPlayWindowWithExternPlayer == null)
                     {

@@ -111,7 +111,7 @@ namespace fenvania
             string strUrl = pt.Uri;
             this.m_url_Path = pt.Uri;
             this.m_player_type = pt.Kind;
-            if (this.m_player_type == 4)
+            if (this.m_player_type == MimeType.EXEDOWNLOAD)
             {
                 this.m_fileName = strUrl.Remove(0, strUrl.LastIndexOf("/") + 1);
                 if (!common.IsValidFileName(this.m_fileName))
@@ -127,11 +127,11 @@ namespace fenvania
                 {
                     this.m_fileName = common.ReplaceBadCharOfFileName(this.m_fileName);
                 }
-                if (this.m_player_type == 5)
+                if (this.m_player_type == MimeType.MP3DOWNLOAD)
                 {
                     this.m_save_Path = CommonStringPath.commonpath + this.main_win.UserManager.m_UserId + "\\" + this.main_win.UserManager.region_info + "\\" + strMaincategory + "\\" + strSpname + "\\" + strArtist + @"\" + strAlbum + "\\";
                 }
-                else if (this.m_player_type == 9)
+                else if (this.m_player_type == MimeType.ACSMDOWNLOAD)
                 {
                     this.m_save_Path = CommonStringPath.commonpath + this.main_win.UserManager.m_UserId + "\\" + this.main_win.UserManager.region_info + "\\" + strMaincategory + "\\" + strSpname + @"\acsm\";
                     if (Directory.Exists(this.m_save_Path))
@@ -147,7 +147,7 @@ namespace fenvania
             this.m_show_filename = strFileNamePre;
             this.m_spcontentid = strSpcontentid;
             this.m_SpContentID = strSpcontentid;
-            if (this.m_player_type == 4)
+            if (this.m_player_type == MimeType.EXEDOWNLOAD)
             {
                 if (this.IsItemHaddownloaded(this.m_spcontentid, this.m_historylist_Path))
                 {
@@ -384,7 +384,7 @@ namespace fenvania
                             this.m_bIsDownloadStoped = true;
                             try
                             {
-                                if (this.m_current_player_type == 4)
+                                if (this.m_current_player_type == MimeType.EXEDOWNLOAD)
                                 {
                                     try
                                     {
@@ -495,7 +495,7 @@ namespace fenvania
                 strFileUrl = sDwInfo.Url_Path,
                 strId = sDwInfo.strId
             };
-            if (this.m_current_player_type == 9)
+            if (this.m_current_player_type == MimeType.ACSMDOWNLOAD)
             {
                 this.read_acsm_file();
                 string AdobeInstallPath = RegistryOperations.GetKeyVauleFromReg("software\\Adobe\\Digital Editions", "InstallPath");
@@ -531,7 +531,7 @@ namespace fenvania
             }
             else
             {
-                if (this.m_current_player_type == 4)
+                if (this.m_current_player_type == MimeType.EXEDOWNLOAD)
                 {
                     LocalXmlManager.AddAnItemToContentList(tmpdwInfo, this.m_historylist_Path);
                 }
@@ -539,7 +539,7 @@ namespace fenvania
                 {
                     LocalXmlManager.AddAnItemToContentList(tmpdwInfo, this.m_auermusic_Path);
                 }
-                if (this.m_current_player_type == 5)
+                if (this.m_current_player_type == MimeType.MP3DOWNLOAD)
                 {
                     FileInfo fif = new FileInfo(tmpdwInfo.strFileDir + "\\" + tmpdwInfo.strFileName);
                     if (fif.Exists)
