@@ -12,9 +12,10 @@ namespace fenvania{
     public class PlayType
     {
         /// <summary>
-        /// Kind selects how Uri is played: 0 image, 1 gif, 2 flash, 3 video, 4 link, 5 popup.
+        /// Kind selects how Uri is played. It holds a MimeType code (MimeType.NONE when nothing is
+        /// playable); a new PlayType starts at 0, MimeType.BROWSER.
         /// </summary>
-        public int Kind = 0;//0为图片，1为gif图片,2为flash,3为视频，4为link，5为弹出
+        public int Kind = 0;
         public string Uri = "";
         public string Suffix ="";
 
@@ -39,10 +40,10 @@ namespace fenvania{
         /// </summary>
         public FreeContentList_Dradefen GetData;
         /// <summary>
-        /// This goes up by one on each failed download of this item and is reset to 0 on success.
-        /// It is compared against MAX_ERROR_CNT.
+        /// get_subcategory_list sets this to 0 when it starts fetching this item's tab list and adds
+        /// one when that fetch fails. No code compares it against a limit.
         /// </summary>
-        public int error_cnt;//当该内容下载失败该属性加1，当内容成功下载时设为0，错误次数不得超过常量MAX_ERROR_CNT
+        public int error_cnt;
 
         public CategoryItemData()
         {
