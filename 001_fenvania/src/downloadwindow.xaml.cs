@@ -281,8 +281,7 @@ namespace fenvania
                     }
                     ParameterizedThreadStart start = new ParameterizedThreadStart(this.Start_UnZip_Thread);
                     Thread thread = new Thread(start);
-                    object parameter = dwFileInfo;
-                    thread.Start(parameter);
+                    thread.Start(dwFileInfo);
                 }
             }
             if (m_current_filename.Contains(".zip") && this.int_upzip_status == 0)
@@ -1051,14 +1050,14 @@ namespace fenvania
 
         private void changeImagesoure(object sender, string strnew)
         {
-            Type cc;
+            Type senderType;
             System.Windows.Controls.Image img2 = new System.Windows.Controls.Image();
-            cc = sender.GetType();
-            if (cc.Name == "Image")
+            senderType = sender.GetType();
+            if (senderType.Name == "Image")
             {
                 img2 = (System.Windows.Controls.Image)sender;
             }
-            else if (cc.Name == "Label")
+            else if (senderType.Name == "Label")
             {
                 return;
             }
@@ -1724,17 +1723,17 @@ namespace fenvania
                 }
                 else
                 {
-                    DoubleAnimation bb = new DoubleAnimation();
-                    bb.From = new double?(397.0);
-                    bb.To = new double?(78.0);
-                    bb.Duration = new Duration(TimeSpan.FromMilliseconds(400.0));
-                    Storyboard cc = new Storyboard();
-                    Storyboard.SetTarget(bb, this);
-                    Storyboard.SetTargetProperty(bb, new PropertyPath(FrameworkElement.HeightProperty));
-                    cc.Children.Add(bb);
-                    cc.Completed += new EventHandler(this.movedown_download);
-                    cc.FillBehavior = FillBehavior.Stop;
-                    cc.Begin(this);
+                    DoubleAnimation animation = new DoubleAnimation();
+                    animation.From = new double?(397.0);
+                    animation.To = new double?(78.0);
+                    animation.Duration = new Duration(TimeSpan.FromMilliseconds(400.0));
+                    Storyboard stb = new Storyboard();
+                    Storyboard.SetTarget(animation, this);
+                    Storyboard.SetTargetProperty(animation, new PropertyPath(FrameworkElement.HeightProperty));
+                    stb.Children.Add(animation);
+                    stb.Completed += new EventHandler(this.movedown_download);
+                    stb.FillBehavior = FillBehavior.Stop;
+                    stb.Begin(this);
                 }
             }
         }
