@@ -156,7 +156,7 @@ namespace fenvania
         {
             if (IsGuest) return false;
 
-            StartGetCompareResultThread();
+            StartMergeServerFavouritesThread();
             return true;
         }
 
@@ -343,7 +343,7 @@ namespace fenvania
             if (align.Count != 0)
             {
                 // A null regionList makes this return null rather than an empty list.
-                // GetCompareResult checks for null before using the count.
+                // MergeServerFavourites checks for null before using the count.
                 if (regionList == null)
                 {
                    return null;
@@ -791,12 +791,12 @@ namespace fenvania
         /// ones per region. The completion event fires on every path, and an exception is
         /// swallowed after reporting completion.
         /// </summary>
-        private void GetCompareResult(ArrayList SeverL, ArrayList ClientL)
+        private void MergeServerFavourites(ArrayList SeverL, ArrayList ClientL)
         {
             try
             {
-                ArrayList defList = new ArrayList();
-                ArrayList modifyList = new ArrayList();
+                ArrayList addList = new ArrayList();
+                ArrayList deleteList = new ArrayList();
 
                 // A null or empty server list means nothing can be compared, so the method reports
                 // completion without touching local storage. This includes a failed download,
@@ -836,7 +836,7 @@ namespace fenvania
                                 RealFile.Regions.Clear();
                                 RealFile.Regions.Add(file.Regions[c].ToString()); 
                                 RealFile.Local = RegistryOperations.GetLocale(); 
-                                defList.Add(RealFile);
+                                addList.Add(RealFile);
                             }
                         }
                     }
@@ -897,7 +897,7 @@ namespace fenvania
                                         realState.Regions.Clear();
                                         realState.Regions.Add(((tempClientFavStruct)SeverL[a]).CurRegion);
                                         realState.Local = RegistryOperations.GetLocale(); 
-                                        defList.Add(realState);
+                                        addList.Add(realState);
                                     }
                                 }
                                 for (int c = 0; c < ((ClientFavStruct)ClientL[aaa]).CurFav.Count; c++)
@@ -917,7 +917,7 @@ namespace fenvania
                                     // queued for deletion from that region's local list.
                                     if (Check_2 == 0)
                                     {
-                                        modifyList.Add(tempClient);
+                                        deleteList.Add(tempClient);
                                     }
                                 }
                                 break;
@@ -933,7 +933,7 @@ namespace fenvania
                                 bb.Regions.Clear();
                                 bb.Regions.Add(((tempClientFavStruct)SeverL[a]).CurRegion);
                                 bb.Local = RegistryOperations.GetLocale(); 
-                                defList.Add(bb);
+                                addList.Add(bb);
                             }
                         }
                     }
@@ -941,9 +941,9 @@ namespace fenvania
 
                 // Each queued item is stored under its first region. Items whose Name is empty are
                 // skipped.
-                for (int e = 0; e < defList.Count; e++)
+                for (int e = 0; e < addList.Count; e++)
                 {
-                    SeverFavStruct tempF = (SeverFavStruct)defList[e];
+                    SeverFavStruct tempF = (SeverFavStruct)addList[e];
                     ContentData ContentM1 = new ContentData(GetDetailContent(tempF));
                     if (ContentM1.Name != "")
                     {
@@ -952,9 +952,9 @@ namespace fenvania
                     }
                 }
 
-                for (int f = 0; f < modifyList.Count; f++)
+                for (int f = 0; f < deleteList.Count; f++)
                 {
-                    ContentData ContentM2 = (ContentData)modifyList[f];
+                    ContentData ContentM2 = (ContentData)deleteList[f];
                     LocalFavoriteListXml temp1 = new LocalFavoriteListXml(m_UserId, ContentM2.RegionInfo);
                     temp1.DeleteItem(ContentM2);
                 }
@@ -995,17 +995,17 @@ namespace fenvania
         /// The comparison runs on a plain background thread. _clickEvent is therefore raised off
         /// the UI thread, and handlers must marshal to the dispatcher themselves.
         /// </summary>
-        private void StartGetCompareResultThread()
+        private void StartMergeServerFavouritesThread()
         {
-            ThreadStart listthreadstart = new ThreadStart(Start_Thread_GetCompareResult);
+            ThreadStart listthreadstart = new ThreadStart(Start_Thread_MergeServerFavourites);
             Thread listthread = new Thread(listthreadstart);
             listthread.Start();
         }
-        private void Start_Thread_GetCompareResult()
+        private void Start_Thread_MergeServerFavourites()
         { 
             SeverL = GetSeverFav();
             ClientL = GetClientFav();
-            GetCompareResult(SeverL, ClientL); 
+            MergeServerFavourites(SeverL, ClientL); 
         }
 
     }
