@@ -352,7 +352,7 @@ namespace fenvania
                 {
                     // CurRegion is set only when an item matches, so a group that stays empty
                     // never gets a region and is dropped.
-                    tempClientFavStruct alist = new tempClientFavStruct(); 
+                    ServerRegionFavStruct alist = new ServerRegionFavStruct(); 
                     for (int i = 0; i < align.Count; i++)
                     {
                         SeverFavStruct tempA = (SeverFavStruct)align[i];
@@ -821,18 +821,18 @@ namespace fenvania
                     for (int a = 0; a < SeverL.Count; a++)
                     {
 
-                        for (int b = 0; b < ((tempClientFavStruct)SeverL[a]).CurFav.Count; b++)
+                        for (int b = 0; b < ((ServerRegionFavStruct)SeverL[a]).CurFav.Count; b++)
                         {
-                            SeverFavStruct file = (SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b];
+                            SeverFavStruct file = (SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b];
                             for (int c = 0; c < file.Regions.Count;c++ )
                             {
                                 // The item sits in the group of every known region it lists, so
                                 // each group stores it under its own region only.
-                                if (file.Regions[c].ToString() != ((tempClientFavStruct)SeverL[a]).CurRegion)
+                                if (file.Regions[c].ToString() != ((ServerRegionFavStruct)SeverL[a]).CurRegion)
                                 {
                                     continue;
                                 }
-                                SeverFavStruct RealFile = new SeverFavStruct((SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b]);
+                                SeverFavStruct RealFile = new SeverFavStruct((SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b]);
                                 RealFile.Regions.Clear();
                                 RealFile.Regions.Add(file.Regions[c].ToString()); 
                                 RealFile.Local = RegistryOperations.GetLocale(); 
@@ -849,7 +849,7 @@ namespace fenvania
                         int Check_Local = 0;
                         for (int d = 0; d < SeverL.Count; d++)
                         { 
-                            if (((ClientFavStruct)ClientL[c]).CurRegion == ((tempClientFavStruct)SeverL[d]).CurRegion) //两边都有region
+                            if (((ClientFavStruct)ClientL[c]).CurRegion == ((ServerRegionFavStruct)SeverL[d]).CurRegion) //两边都有region
                             {
                                 Check_Local += 1;
                             } 
@@ -868,16 +868,16 @@ namespace fenvania
                         int Check = 0; 
                         for (int aaa = 0; aaa < ClientL.Count; aaa++)
                         {
-                            if (((ClientFavStruct)ClientL[aaa]).CurRegion == ((tempClientFavStruct)SeverL[a]).CurRegion)
+                            if (((ClientFavStruct)ClientL[aaa]).CurRegion == ((ServerRegionFavStruct)SeverL[a]).CurRegion)
                             {
                                 Check += 1;
              
-                                for (int b = 0; b < ((tempClientFavStruct)SeverL[a]).CurFav.Count; b++)
+                                for (int b = 0; b < ((ServerRegionFavStruct)SeverL[a]).CurFav.Count; b++)
                                 {
                                     int Check_1 = 0;  
                                     for (int c = 0; c < ((ClientFavStruct)ClientL[aaa]).CurFav.Count; c++)
                                     {
-                                        SeverFavStruct tempSever = (SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b];
+                                        SeverFavStruct tempSever = (SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b];
                                         ContentData tempClient = (ContentData)((ClientFavStruct)ClientL[aaa]).CurFav[c];
                                         // Items match only when both SPContentID and
                                         // MainCategoryName are equal, so the same content under
@@ -893,9 +893,9 @@ namespace fenvania
                                     // adding to that region's local list.
                                     if (Check_1 == 0)
                                     {
-                                        SeverFavStruct realState = new SeverFavStruct((SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b]);
+                                        SeverFavStruct realState = new SeverFavStruct((SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b]);
                                         realState.Regions.Clear();
-                                        realState.Regions.Add(((tempClientFavStruct)SeverL[a]).CurRegion);
+                                        realState.Regions.Add(((ServerRegionFavStruct)SeverL[a]).CurRegion);
                                         realState.Local = RegistryOperations.GetLocale(); 
                                         addList.Add(realState);
                                     }
@@ -904,9 +904,9 @@ namespace fenvania
                                 {
                                     int Check_2 = 0;
                                     ContentData tempClient = (ContentData)((ClientFavStruct)ClientL[aaa]).CurFav[c];
-                                    for (int b = 0; b < ((tempClientFavStruct)SeverL[a]).CurFav.Count; b++)
+                                    for (int b = 0; b < ((ServerRegionFavStruct)SeverL[a]).CurFav.Count; b++)
                                     {
-                                        SeverFavStruct tempSever = (SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b];
+                                        SeverFavStruct tempSever = (SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b];
                                         if (tempSever.SPContentID == tempClient.SPContentID && tempSever.MainCategoryName == tempClient.MainCategoryName)
                                         {
                                             Check_2 += 1;
@@ -927,11 +927,11 @@ namespace fenvania
                         // for adding.
                         if (Check == 0)
                         { 
-                            for (int b = 0; b < ((tempClientFavStruct)SeverL[a]).CurFav.Count; b++)
+                            for (int b = 0; b < ((ServerRegionFavStruct)SeverL[a]).CurFav.Count; b++)
                             {
-                                SeverFavStruct bb = new SeverFavStruct((SeverFavStruct)((tempClientFavStruct)SeverL[a]).CurFav[b]);
+                                SeverFavStruct bb = new SeverFavStruct((SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b]);
                                 bb.Regions.Clear();
-                                bb.Regions.Add(((tempClientFavStruct)SeverL[a]).CurRegion);
+                                bb.Regions.Add(((ServerRegionFavStruct)SeverL[a]).CurRegion);
                                 bb.Local = RegistryOperations.GetLocale(); 
                                 addList.Add(bb);
                             }

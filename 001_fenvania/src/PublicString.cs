@@ -342,16 +342,16 @@ namespace fenvania
     }
 
     //*************************************************************************************************
-    //类  名：tempClientFavStruct
+    //类  名：ServerRegionFavStruct
     //功能性描述：保存收藏内容数据
     //日  期：2012-09-07
     //备  注：无
     //*************************************************************************************************
-    public class tempClientFavStruct
+    public class ServerRegionFavStruct
     {
         public string CurRegion;
         public ArrayList CurFav;
-        public tempClientFavStruct()
+        public ServerRegionFavStruct()
         {
             CurRegion = "";
             CurFav = new ArrayList();
