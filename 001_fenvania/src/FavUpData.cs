@@ -303,8 +303,8 @@ namespace fenvania
         private ArrayList GetRegionFavList(System.IO.Stream inStream)
         {
              
-            ArrayList align = new ArrayList();
-            ArrayList region_align = new ArrayList();
+            ArrayList serverItems = new ArrayList();
+            ArrayList regionGroups = new ArrayList();
              
 
             XmlTextReader oxmlreader = null;
@@ -320,27 +320,27 @@ namespace fenvania
                     {
                         if (String.Compare(oxmlreader.Name, "Content") == 0)
                         {
-                            SeverFavStruct aone = get_one_FavItem_xml(oxmlreader);
+                            SeverFavStruct item = get_one_FavItem_xml(oxmlreader);
                             // A missing IsFree tag is stored as "0".
-                            if (aone.IsFree == "")
+                            if (item.IsFree == "")
                             {
-                                aone.IsFree = "0"; 
+                                item.IsFree = "0"; 
                             }
-                            align.Add(aone);    
+                            serverItems.Add(item);    
                         }
                     }
                 }
             }
             catch
             {
-                return region_align;
+                return regionGroups;
             }
 
 
             // Each server item is placed in every known region its Region tags list. Example: an
             // item tagged with codes A and B, where both are in regionList, lands in two groups.
             // Regions with no items are left out of the result.
-            if (align.Count != 0)
+            if (serverItems.Count != 0)
             {
                 // A null regionList makes this return null rather than an empty list.
                 // MergeServerFavourites checks for null before using the count.
@@ -352,36 +352,36 @@ namespace fenvania
                 {
                     // CurRegion is set only when an item matches, so a group that stays empty
                     // never gets a region and is dropped.
-                    ServerRegionFavStruct alist = new ServerRegionFavStruct(); 
-                    for (int i = 0; i < align.Count; i++)
+                    ServerRegionFavStruct group = new ServerRegionFavStruct(); 
+                    for (int i = 0; i < serverItems.Count; i++)
                     {
-                        SeverFavStruct tempA = (SeverFavStruct)align[i];
+                        SeverFavStruct tempA = (SeverFavStruct)serverItems[i];
                         if (IsInRegion(tempA.Regions, ((RegionXmlItem)regionList[iregion]).code))
                         {
-                            alist.CurRegion = ((RegionXmlItem)regionList[iregion]).code;
-                            alist.CurFav.Add(tempA);
+                            group.CurRegion = ((RegionXmlItem)regionList[iregion]).code;
+                            group.CurFav.Add(tempA);
                         }
                     }
-                    if (alist.CurFav.Count != 0)
+                    if (group.CurFav.Count != 0)
                     {                          
-                        region_align.Add(alist);
+                        regionGroups.Add(group);
                     }
                 }
             }
 
-            return region_align;
+            return regionGroups;
             
 
         }
 
 
-        private bool IsInRegion(ArrayList temp, string item)
+        private bool IsInRegion(ArrayList regions, string code)
         {
             ArrayList atemp = new ArrayList();
-            atemp = temp;
+            atemp = regions;
             for (int i = 0; i < atemp.Count; i++)
             {
-                if (atemp[i].ToString() == item)
+                if (atemp[i].ToString() == code)
                     return true;
             }
             return false;
@@ -502,11 +502,11 @@ namespace fenvania
         /// </summary>
         public void UpData()
         {
-            ArrayList Cfavlist = new ArrayList();
-            Cfavlist = GetClientFav();
+            ArrayList clientRegions = new ArrayList();
+            clientRegions = GetClientFav();
 
             // With no local items, nothing is sent. When closing, the event fires first.
-            if (Cfavlist.Count == 0)
+            if (clientRegions.Count == 0)
             {
                 if (bIsClosed)
                 {
@@ -523,31 +523,31 @@ namespace fenvania
                 
             }
 
-            ArrayList defauArray = new ArrayList();
+            ArrayList allLocalFavs = new ArrayList();
 
-            for (int a = 0; a < Cfavlist.Count; a++)
+            for (int a = 0; a < clientRegions.Count; a++)
             {
-                for (int b = 0; b < ((ClientFavStruct)Cfavlist[a]).CurFav.Count; b++)
+                for (int b = 0; b < ((ClientFavStruct)clientRegions[a]).CurFav.Count; b++)
                 {
-                    ContentData temp2 = (ContentData)((ClientFavStruct)Cfavlist[a]).CurFav[b];
-                    defauArray.Add(temp2);
+                    ContentData temp2 = (ContentData)((ClientFavStruct)clientRegions[a]).CurFav[b];
+                    allLocalFavs.Add(temp2);
                 }
             }
-            ArrayList defauCollArr = new ArrayList();
+            ArrayList mergedFavs = new ArrayList();
             ArrayList temparray = new ArrayList();
-            // temparray points to the same list as defauArray, not a copy.
-            temparray = defauArray;
+            // temparray points to the same list as allLocalFavs, not a copy.
+            temparray = allLocalFavs;
              
-            for (int a = 0; a < defauArray.Count; a++)
+            for (int a = 0; a < allLocalFavs.Count; a++)
             {
                 ArrayList temp = new ArrayList(); 
-                string temp_spcontentid = ((ContentData)defauArray[a]).SPContentID;
+                string temp_spcontentid = ((ContentData)allLocalFavs[a]).SPContentID;
 
                 bool hit_already = false; 
                 // Skips ids already merged, so each SPContentID is uploaded once.
-                for (int i = 0; i < defauCollArr.Count; i++)
+                for (int i = 0; i < mergedFavs.Count; i++)
                 {
-                    if(((SeverFavStruct)defauCollArr[i]).SPContentID == temp_spcontentid)
+                    if(((SeverFavStruct)mergedFavs[i]).SPContentID == temp_spcontentid)
                     {
                         hit_already = true; 
                         break;
@@ -581,17 +581,17 @@ namespace fenvania
                         newone.IsFree = ((ContentData)temp[d]).IsFree;
                         newone.LoginID = ((ContentData)temp[d]).UserId;
                     }
-                    defauCollArr.Add(newone);
+                    mergedFavs.Add(newone);
                 }
             }
 
             // Field values are XML-escaped, so characters such as & or < in a name stay valid.
-            string oldXml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
-            oldXml = oldXml + "<sendtomyfavoriterequest><loginid>" + m_UserId + "</loginid><myfavoritexml>";
-            string newOut = "";
-            for (int a = 0; a < defauCollArr.Count; a++)
+            string requestXml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
+            requestXml = requestXml + "<sendtomyfavoriterequest><loginid>" + m_UserId + "</loginid><myfavoritexml>";
+            string contentsXml = "";
+            for (int a = 0; a < mergedFavs.Count; a++)
             {
-                SeverFavStruct tempStruct = (SeverFavStruct)defauCollArr[a];
+                SeverFavStruct tempStruct = (SeverFavStruct)mergedFavs[a];
                 string excange = " <Content><Local>" + System.Security.SecurityElement.Escape(tempStruct.Local) +
                                                      "</Local><MainCategoryName>" + System.Security.SecurityElement.Escape(tempStruct.MainCategoryName) +
                                                      "</MainCategoryName><MainCategoryID>" + System.Security.SecurityElement.Escape(tempStruct.MainCategoryID) +
@@ -610,11 +610,11 @@ namespace fenvania
 
                 }
                 excange = excange + "</Content>";
-                newOut = newOut + excange;
+                contentsXml = contentsXml + excange;
             }
-            oldXml = oldXml + newOut;
+            requestXml = requestXml + contentsXml;
 
-            oldXml = oldXml + "</myfavoritexml></sendtomyfavoriterequest>";
+            requestXml = requestXml + "</myfavoritexml></sendtomyfavoriterequest>";
 
             XmlTextReader oxmlreader = null;
             HttpWebResponse myHttpWebResponse = null;
@@ -630,7 +630,7 @@ namespace fenvania
                     try
                     {
                         upFavRequest = (HttpWebRequest)WebRequest.Create(strHeadquarterHost + "/client/sendtomyfavorite/");
-                        string send_str = oldXml;
+                        string send_str = requestXml;
                         NameValueCollection upFavCol = new NameValueCollection(); 
                         upFavCol.Add("devID", mainwindow.UserManager.DeviceID);
                         upFavCol.Add("sID", mainwindow.UserManager.SessionID);
@@ -866,19 +866,19 @@ namespace fenvania
                     for (int a = 0; a < SeverL.Count; a++)
                     {
                         int Check = 0; 
-                        for (int aaa = 0; aaa < ClientL.Count; aaa++)
+                        for (int clientIndex = 0; clientIndex < ClientL.Count; clientIndex++)
                         {
-                            if (((ClientFavStruct)ClientL[aaa]).CurRegion == ((ServerRegionFavStruct)SeverL[a]).CurRegion)
+                            if (((ClientFavStruct)ClientL[clientIndex]).CurRegion == ((ServerRegionFavStruct)SeverL[a]).CurRegion)
                             {
                                 Check += 1;
              
                                 for (int b = 0; b < ((ServerRegionFavStruct)SeverL[a]).CurFav.Count; b++)
                                 {
                                     int Check_1 = 0;  
-                                    for (int c = 0; c < ((ClientFavStruct)ClientL[aaa]).CurFav.Count; c++)
+                                    for (int c = 0; c < ((ClientFavStruct)ClientL[clientIndex]).CurFav.Count; c++)
                                     {
                                         SeverFavStruct tempSever = (SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b];
-                                        ContentData tempClient = (ContentData)((ClientFavStruct)ClientL[aaa]).CurFav[c];
+                                        ContentData tempClient = (ContentData)((ClientFavStruct)ClientL[clientIndex]).CurFav[c];
                                         // Items match only when both SPContentID and
                                         // MainCategoryName are equal, so the same content under
                                         // another main category counts as a different favourite.
@@ -900,10 +900,10 @@ namespace fenvania
                                         addList.Add(realState);
                                     }
                                 }
-                                for (int c = 0; c < ((ClientFavStruct)ClientL[aaa]).CurFav.Count; c++)
+                                for (int c = 0; c < ((ClientFavStruct)ClientL[clientIndex]).CurFav.Count; c++)
                                 {
                                     int Check_2 = 0;
-                                    ContentData tempClient = (ContentData)((ClientFavStruct)ClientL[aaa]).CurFav[c];
+                                    ContentData tempClient = (ContentData)((ClientFavStruct)ClientL[clientIndex]).CurFav[c];
                                     for (int b = 0; b < ((ServerRegionFavStruct)SeverL[a]).CurFav.Count; b++)
                                     {
                                         SeverFavStruct tempSever = (SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b];
