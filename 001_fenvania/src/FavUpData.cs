@@ -178,8 +178,7 @@ namespace fenvania
                     ClientFavStruct tempData = new ClientFavStruct();
                     tempData.CurRegion = dir.Substring(dir.LastIndexOf("\\") + 1, dir.Length - dir.LastIndexOf("\\") - 1);
                     LocalFavoriteListXml one = new LocalFavoriteListXml(m_UserId, tempData.CurRegion);
-                    ArrayList newone = new ArrayList();
-                    newone = one.ReadFavoriteListXml();
+                    ArrayList newone = one.ReadFavoriteListXml();
 
                     for (int a = 0; a < newone.Count; a++)
                     {
@@ -377,11 +376,9 @@ namespace fenvania
 
         private bool IsInRegion(ArrayList regions, string code)
         {
-            ArrayList atemp = new ArrayList();
-            atemp = regions;
-            for (int i = 0; i < atemp.Count; i++)
+            for (int i = 0; i < regions.Count; i++)
             {
-                if (atemp[i].ToString() == code)
+                if (regions[i].ToString() == code)
                     return true;
             }
             return false;
@@ -502,8 +499,7 @@ namespace fenvania
         /// </summary>
         public void UpData()
         {
-            ArrayList clientRegions = new ArrayList();
-            clientRegions = GetClientFav();
+            ArrayList clientRegions = GetClientFav();
 
             // With no local items, nothing is sent. When closing, the event fires first.
             if (clientRegions.Count == 0)
@@ -534,9 +530,6 @@ namespace fenvania
                 }
             }
             ArrayList mergedFavs = new ArrayList();
-            ArrayList temparray = new ArrayList();
-            // temparray points to the same list as allLocalFavs, not a copy.
-            temparray = allLocalFavs;
              
             for (int a = 0; a < allLocalFavs.Count; a++)
             {
@@ -557,11 +550,11 @@ namespace fenvania
                 if (hit_already == false)
                 { 
 
-                    for (int q = 0; q < temparray.Count; q++)
+                    for (int q = 0; q < allLocalFavs.Count; q++)
                     {
-                        if (((ContentData)temparray[q]).SPContentID == temp_spcontentid)
+                        if (((ContentData)allLocalFavs[q]).SPContentID == temp_spcontentid)
                         {
-                            temp.Add(temparray[q]);
+                            temp.Add(allLocalFavs[q]);
                         }
                     }
                     SeverFavStruct newone = new SeverFavStruct();
@@ -630,7 +623,6 @@ namespace fenvania
                     try
                     {
                         upFavRequest = (HttpWebRequest)WebRequest.Create(strHeadquarterHost + "/client/sendtomyfavorite/");
-                        string send_str = requestXml;
                         NameValueCollection upFavCol = new NameValueCollection(); 
                         upFavCol.Add("devID", mainwindow.UserManager.DeviceID);
                         upFavCol.Add("sID", mainwindow.UserManager.SessionID);
@@ -639,7 +631,7 @@ namespace fenvania
                         upFavCol.Add("idxO", idxO);
                         upFavCol.Add("mID", "12");
                         upFavCol.Add("logF", "1");
-                        set_HttpWebRequestWithHeaders(upFavRequest, send_str, upFavCol);
+                        set_HttpWebRequestWithHeaders(upFavRequest, requestXml, upFavCol);
                        
                         start_time = DateTime.Now;
                         myHttpWebResponse = (HttpWebResponse)upFavRequest.GetResponse();
@@ -973,8 +965,7 @@ namespace fenvania
         /// </summary>
         private ContentData GetDetailContent(SeverFavStruct temp)
         {
-            SeverFavStruct item = new SeverFavStruct();
-            item = temp;
+            SeverFavStruct item = temp;
             ContentData One = new ContentData();
             One.Name = item.Name;
             One.LocaleInfo = item.Local;
