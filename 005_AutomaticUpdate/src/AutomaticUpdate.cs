@@ -123,40 +123,40 @@ namespace AutomaticUpdate
 
             switch (actionid)
             {
-                case 0:
+                case (int)InstallAction.Setup:
                     SetupComponent();
                     break;
-                case 1:
+                case (int)InstallAction.Replace:
                     ReplaceComponent();
                     break;
-                case 2:
+                case (int)InstallAction.UnCompress:
                     UnCompressComponent(InstallAction.UnCompress);
                     break;
-                case 21:
+                case (int)InstallAction.UnCompressCurrentFolder:
                     UnCompressComponent(InstallAction.UnCompressCurrentFolder);
                     break;
-                case 22:
+                case (int)InstallAction.UnCompressNewFolder:
                     UnCompressComponent(InstallAction.UnCompressNewFolder);
                     break;
-                case 23:
+                case (int)InstallAction.UnCompressGadget:
                     UnCompressGadgetComponent();
                     break;
 
-                case 3:
+                case (int)InstallAction.VibeSetup:
                     SetupFenvaNia();
                     break;
 
-                case 4:
+                case (int)InstallAction.VibeDataUnCompress:
                     UpdateVibeData(InstallAction.VibeDataUnCompress);
                     break;
-                case 41:
+                case (int)InstallAction.VibeDataUnCompressCurrentFolder:
                     UpdateVibeData(InstallAction.VibeDataUnCompressCurrentFolder);
                     break;
-                case 42:
+                case (int)InstallAction.VibeDataUnCompressNewFolder:
                     UpdateVibeData(InstallAction.VibeDataUnCompressNewFolder);
                     break;
 
-                case 5:
+                case (int)InstallAction.GadgetSetup:
                     SetupGadget();
                     break;
             }
