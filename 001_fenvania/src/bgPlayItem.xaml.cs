@@ -98,7 +98,7 @@ namespace fenvania
                 this.Width = 275;
             else
                 this.Width = 301;
-            this.Height = 27;
+            this.Height = itemHeight;
 
             // Icon
             SetImage(ImgMusic, 22, 22, "Rows[0][20]");
