@@ -476,7 +476,7 @@ namespace fenvania
                         {
                             bIsResumebd = false;
                         }
-                        myHttp.Timeout = 30000;// 30S, for previous bug
+                        myHttp.Timeout = 30000;// 30 s
                         // A Range header is sent only when resuming from a non-zero offset and the
                         // target was not already complete.
                         bool bRange = (bIsResumebd) && (iPosition > 0) && (ifileoper != ifinished);

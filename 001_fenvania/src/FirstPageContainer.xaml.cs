@@ -1807,7 +1807,7 @@ namespace fenvania
                 main_win.uifunc.DisableSwitcher(false);
                 // While a login is in progress the login button stays non-clickable after the tabs
                 // are re-enabled.
-                if (main_win.b_logining)//fix bug#17264([810L]Antivirus popup window tab sequence with audio failed)
+                if (main_win.b_logining)
                     main_win.tb_login.IsHitTestVisible = false;
                 main_win.b_FavCanShow = true;
                 Canvas.SetLeft(this.main_win.main_con, 0);
@@ -1875,7 +1875,7 @@ namespace fenvania
 
                 main_win.uifunc.DisableAllTag(false);
                 main_win.uifunc.DisableSwitcher(false);
-                if (main_win.b_logining)//fix bug#17264([810L]Antivirus popup window tab sequence with audio failed)
+                if (main_win.b_logining)
                 main_win.tb_login.IsHitTestVisible = false;
                 if (wrapPanel1.Width <= this.Width)
                 {

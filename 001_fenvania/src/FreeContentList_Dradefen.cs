@@ -428,7 +428,7 @@ namespace fenvania
             ContentData item = new ContentData();
             item.MainCategoryID = categoryItemdata.presentationid;
             item.MainCategoryName = categoryItemdata.presentationname;            
-            //更改Spec要求，所有Group内内容都是Free 20080108
+            // Every item in a group is free and unpaid, whatever the server sends.
             item.Paid = "0";
             item.IsFree = "1";
             item.UserId = m_MainWindow.UserManager.m_UserId;
