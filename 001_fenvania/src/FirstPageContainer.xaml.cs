@@ -188,18 +188,18 @@ namespace fenvania
                 for (int i = 0; i < m_CategoryItemDataList.Count; i++)
                 {
 					FavlistItem_Dradefen m_FavlistItem = (FavlistItem_Dradefen)m_CategoryItemDataList[i];
-                    fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer(m_FavlistItem, main_win);
+                    fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer(m_FavlistItem, main_win);
                     // Removes the title label canvas, since favorite and playlist columns are
                     // shown without it.
-                    test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                    test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
+                    column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                    column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
 
                     // Grows the strip by one column width per item; for 4 columns 300 wide the
                     // strip ends at 1200 and the last column sits at 900.
-                    wrapPanel1.Width = test.Width * (i + 1);
-                    Canvas.SetLeft(test, i * test.Width);
-                    freeContentList.Add(test);
-                    wrapPanel1.Children.Add(test);
+                    wrapPanel1.Width = column.Width * (i + 1);
+                    Canvas.SetLeft(column, i * column.Width);
+                    freeContentList.Add(column);
+                    wrapPanel1.Children.Add(column);
                 }
                 // An empty favorites list shows the "add more" hint. The reload link stays hidden
                 // because there is nothing on the server to retry.
@@ -238,19 +238,19 @@ namespace fenvania
                 for (int i = 0; i < m_CategoryItemDataList.Count; i++)
                 {
                     
-                    fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
-                    test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                    test.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
-                    test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
-                    test.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
+                    fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
+                    column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                    column.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
+                    column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
+                    column.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
                     
-                    wrapPanel1.Children.Add(test);
+                    wrapPanel1.Children.Add(column);
                     // The strip is i + 2 columns wide because slot 0 holds the new-playlist tile.
-                    wrapPanel1.Width = test.Width * (i + 2);
-                    Canvas.SetLeft(test, (i + 1) * test.Width);
+                    wrapPanel1.Width = column.Width * (i + 2);
+                    Canvas.SetLeft(column, (i + 1) * column.Width);
                     
-                    freeContentList.Add(test); 
-                    playlistwidth = test.Width;
+                    freeContentList.Add(column); 
+                    playlistwidth = column.Width;
 
                 }
                 if (m_CategoryItemDataList.Count == 0)
@@ -300,17 +300,17 @@ namespace fenvania
                 {
 					Log.Debug(Log.GetLineNum(),"Generation ContentContainer : " + ((CommonMainCategoryItem)m_CategoryItemDataList[i]).strMainCategoryId);
 
-					fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
+					fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
 					
                     // Premium columns are not placed yet. AllContentContainerOK adds each one once
                     // its count is ready, so empty premium categories never take a slot.
                     if (m_ContentType != ContentType.premium) //premium 类型的后面放进去
                     {
-                       wrapPanel1.Width = test.Width * (i + 1);
-					   wrapPanel1.Children.Add(test);
-                       Canvas.SetLeft(test, i * test.Width);
+                       wrapPanel1.Width = column.Width * (i + 1);
+					   wrapPanel1.Children.Add(column);
+                       Canvas.SetLeft(column, i * column.Width);
                     }
-                    freeContentList.Add(test);
+                    freeContentList.Add(column);
                 }
                 // An empty category list shows the status label and the reload link so the user
                 // can retry.
@@ -637,7 +637,7 @@ namespace fenvania
                 {
 					Log.Debug(Log.GetLineNum(), "Generation ContentContainer : " + ((CommonMainCategoryItem)m_CategoryItemDataList[i]).strMainCategoryId);
 
-					fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
+					fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
 					
                     if (m_ContentType != ContentType.premium) //premium 类型的后面放进去
                     {
@@ -645,12 +645,12 @@ namespace fenvania
                         // on that thread, so the columns are added before the loop continues.
                         this.main_win.Dispatcher.Invoke(new System.Action(() =>
                         {
-                        wrapPanel1.Width = test.Width * (i + 1);
-                        wrapPanel1.Children.Add(test);
-                        Canvas.SetLeft(test, i * test.Width);
+                        wrapPanel1.Width = column.Width * (i + 1);
+                        wrapPanel1.Children.Add(column);
+                        Canvas.SetLeft(column, i * column.Width);
                         }));
                     }
-                    freeContentList.Add(test);
+                    freeContentList.Add(column);
                 }
 				if (m_ContentType == ContentType.featured)
                 {
@@ -699,15 +699,15 @@ namespace fenvania
                 for (int i = 0; i < m_CategoryItemDataList.Count; i++)
                 {
 					Log.Debug(Log.GetLineNum(),"Generation ContentContainer : " + ((CommonMainCategoryItem)m_CategoryItemDataList[i]).strMainCategoryId);
-					fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
+					fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
 					
                     if (m_ContentType != ContentType.premium) //premium 类型的后面放进去
                     {
-                       wrapPanel1.Width = test.Width * (i + 1);
-					   wrapPanel1.Children.Add(test);
-                       Canvas.SetLeft(test, i * test.Width);
+                       wrapPanel1.Width = column.Width * (i + 1);
+					   wrapPanel1.Children.Add(column);
+                       Canvas.SetLeft(column, i * column.Width);
                     }
-                    freeContentList.Add(test);
+                    freeContentList.Add(column);
                 }
                 if (m_CategoryItemDataList.Count == 0)
                 {
@@ -879,15 +879,15 @@ namespace fenvania
                 {
 					Log.Debug(Log.GetLineNum(), "Generation ContentContainer : " + ((CommonMainCategoryItem)m_CategoryItemDataList[i]).strMainCategoryId);
 
-					fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
+					fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((CommonMainCategoryItem)m_CategoryItemDataList[i], main_win, m_ContentType);
 					
                     if (m_ContentType != ContentType.premium) //premium 类型的后面放进去
                     {
-                        wrapPanel1.Width = test.Width * (i + 1);
-					   wrapPanel1.Children.Add(test);
-                       Canvas.SetLeft(test, i * test.Width);
+                        wrapPanel1.Width = column.Width * (i + 1);
+					   wrapPanel1.Children.Add(column);
+                       Canvas.SetLeft(column, i * column.Width);
                     }
-                    freeContentList.Add(test);
+                    freeContentList.Add(column);
                 }
                 if (m_ContentType == ContentType.featured)
                 {
@@ -1055,13 +1055,13 @@ namespace fenvania
 
                 for (int i = 0; i < m_CategoryItemDataList.Count; i++)
                 {
-                    fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((FavlistItem_Dradefen)m_CategoryItemDataList[i], main_win);
-                    test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                    test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
-                    wrapPanel1.Width = test.Width * (i + 1);
-                    Canvas.SetLeft(test, i * test.Width);
-                    freeContentList.Add(test);
-                    wrapPanel1.Children.Add(test);
+                    fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((FavlistItem_Dradefen)m_CategoryItemDataList[i], main_win);
+                    column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                    column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
+                    wrapPanel1.Width = column.Width * (i + 1);
+                    Canvas.SetLeft(column, i * column.Width);
+                    freeContentList.Add(column);
+                    wrapPanel1.Children.Add(column);
                 }
                 if (m_CategoryItemDataList.Count == 0)
                 {
@@ -1124,16 +1124,16 @@ namespace fenvania
                 for (int i = 0; i < m_CategoryItemDataList.Count; i++)
                 {
 
-                    fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
-                    test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                    test.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
-                    test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
-                    test.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
-                    wrapPanel1.Children.Add(test);
-                    wrapPanel1.Width = test.Width * (i + 2);
-                    Canvas.SetLeft(test, (i + 1) * test.Width);
-                    freeContentList.Add(test);
-                    playlistwidth = test.Width;
+                    fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
+                    column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                    column.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
+                    column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
+                    column.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
+                    wrapPanel1.Children.Add(column);
+                    wrapPanel1.Width = column.Width * (i + 2);
+                    Canvas.SetLeft(column, (i + 1) * column.Width);
+                    freeContentList.Add(column);
+                    playlistwidth = column.Width;
 
                 }
                 if (m_CategoryItemDataList.Count == 0)
@@ -1215,13 +1215,13 @@ namespace fenvania
 
                 for (int i = 0; i < m_CategoryItemDataList.Count; i++)
                 {
-                    fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((FavlistItem_Dradefen)m_CategoryItemDataList[i], main_win);
-                    test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                    test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
-                    wrapPanel1.Width = test.Width * (i + 1);
-                    Canvas.SetLeft(test, i * test.Width);
-                    freeContentList.Add(test);
-                    wrapPanel1.Children.Add(test);
+                    fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((FavlistItem_Dradefen)m_CategoryItemDataList[i], main_win);
+                    column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                    column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
+                    wrapPanel1.Width = column.Width * (i + 1);
+                    Canvas.SetLeft(column, i * column.Width);
+                    freeContentList.Add(column);
+                    wrapPanel1.Children.Add(column);
                 }
                 if (m_CategoryItemDataList.Count == 0)
                 {
@@ -1284,16 +1284,16 @@ namespace fenvania
                 for (int i = 0; i < m_CategoryItemDataList.Count; i++)
                 {
 
-                    fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
-                    test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                    test.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
-                    test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
-                    test.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
-                    wrapPanel1.Children.Add(test);
-                    wrapPanel1.Width = test.Width * (i + 2);
-                    Canvas.SetLeft(test, (i + 1) * test.Width);
-                    freeContentList.Add(test);
-                    playlistwidth = test.Width;
+                    fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
+                    column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                    column.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
+                    column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
+                    column.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
+                    wrapPanel1.Children.Add(column);
+                    wrapPanel1.Width = column.Width * (i + 2);
+                    Canvas.SetLeft(column, (i + 1) * column.Width);
+                    freeContentList.Add(column);
+                    playlistwidth = column.Width;
 
                 }
                 if (m_CategoryItemDataList.Count == 0)
@@ -1568,15 +1568,15 @@ namespace fenvania
             }
             for (int i = 0; i < m_CategoryItemDataList.Count; i++)
             {
-                fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((FavlistItem_Dradefen)m_CategoryItemDataList[i], main_win);
-                test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
-                wrapPanel1.Width = test.Width * (i + 1);
-                Canvas.SetLeft(test, i * test.Width);
+                fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((FavlistItem_Dradefen)m_CategoryItemDataList[i], main_win);
+                column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Fav_More_clickEvent);
+                wrapPanel1.Width = column.Width * (i + 1);
+                Canvas.SetLeft(column, i * column.Width);
                 // freeContentList is cleared above, so it holds only the columns of this
                 // refresh.
-                freeContentList.Add(test);
-                wrapPanel1.Children.Add(test);
+                freeContentList.Add(column);
+                wrapPanel1.Children.Add(column);
             }
             Canvas.SetLeft(wrapPanel1, 0);
             Canvas.SetLeft(img_scroll_c, 16);
@@ -1632,15 +1632,15 @@ namespace fenvania
             for (int i = 0; i < m_CategoryItemDataList.Count; i++)
             {
 
-                fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
-                test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                test.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
-                test.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
-                test.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
-                wrapPanel1.Children.Add(test);
-                wrapPanel1.Width = test.Width * (i + 2);
-                Canvas.SetLeft(test, (i + 1) * test.Width);
-                playlistwidth = test.Width;
+                fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer((PlaylistItem_Dradefen)m_CategoryItemDataList[i], main_win);
+                column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                column.tb_1.Text = ((PlaylistItem_Dradefen)m_CategoryItemDataList[i]).Name;
+                column.clickEvent += new fenvania.MainPage.MoreclickDelegate(Playlist_More_clickEvent);
+                column.clickEvent2 += new fenvania.MainPage.Refresh2Delegate(refresh_playlist);
+                wrapPanel1.Children.Add(column);
+                wrapPanel1.Width = column.Width * (i + 2);
+                Canvas.SetLeft(column, (i + 1) * column.Width);
+                playlistwidth = column.Width;
 
             }
             Canvas.SetLeft(img_scroll_c, 16);
@@ -1958,9 +1958,9 @@ namespace fenvania
                 main_win.localplaylist.AddOnePlayList(addnewply.tb_newname.Text, System.Guid.NewGuid().ToString());
                 // This container is never added to the strip; refresh_playlist builds the visible
                 // columns from the saved list.
-                fenvania.MainPage.ContentContainer test = new fenvania.MainPage.ContentContainer(main_win);
-                test.title_stackpanel.Children.Remove(test.lb1_canvas);
-                test.tb_1.Text = addnewply.tb_newname.Text;
+                fenvania.MainPage.ContentContainer column = new fenvania.MainPage.ContentContainer(main_win);
+                column.title_stackpanel.Children.Remove(column.lb1_canvas);
+                column.tb_1.Text = addnewply.tb_newname.Text;
                 main_win.addnewply_canvas.Children.Clear();
                 main_win.addnewply_canvas.Visibility = Visibility.Hidden;
                 Panel.SetZIndex(main_win.addnewply_canvas, 1);
