@@ -367,7 +367,7 @@ namespace fenvania
                     int iScreenOriention = ScreenOriention();//不是横屏就提醒
                     if ((iScreenOriention == 0) || (iScreenOriention == 2))//必须是横屏
                     {
-                        int IsPrevs = OneInstance.OneInstance.FindWindow(null, "DaldaTec.0");
+                        int prevWindowHandle = OneInstance.OneInstance.FindWindow(null, "DaldaTec.0");
                         if (MainWindow.command_line.Contains("fenvania://"))
                         {
                             //通过使用管理员运行的软件，去写以普通权限运行的软件才能读到的内容
@@ -379,20 +379,20 @@ namespace fenvania
                             RegistryKey childKey = HKCU.OpenSubKey("software\\BRIVERIA\\Vibe", true);//打开软件主配置
                             childKey.SetValue("autolaunchurl", MainWindow.command_line);
                             //然后通过发送消息，让主窗口手动去读
-                            OneInstance.OneInstance.PostMessage(IsPrevs, (int)WM_MESSAGE.MS_AutoLaunch, 0, 0);
+                            OneInstance.OneInstance.PostMessage(prevWindowHandle, (int)WM_MESSAGE.MS_AutoLaunch, 0, 0);
                         }
                         // ShowWindow 3 maximises the existing main window, and SetForegroundWindow
                         // brings it to the front.
-                        OneInstance.OneInstance.ShowWindow(IsPrevs, 3);
-                        OneInstance.OneInstance.SetForegroundWindow(IsPrevs);
+                        OneInstance.OneInstance.ShowWindow(prevWindowHandle, 3);
+                        OneInstance.OneInstance.SetForegroundWindow(prevWindowHandle);
                     }
                     else
                     {
                         //如果当横当时启动的时候，有实例名称存在的情况下，还竖屏，就弹出窗口提示“应用程序暂不支持PMS横向模式运行，请先关闭应用程序。”
-                        int IsStart = OneInstance.OneInstance.FindWindow(null, "Briveria@Vibe");
+                        int messageBoxHandle = OneInstance.OneInstance.FindWindow(null, "Briveria@Vibe");
                         // FindWindow returns 0 when no window with that title exists. The message
                         // is shown only in that case.
-                        if (IsStart == 0)//不存在等于不存在，其他的恶情况存在
+                        if (messageBoxHandle == 0)//不存在等于不存在，其他的恶情况存在
                         {
                             System.Windows.MessageBox.Show(CommonString.strPMNSopport, "Briveria@Vibe");
                         }
