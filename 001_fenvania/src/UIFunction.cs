@@ -379,7 +379,7 @@ namespace fenvania
                             RegistryKey childKey = HKCU.OpenSubKey("software\\BRIVERIA\\Vibe", true);//打开软件主配置
                             childKey.SetValue("autolaunchurl", MainWindow.command_line);
                             //然后通过发送消息，让主窗口手动去读
-                            OneInstance.OneInstance.PostMessage(prevWindowHandle, (int)WM_MESSAGE.MS_AutoLaunch, 0, 0);
+                            OneInstance.OneInstance.PostMessage(prevWindowHandle, WM_MESSAGE.MS_AutoLaunch, 0, 0);
                         }
                         // ShowWindow 3 maximises the existing main window, and SetForegroundWindow
                         // brings it to the front.
@@ -451,8 +451,8 @@ namespace fenvania
         {
             m_main_window.cur_resolution = common.GetCurrentResolution();
             DPI dpi = common.GetCurrentDPI();
-            m_main_window.cur_resolution.Width *= ((double)(dpi.dpi_x));
-            m_main_window.cur_resolution.Height *= ((double)(dpi.dpi_y));
+            m_main_window.cur_resolution.Width *= dpi.dpi_x;
+            m_main_window.cur_resolution.Height *= dpi.dpi_y;
             m_main_window.Width = m_main_window.cur_resolution.Width;
             m_main_window.Height = m_main_window.cur_resolution.Height;
             m_main_window.main_canvas.Width = m_main_window.cur_resolution.Width;
@@ -561,7 +561,7 @@ namespace fenvania
             int hWnd = OneInstance.OneInstance.FindWindow(null, "VibeLiveUpData");
             if (hWnd != 0)
             {
-                OneInstance.OneInstance.PostMessage(hWnd, (int)WM_MESSAGE.MS_NotifyLiveUpData, 0, 0);
+                OneInstance.OneInstance.PostMessage(hWnd, WM_MESSAGE.MS_NotifyLiveUpData, 0, 0);
             }
         }
         #region CloseWaitWindow
