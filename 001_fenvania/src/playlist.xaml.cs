@@ -128,7 +128,7 @@ namespace fenvania
             CurrentPlayList = list;
             // Pages are 1-based, and a page holds the items from (page - 1) * CountPerPage onward.
             // With 9 per page, index 20 gives page 3, which starts at item 18.
-            int pageIndex = (int)(index / CountPerPage) + 1;
+            int pageIndex = index / CountPerPage + 1;
             CurrentIndex = index;
             CurrentPage = pageIndex;            
             DisplayItems(CurrentPlayList, (pageIndex - 1) * CountPerPage);
@@ -138,7 +138,7 @@ namespace fenvania
         public void SetList(ArrayList list, int index)
         {
             CurrentPlayList = list;
-            int pageIndex = (int)(index / CountPerPage) + 1;
+            int pageIndex = index / CountPerPage + 1;
             CurrentIndex = index;
             if (pageIndex != CurrentPage)
             {

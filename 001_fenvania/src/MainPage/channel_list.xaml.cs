@@ -65,7 +65,7 @@ namespace fenvania.MainPage
                                 // id list the main window keeps. Otherwise the item would still
                                 // appear as a favourite elsewhere.
                                 main_win.localfavorite.DeleteItem(temp.m_Data);
-                                main_win.fav_id_list.Remove(((ThumbnailWithBack)temp).m_Data.SPContentID);
+                                main_win.fav_id_list.Remove(temp.m_Data.SPContentID);
                             }
                         }
                         else
@@ -380,7 +380,7 @@ namespace fenvania.MainPage
                                 {
                                     if (((PlyId)main_win.ply_id_list[j]).id == temp.m_Data.PlayListId)
                                     {
-                                        ((PlyId)main_win.ply_id_list[j]).list.Remove(((ThumbnailWithBack)temp).m_Data.SPContentID);
+                                        ((PlyId)main_win.ply_id_list[j]).list.Remove(temp.m_Data.SPContentID);
                                     }
                                 }
 
@@ -405,7 +405,7 @@ namespace fenvania.MainPage
                                 {
                                     if (((PlyId)main_win.ply_id_list[j]).id == temp.m_Data.PlayListId)
                                     {
-                                        ((PlyId)main_win.ply_id_list[j]).list.Remove(((ContentData)temp.m_Data).SPContentID);
+                                        ((PlyId)main_win.ply_id_list[j]).list.Remove(temp.m_Data.SPContentID);
                                     }
                                 }
                             }
@@ -482,7 +482,7 @@ namespace fenvania.MainPage
                             {
                                 if (((PlyId)main_win.ply_id_list[j]).id == list.m_Data.PlayListId)
                                 {
-                                    ((PlyId)main_win.ply_id_list[j]).list.Remove(((ContentData)list.m_Data).SPContentID);
+                                    ((PlyId)main_win.ply_id_list[j]).list.Remove(list.m_Data.SPContentID);
                                 }
                             }
                         }
