@@ -108,9 +108,9 @@ namespace fenvania
                 wbs_access.AllowWebBrowserDrop = true;
                 String sHttpHeaders = "Content-Type:  application/x-www-form-urlencoded\r\n";
 
-                System.Text.UTF8Encoding tncoder = new System.Text.UTF8Encoding();
-                byte[] arrURi = tncoder.GetBytes(sURI);
-                byte[] arrHeader = tncoder.GetBytes(sHttpHeaders);
+                System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding();
+                byte[] arrURi = utf8.GetBytes(sURI);
+                byte[] arrHeader = utf8.GetBytes(sHttpHeaders);
                 string urlStr = null;
                 requesttime = System.DateTime.Now;
                 wbs_access.Navigate(Config.getValue("memberhost") + "/access/requestticket/", urlStr, arrURi, sHttpHeaders);
@@ -258,7 +258,7 @@ namespace fenvania
             HttpWebRequest req = null;
             HttpWebResponse resp = null;
             DateTime begintime = DateTime.Now;
-            string heandl = "";
+            string idxO = "";
             int retrytimes = 0;
             try
             {
@@ -270,11 +270,11 @@ namespace fenvania
 
                         req = (HttpWebRequest)WebRequest.Create(Config.getValue("headquarterhost") + "/client/webmethod/userinfo/");
                         string request = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><userinfo><userid>" + main_win.UserManager.m_UserId + "</userid><password>" + common.GetMD5(main_win.UserManager.m_Pwd) + "</password><deviceid>" + main_win.UserManager.DeviceID + "</deviceid><modelname>" + main_win.UserManager.ModelName + "</modelname><platformversion>" + main_win.UserManager.OSVersion + "</platformversion><platformid>windows</platformid><manifestversion>" + common.GetEdition() + "</manifestversion><workingdirectory>" + CommonStringPath.commonpath + main_win.UserManager.m_UserId + "</workingdirectory><isonline>1</isonline><isconnected>0</isconnected><detectedip>" + main_win.UserManager.IP_info + "</detectedip><detectedregion>" + main_win.UserManager.region_info + "</detectedregion><detectedlocale>" + main_win.UserManager.locale_info + "</detectedlocale></userinfo>";
-                        heandl = RegistryOperations.GetidxO();
+                        idxO = RegistryOperations.GetidxO();
                         set_HttpWebRequestWithHeaders(req, request, new NameValueCollection());
                         begintime = System.DateTime.Now;
                         resp = (System.Net.HttpWebResponse)req.GetResponse();
-                        Log.SessionInfo(Log.GetLineNum(), heandl, Convert.ToInt32(resp.StatusCode).ToString(), resp.StatusCode.ToString(), req.RequestUri.ToString(), resp.ContentLength.ToString(), (System.DateTime.Now - begintime).TotalSeconds.ToString("0.00") + "s");
+                        Log.SessionInfo(Log.GetLineNum(), idxO, Convert.ToInt32(resp.StatusCode).ToString(), resp.StatusCode.ToString(), req.RequestUri.ToString(), resp.ContentLength.ToString(), (System.DateTime.Now - begintime).TotalSeconds.ToString("0.00") + "s");
 
                         Stream stream = resp.GetResponseStream();
                         break;
