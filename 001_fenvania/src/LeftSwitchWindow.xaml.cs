@@ -82,9 +82,9 @@ using fenvania;
             Left = 0;
             // Positions are divided by the DPI factors, and the canvas is scaled by 1/dpi below so
             // the fixed pixel layout keeps its size.
-            Top = (double)(17.0 / (double)CurrentDPI.dpi_y);
+            Top = 17.0 / CurrentDPI.dpi_y;
 
-            main_canvas.RenderTransform = new ScaleTransform((double)(1/(double)CurrentDPI.dpi_x),(double)(1/(double)CurrentDPI.dpi_y), 0, 0);
+            main_canvas.RenderTransform = new ScaleTransform(1 / CurrentDPI.dpi_x, 1 / CurrentDPI.dpi_y, 0, 0);
             InitWindow();
             //Timers初始化
             Timer_ExpandWindow = new DispatcherTimer();
@@ -249,8 +249,8 @@ using fenvania;
 
             // Starts MainCanvas 240/dpi_x to the left, off the window's edge; ExpandWindow then
             // slides it back to 0.
-            Canvas.SetLeft(MainCanvas, (double)((double)-240 / (double)CurrentDPI.dpi_x));
-            Top = (double)(13.0 / (double)CurrentDPI.dpi_y);
+            Canvas.SetLeft(MainCanvas, -240 / CurrentDPI.dpi_x);
+            Top = 13.0 / CurrentDPI.dpi_y;
             SetImage(SwitchBackgroundImage, this.Width, this.Height, "Rows[4][3]");
             MainCanvas.Children.Add(SwitchBackgroundImage);
 
