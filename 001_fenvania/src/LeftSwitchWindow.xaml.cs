@@ -66,8 +66,7 @@ using fenvania;
             m_bListNull = true;
             this.WindowStartupLocation = WindowStartupLocation.Manual;
             //Added for resolving the changing of resolution
-            Size CurrentSize = common.GetCurrentResolution();
-            CurrentResolusion = CurrentSize;
+            CurrentResolusion = common.GetCurrentResolution();
             DPI CurrentDPI = common.GetCurrentDPI();
             if (m_bListNull)
             {
