@@ -156,7 +156,7 @@ namespace fenvania
         {
             if (IsGuest) return false;
 
-            StartMergeServerFavouritesThread();
+            StartMergeServerFavoritesThread();
             return true;
         }
 
@@ -342,7 +342,7 @@ namespace fenvania
             if (serverItems.Count != 0)
             {
                 // A null regionList makes this return null rather than an empty list.
-                // MergeServerFavourites checks for null before using the count.
+                // MergeServerFavorites checks for null before using the count.
                 if (regionList == null)
                 {
                    return null;
@@ -783,7 +783,7 @@ namespace fenvania
         /// ones per region. The completion event fires on every path, and an exception is
         /// swallowed after reporting completion.
         /// </summary>
-        private void MergeServerFavourites(ArrayList SeverL, ArrayList ClientL)
+        private void MergeServerFavorites(ArrayList SeverL, ArrayList ClientL)
         {
             try
             {
@@ -986,17 +986,17 @@ namespace fenvania
         /// The comparison runs on a plain background thread. _clickEvent is therefore raised off
         /// the UI thread, and handlers must marshal to the dispatcher themselves.
         /// </summary>
-        private void StartMergeServerFavouritesThread()
+        private void StartMergeServerFavoritesThread()
         {
-            ThreadStart listthreadstart = new ThreadStart(Start_Thread_MergeServerFavourites);
+            ThreadStart listthreadstart = new ThreadStart(Start_Thread_MergeServerFavorites);
             Thread listthread = new Thread(listthreadstart);
             listthread.Start();
         }
-        private void Start_Thread_MergeServerFavourites()
+        private void Start_Thread_MergeServerFavorites()
         { 
             SeverL = GetSeverFav();
             ClientL = GetClientFav();
-            MergeServerFavourites(SeverL, ClientL); 
+            MergeServerFavorites(SeverL, ClientL); 
         }
 
     }
