@@ -806,8 +806,8 @@ namespace fenvania
                 }
 
                 // With no local data at all, each server item is added once under each known region
-                // it lists.
-                // RealFile is a copy of file, so each region gets its own item.
+                // it lists: it sits in the group of every such region, so each group stores its own
+                // copy of the item under the group's region, as the Check == 0 branch below does.
                 if (ClientL.Count == 0)
                 {
                     for (int a = 0; a < SeverL.Count; a++)
@@ -815,21 +815,11 @@ namespace fenvania
 
                         for (int b = 0; b < ((ServerRegionFavStruct)SeverL[a]).CurFav.Count; b++)
                         {
-                            SeverFavStruct file = (SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b];
-                            for (int c = 0; c < file.Regions.Count;c++ )
-                            {
-                                // The item sits in the group of every known region it lists, so
-                                // each group stores it under its own region only.
-                                if (file.Regions[c].ToString() != ((ServerRegionFavStruct)SeverL[a]).CurRegion)
-                                {
-                                    continue;
-                                }
-                                SeverFavStruct RealFile = new SeverFavStruct((SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b]);
-                                RealFile.Regions.Clear();
-                                RealFile.Regions.Add(file.Regions[c].ToString()); 
-                                RealFile.Local = RegistryOperations.GetLocale(); 
-                                addList.Add(RealFile);
-                            }
+                            SeverFavStruct RealFile = new SeverFavStruct((SeverFavStruct)((ServerRegionFavStruct)SeverL[a]).CurFav[b]);
+                            RealFile.Regions.Clear();
+                            RealFile.Regions.Add(((ServerRegionFavStruct)SeverL[a]).CurRegion); 
+                            RealFile.Local = RegistryOperations.GetLocale(); 
+                            addList.Add(RealFile);
                         }
                     }
                 }
