@@ -511,6 +511,16 @@ namespace fenvania
                             ProcessDownLoad = 100;
                             return;
                         }
+                        // A kept target (replace off) of another length is neither done nor
+                        // written into: fs is its read-only stream, so the download fails.
+                        if (ifileoper == ifinished)
+                        {
+                            myresp.Close();
+                            fs.Close();
+                            ProcessDownLoad = -1;
+                            _downloadChangeEvent((int)ProcessDownLoad);
+                            return;
+                        }
 
                         ns = myresp.GetResponseStream();//打开流
 

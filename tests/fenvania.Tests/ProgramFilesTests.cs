@@ -72,6 +72,21 @@ namespace fenvania.Tests
         }
 
         [Fact]
+        public void DownloadThreadFailsOnAKeptTargetOfAnotherLength()
+        {
+            string dir = TempDir();
+            File.WriteAllBytes(dir + "k.pdf", new byte[10]);
+            var t = new DownLoadFileThread(VibeServerFixture.BaseUrl + "/content/guide.pdf", dir, "k.pdf", "6");
+            var done = new ManualResetEventSlim();
+            int last = 0;
+            t.DownloadChangeEvent += i => { last = i; if (i != 408) done.Set(); };
+            t.Start(false);
+            Assert.True(done.Wait(20000));
+            Assert.Equal(-1, last);
+            Assert.Equal(10, new FileInfo(dir + "k.pdf").Length);
+        }
+
+        [Fact]
         public void ChapterMarksFileKeepsItsPaths()
         {
             string file = TempDir() + "ChapterMarks.xml";
