@@ -315,8 +315,8 @@ namespace fenvania
                 if (TempList.Id == Item.PlayListId)
                 {
                     // playlist_index is the item's position in its list as set by ReadPlayListXml
-                    // or CreatePlayListXml. -1 means no position is known, so nothing is removed
-                    // by index.
+                    // or CreatePlayListXml. -1 means no position is known, so the entry is found
+                    // by its content id below and removed there.
                     if (Item.playlist_index != -1)
                     {
                         TempList.ContentList.RemoveAt(Item.playlist_index);
@@ -327,6 +327,10 @@ namespace fenvania
                     {
                         if (((ContentData)(TempList.ContentList[j])).SPContentID == Item.SPContentID)
                         {
+                            if (Item.playlist_index == -1)
+                            {
+                                TempList.ContentList.RemoveAt(j);
+                            }
                             Item.playlist_index = j;
                             break;
                         }

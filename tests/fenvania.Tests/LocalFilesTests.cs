@@ -55,6 +55,8 @@ namespace fenvania.Tests
             Assert.Equal(new[] { "b" }, Names(again.SearchByPlayListId("p1")));
             Assert.Equal(new[] { "a" }, Names(again.SearchByPlayListId("p2")));
             again.DeleteItem((ContentData)again.SearchByPlayListId("p2")[0]);
+            again.DeleteItem(Content("b", "1", "Video", "p1")); // no list position: found by its id
+            Assert.Empty(new LocalPlayListXml(user, "TW").SearchByPlayListId("p1"));
             again.DeleteOnePlayList("p1");
             PlaylistItem_Dradefen left = (PlaylistItem_Dradefen)Assert.Single(new LocalPlayListXml(user, "TW").curList);
             Assert.Equal("Home", left.Name);
