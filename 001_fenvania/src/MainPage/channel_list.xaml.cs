@@ -665,9 +665,10 @@ namespace fenvania.MainPage
             // HoldEnd keeps the panel at its new position after the animation ends.
             Storyboard.SetTargetProperty(doubleanimation_add, new PropertyPath(Window.LeftProperty));
             storyboard_add.Begin(main_wrappanel, true);
-            // The arrow stays disabled until myTimer fires DisableButton, so clicks made during
-            // the slide cannot stack.
+            // Both arrows stay disabled until myTimer fires DisableButton, so clicks made during
+            // the slide cannot stack or start from a mid-slide offset.
             img_left.IsEnabled = false;
+            img_right.IsEnabled = false;
 
             myTimer.Start();
 
@@ -793,6 +794,7 @@ namespace fenvania.MainPage
             storyboard_add.Begin(main_wrappanel, true);
 
             img_right.IsEnabled = false;
+            img_left.IsEnabled = false;
 
             myTimer.Start();
 
