@@ -70,6 +70,8 @@ namespace fenvania
             this.PlayList_ContentData.Clear();
             this.SetPlayButtonPic("Rows[5][20]");
             this.CurrentPlayMode = PlayMode.Stop;
+            // A kind 7 left by the file-path overload would drop this list's content data.
+            this.musickind = 0;
             int index = 0;
             this.CurrentIndex = currentindex;
             foreach (ContentData data in list)
