@@ -103,7 +103,7 @@ namespace AutomaticUpdate
     {
         public bool bInstallComplete;
         public InstallInfo Info;
-        private bool bReplaceFailed;
+        private bool bInstallFailed;
 
         [DllImport("User32.dll")]
         private static extern int SendMessage(int hWnd, int Msg, int wParam, int lParam);
@@ -159,11 +159,15 @@ namespace AutomaticUpdate
                 case (int)InstallAction.GadgetSetup:
                     SetupGadget();
                     break;
+                default:
+                    // An unknown or unreadable action installs nothing.
+                    bInstallFailed = true;
+                    break;
             }
 
             //install completed,write record
             bInstallComplete = true;
-            if (bReplaceFailed)
+            if (bInstallFailed)
             {
                 return;
             }
@@ -255,6 +259,7 @@ namespace AutomaticUpdate
             }
             catch (Exception e)
             {
+                bInstallFailed = true;
             }
         }
 
@@ -271,7 +276,7 @@ namespace AutomaticUpdate
             }
             catch
             {
-                bReplaceFailed = true;
+                bInstallFailed = true;
             }
 
         }
@@ -309,6 +314,7 @@ namespace AutomaticUpdate
             }
             catch (Exception e)
             {
+                bInstallFailed = true;
             }
 
 

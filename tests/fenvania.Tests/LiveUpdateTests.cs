@@ -75,6 +75,19 @@ namespace fenvania.Tests
         }
 
         [Fact]
+        public void ComponentWithAnUnknownInstallActionIsNotRecordedAsInstalled()
+        {
+            MethodInfo write = typeof(LiveUpdate).GetMethod("GenerateDownloadListFile", BindingFlags.NonPublic | BindingFlags.Static);
+            InFolderWithVersion("1.0", () =>
+            {
+                var component = new DownloadComponentInfo { ComponentID = "odd", FileName = "odd.zip", Status = "downloaded", InstallAction = "9", Priority = "1" };
+                write.Invoke(null, new object[] { new ArrayList { component } });
+                LiveUpdate.InstallNewVersion(0, 1);
+                Assert.Contains("<status>downloaded</status>", File.ReadAllText("downloadlist.xml"));
+            });
+        }
+
+        [Fact]
         public void CurrentVersionGetsTheNoUpdateAnswerWithTheTokenDecoded()
         {
             // BeginUpdate ends the process on this answer (Environment.Exit), so its check step is called alone.
