@@ -395,6 +395,8 @@ namespace fenvania
             }
             catch
             {
+                // A failure before the Stop above must not leave the zero-interval timer firing.
+                Timer_InitPlayer.Stop();
             }
         }
         private void ClearTimeInfo()
