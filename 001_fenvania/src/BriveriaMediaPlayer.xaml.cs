@@ -666,7 +666,7 @@ namespace fenvania
                                 var ticket = MainWin.UserManager.getTicket();
                                 var url =
                                     Config.getValue("memberhost") + "/access/appvalidateticket/?a=" + ticket +
-                                    "&l=" + HttpUtility.UrlEncode(Config.getValue("memberhost") + "/access/requestticket/?l=" + m_PlayType.Uri, System.Text.Encoding.UTF8);
+                                    "&l=" + HttpUtility.UrlEncode(Config.getValue("memberhost") + "/access/requestticket/?l=" + HttpUtility.UrlEncode(m_PlayType.Uri, System.Text.Encoding.UTF8), System.Text.Encoding.UTF8);
                                 System.Diagnostics.Process.Start(url);
                             }
                             else if (IsWebUrl(m_PlayType.Uri))
@@ -689,7 +689,7 @@ namespace fenvania
                             // the target URL. postHeaderBytes is built but not sent. The header
                             // string goes as text.
                             if (b_sso && (MainWin.UserManager.m_loginStatus == (int)LoginStatus.Login)) {
-                                string postData = "si=" + SpId + "&l=" + m_PlayType.Uri;
+                                string postData = "si=" + SpId + "&l=" + HttpUtility.UrlEncode(m_PlayType.Uri, System.Text.Encoding.UTF8);
                                 m_WebBrower.AllowNavigation = true;
                                 m_WebBrower.AllowWebBrowserDrop = true;
                                 string additionalHeaders = "Content-Type:  " + "application/x-www-form-urlencoded" + "\r\n";

@@ -933,7 +933,7 @@ namespace fenvania
                             if (main_win.UserManager.m_loginStatus == 1 && auth_type == "SSO")
                             {
                                 String strTicket = main_win.UserManager.getTicket();
-                                String ticketurl = Config.getValue("memberhost") + "/access/appvalidateticket/?a=" + strTicket + "&l=" + HttpUtility.UrlEncode(Config.getValue("memberhost") + "/access/requestticket/?l=" + playType.Uri, System.Text.Encoding.UTF8);
+                                String ticketurl = Config.getValue("memberhost") + "/access/appvalidateticket/?a=" + strTicket + "&l=" + HttpUtility.UrlEncode(Config.getValue("memberhost") + "/access/requestticket/?l=" + HttpUtility.UrlEncode(playType.Uri, System.Text.Encoding.UTF8), System.Text.Encoding.UTF8);
                                 System.Diagnostics.Process.Start(ticketurl);
                             }
                             else
