@@ -309,13 +309,14 @@ namespace fenvania
             }
 
             //ダウンロードファイル、回復するかどうか
-            fstmp = File.Create(save_Path + fileName);
             // Paths are built by plain concatenation, so save_Path must end with a directory
             // separator.
             string fileDownTmp = tmpFilename;
             long tmplength = 0;
             try
             {
+                // A save folder that could not be made fails here and is reported below.
+                fstmp = File.Create(save_Path + fileName);
                 if (File.Exists(save_Path + tmpFilename))
                 {
                     if (bIsResumebd == true)
@@ -343,6 +344,7 @@ namespace fenvania
             {
                 // -1 is the error code sent to listeners for every failure path.
                 processDownLoad = -1;
+                DeletePlaceholder();
                 //保存パスが無効です
                 _downloadChangeEvent((int)processDownLoad);
                 error_message = (e.ToString());
@@ -415,6 +417,7 @@ namespace fenvania
                 error_message = (e.ToString());
                 //接続に失敗しました
                 processDownLoad = -1;
+                DeletePlaceholder();
                 _downloadChangeEvent((int)processDownLoad);
                 if (fs != null)
                     fs.Close();
@@ -476,6 +479,7 @@ namespace fenvania
                 {
                     error_message = (e2.ToString());
                     _downloadChangeEvent(405);
+                    processDownLoad = -1;
                     if (fs != null)
                         fs.Close();
                     if (ns != null)
@@ -511,6 +515,12 @@ namespace fenvania
                         // reports -1.
                         processDownLoad = DownLoadLength * 100 / fileLength;
                     }
+                    // An unknown length (-1) gives no percentage, so the data written is taken as
+                    // complete.
+                    if (fileLength == -1 && fs.Length > 0)
+                    {
+                        processDownLoad = 100;
+                    }
                     // Only an exact 100 renames the temporary file. Otherwise the data stays under
                     // the temporary name and no status is sent.
                     if (processDownLoad == 100)
@@ -536,6 +546,7 @@ namespace fenvania
             catch (System.Exception e)
             {
                 error_message = ("download failed:" + e.ToString());
+                DeletePlaceholder();
                 processDownLoad = -1;
                 _downloadChangeEvent((int)processDownLoad);
                 if (fs != null)
@@ -543,6 +554,19 @@ namespace fenvania
                 if (ns != null)
                     ns.Close();
                 System.Console.WriteLine(e.ToString());
+            }
+        }
+        /// <summary>
+        /// After a failure the empty target made at the start is closed and removed, so that a
+        /// later download of the same name is not refused with 404. At 100 the download has
+        /// already put the finished file in its place.
+        /// </summary>
+        private void DeletePlaceholder()
+        {
+            if (fstmp != null && processDownLoad != 100)
+            {
+                fstmp.Close();
+                File.Delete(save_Path + fileName);
             }
         }
     }

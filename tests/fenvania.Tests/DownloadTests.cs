@@ -78,6 +78,40 @@ namespace fenvania.Tests
         }
 
         [Fact]
+        public void AFileOfUnknownLengthIsKeptWhole()
+        {
+            var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            port.Start();
+            string url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+            var listener = new System.Net.HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                var response = listener.GetContext().Response;
+                response.SendChunked = true; // no Content-Length
+                response.OutputStream.Write(Guide, 0, Guide.Length);
+                response.Close();
+            }).Start();
+            string dir = TempDir();
+            Assert.Equal(100, Run(new DownLoadFileThread(url + "guide.pdf", dir, "u.pdf", "8")));
+            listener.Stop();
+            Assert.Equal(Guide, File.ReadAllBytes(dir + "u.pdf"));
+        }
+
+        [Theory]
+        [InlineData("", "/content/none.pdf")] // the server has no such file
+        [InlineData("file/sub/", "/content/guide.pdf")] // the save folder can't be made: a file has its name
+        public void FailureIsReportedAndLeavesNoTarget(string folder, string path)
+        {
+            string dir = TempDir();
+            File.WriteAllText(dir + "file", "");
+            Assert.Equal(-1, Run(new DownLoadFileThread(VibeServerFixture.BaseUrl + path, dir + folder, "f.pdf", "7")));
+            Assert.False(File.Exists(dir + folder + "f.pdf"));
+        }
+
+        [Fact]
         public void SuspendStopsCopyingUntilResumed()
         {
             var data = Data(20000000);
