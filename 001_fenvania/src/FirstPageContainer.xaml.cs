@@ -460,15 +460,16 @@ namespace fenvania
                     // arrive.
                     canvas_step = (wrapPanel1.Width - this.Width) / 5;
                 }
-                if (main_win.contentcontainer_paidok == freeContentList.Count)
+                // Done when every column loaded, or when some loaded and the rest failed.
+                if (main_win.contentcontainer_paidok == freeContentList.Count || (main_win.contentcontainer_paidok > 0 && main_win.contentcontainer_paidok + main_win.contentcontainer_paiderror == freeContentList.Count))
                 {
                     myTimer_ContentContainer_OK.Stop();
                     HiddenAni();
                 }
-				// This is not an else branch: if every column failed, the status is shown but the
-				// timer keeps running.
+				// This is not an else branch: if every column failed, the status is shown.
 				if (main_win.contentcontainer_paiderror == freeContentList.Count)
                 {
+                    myTimer_ContentContainer_OK.Stop();
                     lb_showstatus.Visibility = Visibility.Visible;
                     tb_refresh.Visibility = Visibility.Visible;
 
@@ -480,7 +481,7 @@ namespace fenvania
 		   // case.
 		   if (m_ContentType == ContentType.all)
                 {
-                    if (main_win.contentcontainer_allok == freeContentList.Count)
+                    if (main_win.contentcontainer_allok == freeContentList.Count || (main_win.contentcontainer_allok > 0 && main_win.contentcontainer_allok + main_win.contentcontainer_allerror == freeContentList.Count))
                     {
                         myTimer_ContentContainer_OK.Stop();
                         HiddenAni();
@@ -499,7 +500,7 @@ namespace fenvania
 
             if (m_ContentType == ContentType.featured)
             {
-                if (main_win.contentcontainer_ok == freeContentList.Count)
+                if (main_win.contentcontainer_ok == freeContentList.Count || (main_win.contentcontainer_ok > 0 && main_win.contentcontainer_ok + main_win.contentcontainer_error == freeContentList.Count))
                 {
                     myTimer_ContentContainer_OK.Stop();
                     HiddenAni();
