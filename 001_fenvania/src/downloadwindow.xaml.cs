@@ -544,7 +544,15 @@ namespace fenvania
                     if (fif.Exists)
                     {
                         string strFilesize = fif.Length.ToString();
-                        this.SendtoAuer_DownloadOK(strFilesize, tmpdwInfo.strFileUrl);
+                        // A report that fails must not stop the download from finishing here.
+                        try
+                        {
+                            this.SendtoAuer_DownloadOK(strFilesize, tmpdwInfo.strFileUrl);
+                        }
+                        catch (Exception exception)
+                        {
+                            Console.WriteLine(exception.ToString());
+                        }
                     }
                 }
 
