@@ -259,8 +259,14 @@ namespace fenvania
             //播放结束
             if (m_MediaPlayer.playState == WMPLib.WMPPlayState.wmppsMediaEnded)
             {
-                // At the last item the index stays put and nothing more is started.
-                if (this.m_iCurrent == this.m_numList - 1)
+                // The player's own list holds only the media items (type 2), so the item it
+                // plays next is the next type 2 entry. After the last one the index stays put.
+                int next = this.m_iCurrent + 1;
+                while (next < this.m_numList && m_typeList[next] != 2)
+                {
+                    next++;
+                }
+                if (next == this.m_numList)
                 {
                     return;
                 }
@@ -270,7 +276,7 @@ namespace fenvania
 
                 // The type of the finished item is recorded before advancing.
                 m_lasttype = m_typeList[m_iCurrent];
-                m_iCurrent++;
+                m_iCurrent = next;
             }
         }
 
