@@ -385,6 +385,14 @@ namespace fenvania
         }
 
         /// <summary>
+        /// Loading is done when every column loaded, or when some loaded and the rest failed.
+        /// </summary>
+        private bool ColumnsDone(int ok, int error)
+        {
+            return ok == freeContentList.Count || (ok > 0 && ok + error == freeContentList.Count);
+        }
+
+        /// <summary>
         /// Timer handler that polls load progress. For premium it also places newly counted
         /// columns. When every column reports done it stops the timer and hides the loading
         /// animation; when every column reports an error it shows the reload link.
@@ -460,8 +468,7 @@ namespace fenvania
                     // arrive.
                     canvas_step = (wrapPanel1.Width - this.Width) / 5;
                 }
-                // Done when every column loaded, or when some loaded and the rest failed.
-                if (main_win.contentcontainer_paidok == freeContentList.Count || (main_win.contentcontainer_paidok > 0 && main_win.contentcontainer_paidok + main_win.contentcontainer_paiderror == freeContentList.Count))
+                if (ColumnsDone(main_win.contentcontainer_paidok, main_win.contentcontainer_paiderror))
                 {
                     myTimer_ContentContainer_OK.Stop();
                     HiddenAni();
@@ -481,7 +488,7 @@ namespace fenvania
 		   // case.
 		   if (m_ContentType == ContentType.all)
                 {
-                    if (main_win.contentcontainer_allok == freeContentList.Count || (main_win.contentcontainer_allok > 0 && main_win.contentcontainer_allok + main_win.contentcontainer_allerror == freeContentList.Count))
+                    if (ColumnsDone(main_win.contentcontainer_allok, main_win.contentcontainer_allerror))
                     {
                         myTimer_ContentContainer_OK.Stop();
                         HiddenAni();
@@ -500,7 +507,7 @@ namespace fenvania
 
             if (m_ContentType == ContentType.featured)
             {
-                if (main_win.contentcontainer_ok == freeContentList.Count || (main_win.contentcontainer_ok > 0 && main_win.contentcontainer_ok + main_win.contentcontainer_error == freeContentList.Count))
+                if (ColumnsDone(main_win.contentcontainer_ok, main_win.contentcontainer_error))
                 {
                     myTimer_ContentContainer_OK.Stop();
                     HiddenAni();
